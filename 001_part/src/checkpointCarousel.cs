@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class checkpointCarousel : MonoBehaviour {
+	public Transform playerTransform;
+	public carouselCountTextStatic lapText;
+	public int currentLapNumber;
+
+	void Start () {
+		if(playerTransform == null)
+			playerTransform = GameObject.FindWithTag("Player").transform;
+		print("loydetty: "+playerTransform.gameObject.name);
+		currentLapNumber = 0;
+	}
+	
+	void OnTriggerEnter(Collider other) {
+		if(other.gameObject.tag == "Player")
+			ActivateUusKoodi();
+	}
+
+	void ActivateUusKoodi() {
+		if((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer)) == null) return;
+		if(transform == ((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints[carouselCounterPlayer.currentCheckpoint].transform) {
+			if(carouselCounterPlayer.currentCheckpoint+1 < ((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints.Length) {
+				if(carouselCounterPlayer.currentCheckpoint == 0) {
+					carouselCounterPlayer.currentLap++;
+					if(carouselCounterPlayer.currentLap > 0) {
+						lapText.FormatTime(carouselCounterPlayer.currentLap);
+						if(carouselCounterPlayer.currentLap > 4) {
+							PlayerPrefs.SetInt("carouselCount",carouselCounterPlayer.currentLap);
+						}
+					}
+				}
+				carouselCounterPlayer.currentCheckpoint++;
+			}
+			else carouselCounterPlayer.currentCheckpoint = 0;
+		}
+	}
+
+	void Colors() {
+		foreach (Transform waypoint in ((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints)
+			waypoint.GetComponent<Renderer>().material.color = Color.red;
+		((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints[carouselCounterPlayer.currentCheckpoint].GetComponent<Renderer>().material.color = Color.green;
+	}
+}
