@@ -1,0 +1,51 @@
+// Stand-in for the game servers (the racing game's leaderboard, the picross content host):
+// one small HTTP program on this machine, data kept in memory. Games reach it through http_proxy,
+// so requests arrive with their original host and path.
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+
+namespace Servers {
+	public static class Server {
+		static HttpListener listener;
+
+		public static void Main(string[] args) {
+			int port = args.Length > 0 ? int.Parse(args[0]) : 8642;
+			Start(port);
+			Console.WriteLine("servers: listening on port " + port);
+			Thread.Sleep(Timeout.Infinite);
+		}
+
+		public static void Start(int port) {
+			listener = new HttpListener();
+			listener.Prefixes.Add("http://*:" + port + "/");
+			listener.Start();
+			new Thread(Loop) { IsBackground = true }.Start();
+		}
+
+		public static void Stop() {
+			if (listener != null) listener.Close();
+			listener = null;
+		}
+
+		static void Loop() {
+			var l = listener;
+			while (l.IsListening) {
+				HttpListenerContext ctx;
+				try { ctx = l.GetContext(); } catch { return; }
+				try {
+					string answer = Leaderboard.Handle(ctx.Request) ?? ContentHost.Handle(ctx.Request);
+					if (answer == null) ctx.Response.StatusCode = 404;
+					byte[] body = Encoding.UTF8.GetBytes(answer ?? "not found");
+					ctx.Response.ContentLength64 = body.Length;
+					ctx.Response.OutputStream.Write(body, 0, body.Length);
+				} catch (Exception e) {
+					Console.Error.WriteLine("servers: " + e.Message);
+				}
+				ctx.Response.Close();
+			}
+		}
+	}
+}
