@@ -39,7 +39,7 @@ public class MoreGames : MonoBehaviour {
 	public IEnumerator getLanbeLor() {
 
 		WWW www = null;
-		www = new WWW(Constants.URL_LANBELOR_ANDROID);
+		www = new WWW(Constants.URL_TUESDAY_GAMES_ANDROID);
 		yield return www;
 		
 		if(www != null && www.error == null) {

@@ -119,7 +119,7 @@ public class TitleScreen : MonoBehaviour {
 			}
 			StartCoroutine(checkTuesdayWeek());
 			if(moreGames.gameObject.activeSelf){
-				StartCoroutine(moreGames.getTuesdayGames());
+				StartCoroutine(moreGames.getLanbeLor());
 			}
 			iTween.ScaleFrom(timeLeft.gameObject,iTween.Hash("x",0f,"time",0.5f,"delay",1f));
 			timeLeft.renderer.enabled=true;

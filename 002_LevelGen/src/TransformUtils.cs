@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /** Class with static methods, use to factorize the most common function in the different scripts **/
-public class TransformUtils {
+public static class TransformUtils {
 
 	/** Function which enables or disables the renderer of pTransform and of its direct children **/ 
-	public static void setDisplay( Transform pTransform, bool pValue )
+	public static void setDisplay( this Transform pTransform, bool pValue )
 	{
 		pTransform.renderer.enabled = pValue;
 		foreach( Transform lChild in pTransform ) {
