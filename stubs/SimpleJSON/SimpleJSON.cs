@@ -77,7 +77,7 @@ namespace SimpleJSON {
 		void Set(JsonNode value) {
 			node = value;
 			present = true;
-			if (parent != null) parent.Put(this);
+			if ((object)parent != null) parent.Put(this);
 		}
 
 		// Makes this node an object or array, attaching it to its parent if it was missing.
@@ -85,7 +85,7 @@ namespace SimpleJSON {
 			if (array ? !(node is JsonArray) : !(node is JsonObject)) {
 				if (array) node = new JsonArray(); else node = new JsonObject();
 				present = true;
-				if (parent != null) parent.Put(this);
+				if ((object)parent != null) parent.Put(this);
 			}
 			return node;
 		}
