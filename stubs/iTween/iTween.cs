@@ -163,7 +163,7 @@ public class iTween : MonoBehaviour {
 	// A newer tween of the same kind replaces a running one, unless both are the same tween.
 	bool ResolveConflicts() {
 		foreach (iTween other in GetComponents<iTween>()) {
-			if (other == this || other.done || !other.running || other.kind != kind) continue;
+			if (other == this || other.done || other.paused || !other.running || other.kind != kind) continue;
 			if (SameArgs(other.args, args)) {
 				Dispose();
 				return false;
