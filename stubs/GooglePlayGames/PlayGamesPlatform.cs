@@ -1,8 +1,7 @@
 // Stand-in for the Google Play Games plugin (namespaces GooglePlayGames and GooglePlayGames.BasicApi):
-// a sign-in service with nobody signed in. Activate makes it Social.Active; signing in fails
-// (the callback gets false on the next frame), reports are refused, the UIs do not open.
+// a sign-in service with nobody signed in. Activate makes it Social.Active; signing in fails and
+// reports are refused (callbacks get false on the next frame); the UIs do not open.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -12,11 +11,10 @@ namespace GooglePlayGames.BasicApi { public static class BasicApiNamespace { } }
 
 namespace GooglePlayGames {
 
-	public class PlayGamesPlatform : ISocialPlatform {
+	public class PlayGamesPlatform : ISocialPlatform, ILocalUser {
 		public static bool DebugLogEnabled;
 
 		static PlayGamesPlatform instance;
-		readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 
 		public static PlayGamesPlatform Instance {
 			get {
@@ -31,55 +29,25 @@ namespace GooglePlayGames {
 			return Instance;
 		}
 
-		public ILocalUser localUser { get { return user; } }
-
-		public void ReportProgress(string achievementID, double progress, Action<bool> callback) {
-			Engine.Log("social: achievement " + achievementID + " " + progress + ": not signed in");
-			PlayGamesCallbacks.Later(() => { if (callback != null) callback(false); });
-		}
-
-		public void ReportScore(long score, string board, Action<bool> callback) {
-			Engine.Log("social: score " + score + " to " + board + ": not signed in");
-			PlayGamesCallbacks.Later(() => { if (callback != null) callback(false); });
-		}
-
-		public void ShowAchievementsUI() {
-			Engine.Log("social: achievements UI: not signed in");
-		}
-
-		public void ShowLeaderboardUI() {
-			Engine.Log("social: leaderboard UI: not signed in");
-		}
-	}
-
-	public class PlayGamesLocalUser : ILocalUser {
+		public ILocalUser localUser { get { return this; } }
 		public bool authenticated { get { return false; } }
 
 		public void Authenticate(Action<bool> callback) {
-			Engine.Log("social: sign-in failed");
-			PlayGamesCallbacks.Later(() => { if (callback != null) callback(false); });
-		}
-	}
-
-	// Runs the plugin's callbacks on the next frame.
-	public class PlayGamesCallbacks : MonoBehaviour {
-		static PlayGamesCallbacks runner;
-		readonly List<Action> pending = new List<Action>();
-
-		internal static void Later(Action a) {
-			if (!runner) {
-				GameObject go = new GameObject("PlayGames_QueueRunner");
-				UnityEngine.Object.DontDestroyOnLoad(go);
-				runner = go.AddComponent<PlayGamesCallbacks>();
-			}
-			runner.pending.Add(a);
+			Engine.Log("social: play games sign-in failed");
+			SocialCallbacks.Later(callback, false);
 		}
 
-		void Update() {
-			if (pending.Count == 0) return;
-			List<Action> now = new List<Action>(pending);
-			pending.Clear();
-			foreach (Action a in now) a();
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback) {
+			Engine.Log("social: play games achievement " + achievementID + " " + progress + ": not signed in");
+			SocialCallbacks.Later(callback, false);
 		}
+
+		public void ReportScore(long score, string board, Action<bool> callback) {
+			Engine.Log("social: play games score " + score + " to " + board + ": not signed in");
+			SocialCallbacks.Later(callback, false);
+		}
+
+		public void ShowAchievementsUI() { Engine.Log("social: play games achievements UI: not signed in"); }
+		public void ShowLeaderboardUI() { Engine.Log("social: play games leaderboard UI: not signed in"); }
 	}
 }

@@ -11,7 +11,7 @@ namespace ex2D { public static class exNamespace { } }
 namespace ex2D.Detail { public static class exNamespace { } }
 
 /// <summary>An atlas: its sprites' names, the index of each being its place in the list.</summary>
-public class exAtlas : ScriptableObject {
+public class exAtlas : UnityEngine.Object {
 	public List<string> names = new List<string>();
 
 	public exAtlas() { }
@@ -27,7 +27,7 @@ public class exAtlas : ScriptableObject {
 }
 
 /// <summary>A bitmap font: only its line height is read.</summary>
-public class exBitmapFont : ScriptableObject {
+public class exBitmapFont : UnityEngine.Object {
 	public int lineHeight = 32;
 }
 
@@ -37,10 +37,6 @@ public class exSpriteBase : MonoBehaviour {
 	public float height = 100f;
 	public Vector2 scale = Vector2.one;
 	public Color color = Color.white;
-
-	protected virtual void Awake() {
-		if (GetComponent<Renderer>() == null) gameObject.AddComponent<MeshRenderer>();
-	}
 }
 
 public class exSprite : exSpriteBase {

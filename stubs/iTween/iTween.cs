@@ -17,7 +17,7 @@ public class iTween : MonoBehaviour {
 	Hashtable args;
 	float time, delay, elapsed, waited;
 	Ease ease;
-	bool loop, started, running, paused, done;
+	bool loop, begun, running, paused, done;
 	Vector3 amount;          // target values (To), amounts (Add, Punch)
 	bool hasX, hasY, hasZ;
 	Vector3[] path;
@@ -137,8 +137,8 @@ public class iTween : MonoBehaviour {
 			waited += dt;
 			if (waited < delay) return;
 			dt = waited - delay;
-			if (!started) {
-				started = true;
+			if (!begun) {
+				begun = true;
 				if (!ResolveConflicts()) return;
 				Capture();
 				Message("onstart");
