@@ -24,8 +24,9 @@ namespace Facebook {
 	}
 }
 
-// Only imported by the game (using Facebook.MiniJSON): the namespace alone.
-namespace Facebook.MiniJSON { }
+// Only imported by the game (using Facebook.MiniJSON): the namespace alone. A namespace of another
+// assembly is seen only through a public type, so it holds one empty marker class.
+namespace Facebook.MiniJSON { public static class Json { } }
 
 public class FBResult {
 	public string Text { get; private set; }
