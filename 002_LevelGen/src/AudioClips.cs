@@ -7,6 +7,6 @@ using UnityEngine.Audio;
 public class AudioClips {
 
 	//---------------------Data container----------------------:
-	public enum Clip{ CollectOrb, PlayerDie, ButtonPlay,PowerUp,WaveEffectOnStart,TwinJumpTap,TwinJumpTapPitch,ScreenRotate,ChangeSide};
+	public enum Clip{ CollectOrb, PlayerDie, ButtonPlay,PowerUp,WaveEffectOnStart,TwinJumpTap,TwinJumpTapPitch,ScreenRotate,ChangeSide,LeftJumpTap,RightJumpTap};
 	
 }

@@ -183,7 +183,7 @@ public class Background : MonoBehaviour {
 			 var buttonPlay = GameObject.FindGameObjectWithTag(menuSceneLoadingButton);
 			 // The play button is looked up by the tag name stored in menuSceneLoadingButton; it
 			 // must exist in every non-game scene.
-			 buttonPlay.GetComponent<Button>().onClick.AddListener(PlayPressed);
+			 buttonPlay.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(PlayPressed);
 
 		}
 		

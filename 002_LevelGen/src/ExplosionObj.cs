@@ -9,6 +9,21 @@ public class ExplosionObj : MonoBehaviour {
         gameObject.SetActive(true);
 	}
 
+    /// <summary>
+    /// Shows the explosion where it was placed, its pieces thrown away from the floor on the
+    /// player's side; it hides itself again after a second.
+    /// </summary>
+    public void Explode(bool isOnTheLeft) {
+        gameObject.SetActive(true);
+        Vector3 s = transform.localScale;
+        transform.localScale = new Vector3(Mathf.Abs(s.x) * (isOnTheLeft ? -1f : 1f), s.y, s.z);
+        t1.enabled = true;
+        t2.enabled = true;
+        if (animation != null) animation.Play();
+        CancelInvoke("Disable");
+        Invoke("Disable", 1f);
+    }
+
     void Disable() {
         gameObject.SetActive(false);
     }

@@ -157,9 +157,9 @@ public partial class SceneScript : MonoBehaviour {
     private float GetScoreMultiplier()
     {
         float multiplier = 1f;
-        if (game.currentLevel.GetModifier(Level.LevelModifier.TwinMode))
+        if (game.currentLevel.GetModifier(LevelGen.Level.LevelModifier.TwinMode))
             multiplier+= 1f;
-        if (game.currentLevel.GetModifier(Level.LevelModifier.SuperSpeed))
+        if (game.currentLevel.GetModifier(LevelGen.Level.LevelModifier.SuperSpeed))
             multiplier += 1f;
 
         return multiplier;
@@ -229,7 +229,7 @@ public partial class SceneScript : MonoBehaviour {
 
             // Duplicators are only placed while TwinMode is off, and the player used is whichever
             // of the two objects still exists.
-            if (!(game.currentLevel.GetModifier(Level.LevelModifier.TwinMode))
+            if (!(game.currentLevel.GetModifier(LevelGen.Level.LevelModifier.TwinMode))
                 && game.currentLevel.ShouldSpawnDuplicatorOnPos(i))
             {
                 var player = playerObject == null ? playerCloneObject : playerObject;
@@ -237,7 +237,7 @@ public partial class SceneScript : MonoBehaviour {
                 // Sets the duplicator's distance from the centre: 3.5 tile widths when the
                 // opposite wall has a spike at this row, otherwise 1.5.
                 float mult = game.currentLevel.GetTileAt(i, onLeft ? LevelSegment.Side.Right : LevelSegment.Side.Left)
-                    == LevelSegment.Type.TriangleSpike ?
+                    == LevelSegment.Type.Spike ?
                     3.5f : 1.5f;
 
 
@@ -246,7 +246,7 @@ public partial class SceneScript : MonoBehaviour {
                 dupl.rb2d.position = new Vector2((onLeft ? tileWidth : -tileWidth) * mult, GetSpawningPosY() + tileHeight * 0.5f);
             }
 
-            Level.CoinEnqueued p = null;
+            LevelGen.Level.CoinEnqueued p = null;
             // Takes every queued coin up to the level length and places it at the coin's own
             // height and priority row.
             while ((p = game.currentLevel.GetNextCoin(fullLevelLength)) != null)
@@ -315,7 +315,7 @@ public partial class SceneScript : MonoBehaviour {
 
                 // Side walls with spikes use the triangle pool; any other non-floor type takes a
                 // square from the floor pool.
-                o = t == LevelSegment.Type.TriangleSpike ?
+                o = t == LevelSegment.Type.Spike ?
                     GetTriangle() : GetSquare();
 
                 o.rb2d.rotation = 0f;
@@ -375,7 +375,7 @@ public partial class SceneScript : MonoBehaviour {
     {
         lastPlayerOnScreen.GetComponent<SpriteRenderer>().enabled = true;
         finalScore.text = metersLabel.text;
-        finalScoreDesc.text = LocalizationManager.GetInstance().GetText("Points");
+        finalScoreDesc.text = LanguageManager.Instance.getString("Points");
         finalScore.rectTransform.root.gameObject.SetActive(true);
         finalScoreDesc.rectTransform.root.gameObject.SetActive(true);
         ScreenshotMaker.InstantCapture(null);
@@ -601,7 +601,7 @@ public partial class SceneScript : MonoBehaviour {
                     CatchCoin(p, obj);
                     break;
                 case InteractiveObject.ObjectType.Speeder:
-                    game.currentLevel.SetModifier(Level.LevelModifier.SuperSpeed, true);
+                    game.currentLevel.SetModifier(LevelGen.Level.LevelModifier.SuperSpeed, true);
                     break;
             }
         }

@@ -96,7 +96,7 @@ namespace LevelGen {
         /// <summary>
         /// The heap is created with a fixed node capacity, so at most 200 coins can wait at once.
         /// </summary>
-        private HeapPriorityQueue<CoinEnqueued> coinsEnqueued = new HeapPriorityQueue<CoinEnqueued>(200);
+        private FastPriorityQueue<CoinEnqueued> coinsEnqueued = new FastPriorityQueue<CoinEnqueued>(200);
 
         /// <summary>
         /// Bits are subtracted only when they are set. This keeps a double disable from borrowing
@@ -594,7 +594,7 @@ namespace LevelGen {
         /// The queue priority holds the position, while height holds the signed height. A negative
         /// value means the left side.
         /// </summary>
-        public class CoinEnqueued : PriorityQueueNode {
+        public class CoinEnqueued : FastPriorityQueueNode {
             public float height;
 
             public CoinEnqueued(float h) {
@@ -951,8 +951,11 @@ namespace LevelGen {
 
 
 
+        /// <summary>
+        /// The next coin in track order, while its position is before untilPos.
+        /// </summary>
         public CoinEnqueued GetNextCoin(int untilPos) {
-            if (coinsEnqueued.Count > 0 && coinsEnqueued.First.height < untilPos)
+            if (coinsEnqueued.Count > 0 && coinsEnqueued.First.Priority < untilPos)
                 return coinsEnqueued.Dequeue();
             return null;
         }
