@@ -1,0 +1,302 @@
+// The runner's scenes (MainMenu, MiniGame, EndGameMenu): only the objects and wiring its scripts read,
+// plus RunnerContacts, the contacts the physics stand-in does not simulate.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes {
+
+	public static void MainMenu() {
+		Camera("Main Camera", null);
+		GameObject playButton = UIButton("PlayButton", null);
+		playButton.tag = "PlayButton";
+		GetBackground(playButton);
+		GameObject canvas = new GameObject("MenuCanvas");
+		MainMenuTwins menu = canvas.AddComponent<MainMenuTwins>();
+		menu.topObj = UIObject("Top", canvas.transform).transform;
+		menu.midObj = UIObject("Middle", canvas.transform);
+		menu.botObj = UIObject("Bottom", canvas.transform);
+		menu.playString = UIObject("PlayString", canvas.transform);
+		menu.playTxt1 = UIText("PlayText1", menu.playString, "PLAY");
+		menu.playTxt2 = UIText("PlayText2", menu.playString, "PLAY");
+		// The play label's button switches its animation (the dev menu's "PlayAnim" does the same).
+		UIButton("PlayLabel", canvas.transform).GetComponent<Button>().onClick.AddListener(menu.ChangeAnimation);
+	}
+
+	public static void MiniGame() {
+		GetBackground(null);
+		Transform cameraBase = new GameObject("CameraBase").transform;
+		Camera("Main Camera", cameraBase);
+		// Two halves of the screen to tap: with twins each half moves the twin on its side.
+		TapZone("Left", cameraBase, -0.9f);
+		TapZone("Right", cameraBase, 0.9f);
+		Transform players = new GameObject("Players").transform;
+		players.parent = cameraBase;
+		players.localScale = new Vector3(0.1f, 0.1f, 1f);
+
+		GameObject prefabs = new GameObject("Prefabs");
+		GameObject game = Inactive("Game", null);
+		game.AddComponent<GameScript>();
+		SceneScript s = game.AddComponent<SceneScript>();
+		s.playerPositionFromMid = -0.5f;
+		s.playerObject = Player("Player", players, -0.97f);
+		s.pObjectBackup = Player("PlayerBackup", players, 50f);
+		s.panelFloor = new GameObject("PanelFloor");
+		s.panelSpikes = new GameObject("PanelSpikes");
+		s.panelDynamic = new GameObject("PanelDynamic");
+		s.floorPrefab = Piece("Floor", prefabs.transform, 0.1f);
+		s.objectSpikePrefab = Piece("Spike", prefabs.transform, 0.1f);
+		s.objectSpikePrefab.tag = "Spike";
+		s.coinPrefab = Interactive("Coin", prefabs.transform, InteractiveObject.ObjectType.Coin);
+		s.objectDoublerPrefab = Interactive("Doubler", prefabs.transform, InteractiveObject.ObjectType.Doubler);
+
+		GameObject hud = new GameObject("Hud");
+		s.metersLabel = UIText("Meters", hud.transform, "0");
+		s.tutoLeft = UIText("TutoLeft", hud.transform, "TAP");
+		s.tutoRight = UIText("TutoRight", hud.transform, "TAP");
+		s.tutoTwins = UIText("TutoTwins", hud.transform, "TWINS x2");
+		s.achievementBadge = UIObject("AchievementBadge", hud.transform);
+		s.achievementName = UIText("AchievementName", s.achievementBadge, "");
+		GameObject final = new GameObject("FinalCanvas");
+		s.finalScore = UIText("FinalScore", final.transform, "");
+		s.finalScoreDesc = UIText("FinalScoreDesc", final.transform, "");
+		final.SetActive(false);
+		s.finalInverter = Sprite("FinalInverter", null);
+		s.finalBlack = Sprite("FinalBlack", null);
+		s.show = Sprite("Show", null);
+		s.explosion1 = Explosion("Explosion1");
+		s.explosion2 = Explosion("Explosion2");
+		s.wave = new GameObject("Wave");
+		s.wave.AddComponent<Animation>();
+		new GameObject("ScreenshotMaker").AddComponent<ScreenshotMaker>();
+		new GameObject("DevGui").AddComponent<DevGui>();
+		RunnerContacts contacts = new GameObject("Contacts").AddComponent<RunnerContacts>();
+		contacts.scene = s;
+		game.SetActive(true);
+	}
+
+	public static void EndGameMenu() {
+		Camera("Main Camera", null);
+		GameObject canvas = new GameObject("EndCanvas");
+		canvas.AddComponent<CanvasGroup>();
+		GameObject menuObj = Inactive("EndMenu", canvas.transform);
+		EndGameMenuTwins menu = menuObj.AddComponent<EndGameMenuTwins>();
+		menu.topObj = UIObject("Top", canvas.transform);
+		menu.botObj = UIObject("Bottom", canvas.transform);
+		menu.m_scoreText = UIText("Score", menu.topObj, "");
+		menu.m_bestScoreText = UIText("BestScore", UIObject("BestPanel", menu.botObj), "");
+		GameObject home = UIButton("Home", menu.botObj);
+		home.GetComponent<Button>().onClick.AddListener(menu.GoHome);
+		GameObject replay = UIButton("Replay", menu.botObj);
+		replay.tag = "PlayButton";
+		replay.GetComponent<Button>().onClick.AddListener(menu.Replay);
+		GetBackground(replay);
+		menuObj.SetActive(true);
+	}
+
+	// The background lives across scenes; the first scene makes it and links its play button to it
+	// (later scenes get the link from the background itself when they load).
+	static void GetBackground(GameObject playButton) {
+		if (Object.FindObjectOfType<Background>() != null) return;
+		GameObject o = new GameObject("Background");
+		o.tag = "Background";
+		Background bg = o.AddComponent<Background>();
+		bg.menuSceneLoadingButton = "PlayButton";
+		bg.movingDecoration = new GameObject("Decoration").transform;
+		bg.movingDecoration.parent = o.transform;
+		bg.movingDecoration.localScale = new Vector3(10f, 1f, 1f);
+		bg.gradientForRotation = Child("Gradient", o.transform);
+		bg.YellowForRotation = Child("Yellow", o.transform);
+		bg.panelStars = Child("Stars", bg.movingDecoration);
+		bg.panelClouds = Child("Clouds", bg.movingDecoration);
+		bg.starPrefab = Decoration("Star", o.transform, 16);
+		bg.cloudPrefab = Decoration("Cloud", o.transform, 64);
+		if (playButton != null) playButton.GetComponent<Button>().onClick.AddListener(bg.PlayPressed);
+	}
+
+	static GameObject Child(string name, Transform parent) {
+		GameObject o = new GameObject(name);
+		o.transform.parent = parent;
+		return o;
+	}
+
+	static GameObject Inactive(string name, Transform parent) {
+		GameObject o = Child(name, parent);
+		o.SetActive(false);
+		return o;
+	}
+
+	static void Camera(string name, Transform parent) {
+		GameObject o = Child(name, parent);
+		o.tag = "MainCamera";
+		Camera c = o.AddComponent<Camera>();
+		c.orthographic = true;
+		c.orthographicSize = 1f;
+		o.transform.localPosition = new Vector3(0f, 0f, -10f);
+	}
+
+	static void TapZone(string name, Transform parent, float x) {
+		GameObject o = Child(name, parent);
+		o.transform.localPosition = new Vector3(x, 0f, 0f);
+		o.AddComponent<BoxCollider>();
+	}
+
+	static GameObject Decoration(string name, Transform parent, int pixels) {
+		GameObject o = Inactive(name, parent);
+		SpriteRenderer r = o.AddComponent<SpriteRenderer>();
+		r.sprite = UnityEngine.Sprite.Create(new Texture2D(pixels, pixels), new Rect(0, 0, pixels, pixels), new Vector2(0.5f, 0.5f), 100f);
+		o.AddComponent<ObjBaked>();
+		return o;
+	}
+
+	static SpriteRenderer Sprite(string name, Transform parent) {
+		SpriteRenderer r = Child(name, parent).AddComponent<SpriteRenderer>();
+		r.enabled = false;
+		return r;
+	}
+
+	static PlayerScript Player(string name, Transform parent, float localX) {
+		GameObject o = Inactive(name, parent);
+		o.transform.localPosition = new Vector3(localX, -5f, 0f);
+		o.AddComponent<SpriteRenderer>();
+		o.AddComponent<Rigidbody2D>().gravityScale = 0f;
+		o.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
+		Child("Particles", o.transform).AddComponent<ParticleSystem>();
+		o.AddComponent<InteractiveObject>().type = InteractiveObject.ObjectType.Player;
+		PlayerScript p = o.AddComponent<PlayerScript>();
+		o.SetActive(true);
+		return p;
+	}
+
+	// Floor and spike pieces: a body and a sprite of tile size; RunnerContacts works out their boxes.
+	static GameObject Piece(string name, Transform parent, float scale) {
+		GameObject o = Inactive(name, parent);
+		o.transform.localScale = Vector3.one * scale;
+		o.AddComponent<SpriteRenderer>();
+		o.AddComponent<Rigidbody2D>().isKinematic = true;
+		o.AddComponent<ObjBaked>();
+		return o;
+	}
+
+	static GameObject Interactive(string name, Transform parent, InteractiveObject.ObjectType type) {
+		GameObject o = Piece(name, parent, 1f);
+		Child(name + "Sprite", o.transform).AddComponent<SpriteRenderer>();
+		o.AddComponent<InteractiveObject>().type = type;
+		return o;
+	}
+
+	static ExplosionObj Explosion(string name) {
+		GameObject o = Inactive(name, null);
+		ExplosionObj e = o.AddComponent<ExplosionObj>();
+		e.t1 = Sprite(name + "A", o.transform);
+		e.t2 = Sprite(name + "B", o.transform);
+		return e;
+	}
+
+	static RectTransform UIObject(string name, Transform parent) {
+		GameObject o = Child(name, parent);
+		return o.AddComponent<RectTransform>();
+	}
+
+	static Text UIText(string name, Transform parent, string text) {
+		Text t = UIObject(name, parent).gameObject.AddComponent<Text>();
+		t.text = text;
+		return t;
+	}
+
+	static GameObject UIButton(string name, Transform parent) {
+		GameObject o = UIObject(name, parent).gameObject;
+		o.AddComponent<BoxCollider>();
+		o.AddComponent<Button>();
+		return o;
+	}
+}
+
+/// <summary>
+/// The engine's part for the runner: the contacts that the physics stand-in does not simulate,
+/// worked out each fixed step from where the game put its pieces. A player standing by a floor
+/// piece is held against its side and touches it; a player overlapping a spike, a coin, a duplicator
+/// or the other twin gets the collision or trigger message a physics engine would send.
+/// </summary>
+public class RunnerContacts : MonoBehaviour {
+	public SceneScript scene;
+	// Half the size of a piece's box per unit of scale (tiles are 1.14 scale units apart).
+	const float pieceHalf = 0.57f, coinHalf = 0.03f, doublerHalf = 0.4f;
+	readonly Dictionary<PlayerScript, GameObject> floorUnder = new Dictionary<PlayerScript, GameObject>();
+	readonly HashSet<string> touching = new HashSet<string>();
+
+	void FixedUpdate() {
+		if (scene == null) return;
+		HashSet<string> now = new HashSet<string>();
+		PlayerScript[] players = { scene.playerObject, scene.playerCloneObject };
+		foreach (PlayerScript p in players) {
+			if (p == null || !p.coll2D.enabled) continue;
+			float half = p.trans.lossyScale.x * ((BoxCollider2D)p.coll2D).size.x / 2f;
+			Floor(p, half);
+			foreach (Transform t in scene.panelSpikes.transform) {
+				if (t.gameObject.activeSelf && Overlap(p, half, t.position, t.lossyScale * pieceHalf))
+					Contact(now, p, t.gameObject, true);
+			}
+			foreach (Transform t in scene.panelDynamic.transform) {
+				InteractiveObject o = t.GetComponent<InteractiveObject>();
+				if (o == null || !t.gameObject.activeSelf || (o.type == InteractiveObject.ObjectType.Coin && !o.spr.enabled)) continue;
+				float h = o.type == InteractiveObject.ObjectType.Coin ? coinHalf : doublerHalf * t.lossyScale.x;
+				if (Overlap(p, half, t.position, new Vector3(h, h, 0f))) Contact(now, p, t.gameObject, false);
+			}
+		}
+		PlayerScript a = scene.playerObject, b = scene.playerCloneObject;
+		if (a != null && b != null && a.coll2D.enabled && b.coll2D.enabled
+			&& Overlap(a, a.trans.lossyScale.x * 0.4f, b.trans.position, b.trans.lossyScale * 0.4f)) {
+			if (!touching.Contains("twins")) {
+				a.SendMessage("OnCollisionEnter2D", Hit(b.gameObject));
+				if (b != null) b.SendMessage("OnCollisionEnter2D", Hit(a.gameObject));
+			}
+			now.Add("twins");
+		}
+		touching.Clear();
+		touching.UnionWith(now);
+	}
+
+	// Holds the player against the floor piece beside it, with enter and exit messages as the piece
+	// under it changes (none over a hole).
+	void Floor(PlayerScript p, float half) {
+		Vector2 pos = p.rb2d.position;
+		GameObject under = null;
+		float face = 0f;
+		foreach (Transform t in scene.panelFloor.transform) {
+			if (t.gameObject.activeSelf && Mathf.Abs(pos.y - t.position.y) <= t.lossyScale.y * pieceHalf) {
+				under = t.gameObject;
+				face = t.lossyScale.x * pieceHalf + half;
+			}
+		}
+		float side = pos.x < 0f ? -1f : 1f;
+		if (under != null && Mathf.Abs(pos.x) > face + 0.002f) under = null;
+		if (under != null && Mathf.Abs(pos.x) < face) {
+			p.rb2d.position = new Vector2(side * face, pos.y);
+			if (p.rb2d.velocity.x * side < 0f) p.rb2d.velocity = new Vector2(0f, p.rb2d.velocity.y);
+		}
+		GameObject before;
+		floorUnder.TryGetValue(p, out before);
+		if (before == under) return;
+		if (before != null) p.SendMessage("OnCollisionExit2D", Hit(before));
+		floorUnder[p] = under;
+		if (under != null) p.SendMessage("OnCollisionEnter2D", Hit(under));
+	}
+
+	static bool Overlap(PlayerScript p, float half, Vector3 at, Vector3 extents) {
+		Vector2 pos = p.rb2d.position;
+		return Mathf.Abs(pos.x - at.x) < half + Mathf.Abs(extents.x) && Mathf.Abs(pos.y - at.y) < half + Mathf.Abs(extents.y);
+	}
+
+	void Contact(HashSet<string> now, PlayerScript p, GameObject other, bool collision) {
+		string key = p.GetInstanceID() + ":" + other.GetInstanceID();
+		now.Add(key);
+		if (touching.Contains(key)) return;
+		if (collision) p.SendMessage("OnCollisionEnter2D", Hit(other));
+		else other.SendMessage("OnTriggerEnter2D", p.coll2D);
+	}
+
+	static Collision2D Hit(GameObject other) {
+		return new Collision2D(other);
+	}
+}
