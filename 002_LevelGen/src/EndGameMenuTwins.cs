@@ -43,6 +43,8 @@ public class EndGameMenuTwins : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		m_scoreText.text = DataManager.m_score.ToString();
+		m_bestScoreText.text = DataManager.m_bestScore.ToString();
 		// A score equal to the best also counts, so it pulses the best-score panel.
 		if (DataManager.m_score >= DataManager.m_bestScore) {
 			// A thousand yoyo loops of one second each keep the panel pulsing for as long as the

@@ -8,6 +8,6 @@ public static class GUI2 {
 	/// </summary>
 	public static void ScaleGUI(int referenceHeight) {
 		float s = (float)Screen.height / referenceHeight;
-		GUI.matrix = Matrix4x4.Scale(new Vector3(s, s, 1f));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(s, s, 1f));
 	}
 }

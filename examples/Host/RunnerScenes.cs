@@ -8,7 +8,7 @@ public static partial class Scenes {
 
 	public static void MainMenu() {
 		Camera("Main Camera", null);
-		GameObject playButton = UIButton("PlayButton", null);
+		GameObject playButton = UIButton("PlayButton", null, 0f, -0.5f);
 		playButton.tag = "PlayButton";
 		GetBackground(playButton);
 		GameObject canvas = new GameObject("MenuCanvas");
@@ -20,7 +20,7 @@ public static partial class Scenes {
 		menu.playTxt1 = UIText("PlayText1", menu.playString, "PLAY");
 		menu.playTxt2 = UIText("PlayText2", menu.playString, "PLAY");
 		// The play label's button switches its animation (the dev menu's "PlayAnim" does the same).
-		UIButton("PlayLabel", canvas.transform).GetComponent<Button>().onClick.AddListener(menu.ChangeAnimation);
+		UIButton("PlayLabel", canvas.transform, 0f, 0.5f).GetComponent<Button>().onClick.AddListener(menu.ChangeAnimation);
 	}
 
 	public static void MiniGame() {
@@ -34,8 +34,7 @@ public static partial class Scenes {
 		players.parent = cameraBase;
 		players.localScale = new Vector3(0.1f, 0.1f, 1f);
 
-		GameObject prefabs = new GameObject("Prefabs");
-		GameObject game = Inactive("Game", null);
+		GameObject game = new GameObject("Game");
 		game.AddComponent<GameScript>();
 		SceneScript s = game.AddComponent<SceneScript>();
 		s.playerPositionFromMid = -0.5f;
@@ -44,11 +43,11 @@ public static partial class Scenes {
 		s.panelFloor = new GameObject("PanelFloor");
 		s.panelSpikes = new GameObject("PanelSpikes");
 		s.panelDynamic = new GameObject("PanelDynamic");
-		s.floorPrefab = Piece("Floor", prefabs.transform, 0.1f);
-		s.objectSpikePrefab = Piece("Spike", prefabs.transform, 0.1f);
+		s.floorPrefab = Piece("Floor", 0.1f);
+		s.objectSpikePrefab = Piece("Spike", 0.1f);
 		s.objectSpikePrefab.tag = "Spike";
-		s.coinPrefab = Interactive("Coin", prefabs.transform, InteractiveObject.ObjectType.Coin);
-		s.objectDoublerPrefab = Interactive("Doubler", prefabs.transform, InteractiveObject.ObjectType.Doubler);
+		s.coinPrefab = Interactive("Coin", InteractiveObject.ObjectType.Coin);
+		s.objectDoublerPrefab = Interactive("Doubler", InteractiveObject.ObjectType.Doubler);
 
 		GameObject hud = new GameObject("Hud");
 		s.metersLabel = UIText("Meters", hud.transform, "0");
@@ -72,26 +71,23 @@ public static partial class Scenes {
 		new GameObject("DevGui").AddComponent<DevGui>();
 		RunnerContacts contacts = new GameObject("Contacts").AddComponent<RunnerContacts>();
 		contacts.scene = s;
-		game.SetActive(true);
 	}
 
 	public static void EndGameMenu() {
 		Camera("Main Camera", null);
 		GameObject canvas = new GameObject("EndCanvas");
 		canvas.AddComponent<CanvasGroup>();
-		GameObject menuObj = Inactive("EndMenu", canvas.transform);
-		EndGameMenuTwins menu = menuObj.AddComponent<EndGameMenuTwins>();
+		EndGameMenuTwins menu = Child("EndMenu", canvas.transform).AddComponent<EndGameMenuTwins>();
 		menu.topObj = UIObject("Top", canvas.transform);
 		menu.botObj = UIObject("Bottom", canvas.transform);
 		menu.m_scoreText = UIText("Score", menu.topObj, "");
 		menu.m_bestScoreText = UIText("BestScore", UIObject("BestPanel", menu.botObj), "");
-		GameObject home = UIButton("Home", menu.botObj);
+		GameObject home = UIButton("Home", menu.botObj, -0.5f, -0.5f);
 		home.GetComponent<Button>().onClick.AddListener(menu.GoHome);
-		GameObject replay = UIButton("Replay", menu.botObj);
+		GameObject replay = UIButton("Replay", menu.botObj, 0.5f, -0.5f);
 		replay.tag = "PlayButton";
 		replay.GetComponent<Button>().onClick.AddListener(menu.Replay);
 		GetBackground(replay);
-		menuObj.SetActive(true);
 	}
 
 	// The background lives across scenes; the first scene makes it and links its play button to it
@@ -109,8 +105,8 @@ public static partial class Scenes {
 		bg.YellowForRotation = Child("Yellow", o.transform);
 		bg.panelStars = Child("Stars", bg.movingDecoration);
 		bg.panelClouds = Child("Clouds", bg.movingDecoration);
-		bg.starPrefab = Decoration("Star", o.transform, 16);
-		bg.cloudPrefab = Decoration("Cloud", o.transform, 64);
+		bg.starPrefab = Decoration("Star", 16);
+		bg.cloudPrefab = Decoration("Cloud", 64);
 		if (playButton != null) playButton.GetComponent<Button>().onClick.AddListener(bg.PlayPressed);
 	}
 
@@ -141,8 +137,8 @@ public static partial class Scenes {
 		o.AddComponent<BoxCollider>();
 	}
 
-	static GameObject Decoration(string name, Transform parent, int pixels) {
-		GameObject o = Inactive(name, parent);
+	static GameObject Decoration(string name, int pixels) {
+		GameObject o = Engine.Prefab(new GameObject(name));
 		SpriteRenderer r = o.AddComponent<SpriteRenderer>();
 		r.sprite = UnityEngine.Sprite.Create(new Texture2D(pixels, pixels), new Rect(0, 0, pixels, pixels), new Vector2(0.5f, 0.5f), 100f);
 		o.AddComponent<ObjBaked>();
@@ -156,30 +152,30 @@ public static partial class Scenes {
 	}
 
 	static PlayerScript Player(string name, Transform parent, float localX) {
-		GameObject o = Inactive(name, parent);
+		GameObject o = Child(name, parent);
 		o.transform.localPosition = new Vector3(localX, -5f, 0f);
 		o.AddComponent<SpriteRenderer>();
 		o.AddComponent<Rigidbody2D>().gravityScale = 0f;
 		o.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
 		Child("Particles", o.transform).AddComponent<ParticleSystem>();
 		o.AddComponent<InteractiveObject>().type = InteractiveObject.ObjectType.Player;
-		PlayerScript p = o.AddComponent<PlayerScript>();
-		o.SetActive(true);
-		return p;
+		return o.AddComponent<PlayerScript>();
 	}
 
-	// Floor and spike pieces: a body and a sprite of tile size; RunnerContacts works out their boxes.
-	static GameObject Piece(string name, Transform parent, float scale) {
-		GameObject o = Inactive(name, parent);
+	// Prefabs of the floor and spike pieces: a body, a sprite and a box. RunnerContacts works out
+	// their contacts; their colliders are off so that ray tests (a coin's line of sight) see only the players.
+	static GameObject Piece(string name, float scale) {
+		GameObject o = Engine.Prefab(new GameObject(name));
 		o.transform.localScale = Vector3.one * scale;
 		o.AddComponent<SpriteRenderer>();
 		o.AddComponent<Rigidbody2D>().isKinematic = true;
+		o.AddComponent<BoxCollider2D>().enabled = false;
 		o.AddComponent<ObjBaked>();
 		return o;
 	}
 
-	static GameObject Interactive(string name, Transform parent, InteractiveObject.ObjectType type) {
-		GameObject o = Piece(name, parent, 1f);
+	static GameObject Interactive(string name, InteractiveObject.ObjectType type) {
+		GameObject o = Piece(name, 1f);
 		Child(name + "Sprite", o.transform).AddComponent<SpriteRenderer>();
 		o.AddComponent<InteractiveObject>().type = type;
 		return o;
@@ -194,18 +190,19 @@ public static partial class Scenes {
 	}
 
 	static RectTransform UIObject(string name, Transform parent) {
-		GameObject o = Child(name, parent);
-		return o.AddComponent<RectTransform>();
+		return Child(name, parent).AddComponent<Image>().rectTransform;
 	}
 
 	static Text UIText(string name, Transform parent, string text) {
-		Text t = UIObject(name, parent).gameObject.AddComponent<Text>();
+		Text t = Child(name, parent).AddComponent<Text>();
+		t.rectTransform.localScale = Vector3.one;
 		t.text = text;
 		return t;
 	}
 
-	static GameObject UIButton(string name, Transform parent) {
+	static GameObject UIButton(string name, Transform parent, float x, float y) {
 		GameObject o = UIObject(name, parent).gameObject;
+		o.transform.position = new Vector3(x, y, 0f);
 		o.AddComponent<BoxCollider>();
 		o.AddComponent<Button>();
 		return o;
@@ -230,7 +227,8 @@ public class RunnerContacts : MonoBehaviour {
 		HashSet<string> now = new HashSet<string>();
 		PlayerScript[] players = { scene.playerObject, scene.playerCloneObject };
 		foreach (PlayerScript p in players) {
-			if (p == null || !p.coll2D.enabled) continue;
+			// A kinematic body (a dead player) gets no contacts with the static pieces.
+			if (p == null || !p.coll2D.enabled || p.rb2d.isKinematic) continue;
 			float half = p.trans.lossyScale.x * ((BoxCollider2D)p.coll2D).size.x / 2f;
 			Floor(p, half);
 			foreach (Transform t in scene.panelSpikes.transform) {
@@ -297,6 +295,6 @@ public class RunnerContacts : MonoBehaviour {
 	}
 
 	static Collision2D Hit(GameObject other) {
-		return new Collision2D(other);
+		return new Collision2D { collider = other.GetComponent<Collider2D>() };
 	}
 }

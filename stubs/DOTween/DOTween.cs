@@ -184,6 +184,7 @@ namespace DG.Tweening {
 
 	public static class ShortcutExtensions {
 		static Vector3 V3(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
+		static float Delta(float a, float b) { float d = ((b - a) % 360f + 540f) % 360f - 180f; return d; }
 
 		public static Tweener DOScale(this Transform tr, Vector3 endValue, float duration) {
 			return DOTween.Make(tr, () => tr.localScale, v => tr.localScale = v, endValue, duration, V3);
@@ -204,7 +205,7 @@ namespace DG.Tweening {
 		public static Tweener DORotate(this Transform tr, Vector3 endValue, float duration) {
 			return DOTween.Make(tr, () => tr.eulerAngles, v => tr.eulerAngles = v, endValue, duration, (a, b, t) => {
 				// The shortest way round on each axis, as DOTween's default rotate mode.
-				Vector3 d = new Vector3(Mathf.DeltaAngle(a.x, b.x), Mathf.DeltaAngle(a.y, b.y), Mathf.DeltaAngle(a.z, b.z));
+				Vector3 d = new Vector3(Delta(a.x, b.x), Delta(a.y, b.y), Delta(a.z, b.z));
 				return a + d * t;
 			});
 		}

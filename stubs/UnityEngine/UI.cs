@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's uGUI pieces the runner calls (UnityEngine.UI Text, Button, Graphic;
-// CanvasGroup, RectTransform; UnityEngine.Events): they hold their values, Text traces what it shows.
+// Stand-in for the Unity engine's uGUI pieces the runner calls (UnityEngine.UI Text, Image, Button,
+// Graphic; CanvasGroup, RectTransform; UnityEngine.Events): they hold their values, Text traces what it
+// shows, and a Button is pressed by a tap on its collider.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events {
@@ -16,8 +17,10 @@ namespace UnityEngine.Events {
 namespace UnityEngine.UI {
 	public class Graphic : MonoBehaviour {
 		public Color color = Color.white;
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
+		public RectTransform rectTransform { get { return RectTransform.Of(gameObject); } }
 	}
+
+	public class Image : Graphic { }
 
 	public class Text : Graphic {
 		string shown = string.Empty;
@@ -36,10 +39,14 @@ namespace UnityEngine.UI {
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 		public bool interactable = true;
 
-		// A tap on the button's collider presses it, when its canvas lets input through.
-		void OnMouseUpAsButton() {
+		// Pressed when the mouse (or a touch) is released over its collider and its canvas lets input through.
+		void Update() {
+			if (!Input.GetMouseButtonUp(0) || !interactable || Camera.main == null) return;
 			CanvasGroup g = transform.root.GetComponent<CanvasGroup>();
-			if (interactable && (g == null || g.interactable)) onClick.Invoke();
+			if (g != null && !g.interactable) return;
+			RaycastHit hit;
+			if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.gameObject == gameObject)
+				onClick.Invoke();
 		}
 	}
 }
@@ -48,5 +55,29 @@ namespace UnityEngine {
 	public class CanvasGroup : Behaviour {
 		public float alpha = 1f;
 		public bool interactable = true, blocksRaycasts = true;
+	}
+
+	// A UI object's Transform; anchoredPosition is its local x and y.
+	public class RectTransform : Transform {
+		public Vector2 sizeDelta;
+		public Vector2 anchoredPosition {
+			get { return localPosition; }
+			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		}
+
+		// Gives g a RectTransform in place of its Transform (as a UI object has), keeping its place
+		// in the hierarchy.
+		internal static RectTransform Of(GameObject g) {
+			RectTransform r = g.transform as RectTransform;
+			if (r != null) return r;
+			Transform t = g.transform;
+			r = new RectTransform { go = g, localPosition = t.localPosition, localRotation = t.localRotation, localScale = t.localScale };
+			r.parentT = t.parentT;
+			if (t.parentT != null) t.parentT.children[t.parentT.children.IndexOf(t)] = r;
+			r.children = t.children;
+			foreach (Transform c in r.children) c.parentT = r;
+			g.components[0] = r;
+			return r;
+		}
 	}
 }
