@@ -23,7 +23,16 @@ public static partial class Scenes {
 		UIButton("PlayLabel", canvas.transform, 0f, 0.5f).GetComponent<Button>().onClick.AddListener(menu.ChangeAnimation);
 	}
 
+	// MiniGame in a debug build: the dev GUI shows (its "Open Dev GUI" button opens it).
+	public static void DevMiniGame() {
+		CommonApp.isDebugEnabled = true;
+		MiniGame();
+	}
+
 	public static void MiniGame() {
+		// RUNNER_SEED=N gives the same level on every run.
+		string seed = System.Environment.GetEnvironmentVariable("RUNNER_SEED");
+		if (seed != null) Random.seed = int.Parse(seed);
 		GetBackground(null);
 		Transform cameraBase = new GameObject("CameraBase").transform;
 		Camera("Main Camera", cameraBase);
@@ -34,9 +43,12 @@ public static partial class Scenes {
 		players.parent = cameraBase;
 		players.localScale = new Vector3(0.1f, 0.1f, 1f);
 
+		// Contacts first: like the physics step, they are settled before the game's FixedUpdate reads them.
+		RunnerContacts contacts = new GameObject("Contacts").AddComponent<RunnerContacts>();
 		GameObject game = new GameObject("Game");
 		game.AddComponent<GameScript>();
 		SceneScript s = game.AddComponent<SceneScript>();
+		contacts.scene = s;
 		s.playerPositionFromMid = -0.5f;
 		s.playerObject = Player("Player", players, -0.97f);
 		s.pObjectBackup = Player("PlayerBackup", players, 50f);
@@ -69,8 +81,6 @@ public static partial class Scenes {
 		s.wave.AddComponent<Animation>();
 		new GameObject("ScreenshotMaker").AddComponent<ScreenshotMaker>();
 		new GameObject("DevGui").AddComponent<DevGui>();
-		RunnerContacts contacts = new GameObject("Contacts").AddComponent<RunnerContacts>();
-		contacts.scene = s;
 	}
 
 	public static void EndGameMenu() {
@@ -211,74 +221,68 @@ public static partial class Scenes {
 
 /// <summary>
 /// The engine's part for the runner: the contacts that the physics stand-in does not simulate,
-/// worked out each fixed step from where the game put its pieces. A player standing by a floor
-/// piece is held against its side and touches it; a player overlapping a spike, a coin, a duplicator
-/// or the other twin gets the collision or trigger message a physics engine would send.
+/// worked out each fixed step from where the game put its pieces. A player by a floor piece is held
+/// against its side and touches it; a player overlapping a spike, a coin, a duplicator or the other
+/// twin gets the collision or trigger messages a physics engine would send, on entering and leaving.
 /// </summary>
 public class RunnerContacts : MonoBehaviour {
 	public SceneScript scene;
 	// Half the size of a piece's box per unit of scale (tiles are 1.14 scale units apart).
 	const float pieceHalf = 0.57f, coinHalf = 0.03f, doublerHalf = 0.4f;
-	readonly Dictionary<PlayerScript, GameObject> floorUnder = new Dictionary<PlayerScript, GameObject>();
-	readonly HashSet<string> touching = new HashSet<string>();
+	class Contact { public PlayerScript player; public GameObject other; public bool collision; }
+	Dictionary<string, Contact> touching = new Dictionary<string, Contact>();
+	Dictionary<string, Contact> now;
 
 	void FixedUpdate() {
 		if (scene == null) return;
-		HashSet<string> now = new HashSet<string>();
+		now = new Dictionary<string, Contact>();
 		PlayerScript[] players = { scene.playerObject, scene.playerCloneObject };
 		foreach (PlayerScript p in players) {
 			// A kinematic body (a dead player) gets no contacts with the static pieces.
 			if (p == null || !p.coll2D.enabled || p.rb2d.isKinematic) continue;
-			float half = p.trans.lossyScale.x * ((BoxCollider2D)p.coll2D).size.x / 2f;
+			float half = Half(p);
 			Floor(p, half);
 			foreach (Transform t in scene.panelSpikes.transform) {
-				if (t.gameObject.activeSelf && Overlap(p, half, t.position, t.lossyScale * pieceHalf))
-					Contact(now, p, t.gameObject, true);
+				if (t.gameObject.activeSelf && Overlap(p, half, t.position, t.lossyScale * pieceHalf)) Touch(p, t.gameObject, true);
 			}
 			foreach (Transform t in scene.panelDynamic.transform) {
 				InteractiveObject o = t.GetComponent<InteractiveObject>();
 				if (o == null || !t.gameObject.activeSelf || (o.type == InteractiveObject.ObjectType.Coin && !o.spr.enabled)) continue;
 				float h = o.type == InteractiveObject.ObjectType.Coin ? coinHalf : doublerHalf * t.lossyScale.x;
-				if (Overlap(p, half, t.position, new Vector3(h, h, 0f))) Contact(now, p, t.gameObject, false);
+				if (Overlap(p, half, t.position, new Vector3(h, h, 0f))) Touch(p, t.gameObject, false);
 			}
 		}
 		PlayerScript a = scene.playerObject, b = scene.playerCloneObject;
-		if (a != null && b != null && a.coll2D.enabled && b.coll2D.enabled
-			&& Overlap(a, a.trans.lossyScale.x * 0.4f, b.trans.position, b.trans.lossyScale * 0.4f)) {
-			if (!touching.Contains("twins")) {
-				a.SendMessage("OnCollisionEnter2D", Hit(b.gameObject));
-				if (b != null) b.SendMessage("OnCollisionEnter2D", Hit(a.gameObject));
-			}
-			now.Add("twins");
+		if (a != null && b != null && a.coll2D.enabled && b.coll2D.enabled && Overlap(a, Half(a), b.trans.position, Vector3.one * Half(b))) {
+			Touch(a, b.gameObject, true);
+			Touch(b, a.gameObject, true);
 		}
-		touching.Clear();
-		touching.UnionWith(now);
+		foreach (KeyValuePair<string, Contact> c in touching) {
+			if (now.ContainsKey(c.Key) || !c.Value.player || !c.Value.other) continue;
+			if (c.Value.collision) c.Value.player.SendMessage("OnCollisionExit2D", Hit(c.Value.other), SendMessageOptions.DontRequireReceiver);
+			else c.Value.other.SendMessage("OnTriggerExit2D", c.Value.player.coll2D, SendMessageOptions.DontRequireReceiver);
+		}
+		touching = now;
 	}
 
-	// Holds the player against the floor piece beside it, with enter and exit messages as the piece
-	// under it changes (none over a hole).
+	static float Half(PlayerScript p) {
+		return p.trans.lossyScale.x * ((BoxCollider2D)p.coll2D).size.x / 2f;
+	}
+
+	// Holds the player against the side of the floor piece level with it (none over a hole).
 	void Floor(PlayerScript p, float half) {
 		Vector2 pos = p.rb2d.position;
-		GameObject under = null;
-		float face = 0f;
 		foreach (Transform t in scene.panelFloor.transform) {
-			if (t.gameObject.activeSelf && Mathf.Abs(pos.y - t.position.y) <= t.lossyScale.y * pieceHalf) {
-				under = t.gameObject;
-				face = t.lossyScale.x * pieceHalf + half;
+			if (!t.gameObject.activeSelf || Mathf.Abs(pos.y - t.position.y) > t.lossyScale.y * pieceHalf) continue;
+			float face = t.lossyScale.x * pieceHalf + half, side = pos.x < 0f ? -1f : 1f;
+			if (Mathf.Abs(pos.x) > face + 0.002f) continue;
+			if (Mathf.Abs(pos.x) < face) {
+				p.rb2d.position = new Vector2(side * face, pos.y);
+				if (p.rb2d.velocity.x * side < 0f) p.rb2d.velocity = new Vector2(0f, p.rb2d.velocity.y);
 			}
+			Touch(p, t.gameObject, true);
+			return;
 		}
-		float side = pos.x < 0f ? -1f : 1f;
-		if (under != null && Mathf.Abs(pos.x) > face + 0.002f) under = null;
-		if (under != null && Mathf.Abs(pos.x) < face) {
-			p.rb2d.position = new Vector2(side * face, pos.y);
-			if (p.rb2d.velocity.x * side < 0f) p.rb2d.velocity = new Vector2(0f, p.rb2d.velocity.y);
-		}
-		GameObject before;
-		floorUnder.TryGetValue(p, out before);
-		if (before == under) return;
-		if (before != null) p.SendMessage("OnCollisionExit2D", Hit(before));
-		floorUnder[p] = under;
-		if (under != null) p.SendMessage("OnCollisionEnter2D", Hit(under));
 	}
 
 	static bool Overlap(PlayerScript p, float half, Vector3 at, Vector3 extents) {
@@ -286,10 +290,11 @@ public class RunnerContacts : MonoBehaviour {
 		return Mathf.Abs(pos.x - at.x) < half + Mathf.Abs(extents.x) && Mathf.Abs(pos.y - at.y) < half + Mathf.Abs(extents.y);
 	}
 
-	void Contact(HashSet<string> now, PlayerScript p, GameObject other, bool collision) {
+	// Enter messages for a contact that was not there at the last step.
+	void Touch(PlayerScript p, GameObject other, bool collision) {
 		string key = p.GetInstanceID() + ":" + other.GetInstanceID();
-		now.Add(key);
-		if (touching.Contains(key)) return;
+		now[key] = new Contact { player = p, other = other, collision = collision };
+		if (touching.ContainsKey(key)) return;
 		if (collision) p.SendMessage("OnCollisionEnter2D", Hit(other));
 		else other.SendMessage("OnTriggerEnter2D", p.coll2D);
 	}

@@ -103,9 +103,15 @@ namespace UnityEngine {
 		public bool isKinematic, fixedAngle;
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
-		public void AddForce(Vector2 f, ForceMode2D mode) { velocity += mode == ForceMode2D.Force ? f / mass * Time.fixedDeltaTime : f / mass; }
+		// As in Unity, a force waits for the next physics step; an impulse changes the velocity at once.
+		internal Vector2 force;
+		public void AddForce(Vector2 f, ForceMode2D mode) { if (mode == ForceMode2D.Force) force += f; else velocity += f / mass; }
 		public void MovePosition(Vector2 p) { position = p; }
-		internal override void EngineFixedUpdate() { if (!isKinematic) transform.position += (Vector3)(velocity * Time.fixedDeltaTime); }
+		internal override void EngineFixedUpdate() {
+			if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime;
+			force = Vector2.zero;
+			if (!isKinematic) transform.position += (Vector3)(velocity * Time.fixedDeltaTime);
+		}
 	}
 
 	public partial class Collision {
