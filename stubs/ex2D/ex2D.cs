@@ -1,6 +1,6 @@
 // Stand-in for the ex2D sprite plugin: sprite components that hold the values set on them
 // (atlas and sprite index, text, colours, width/height, scale); nothing is drawn. A sprite's
-// MeshRenderer is added with it, as the plugin requires one. Setting an exSpriteFont's text
+// MeshRenderer is added with it, as the plugin requires one. Changing an exSpriteFont's text
 // traces "text: OBJECTNAME: TEXT".
 using System.Collections.Generic;
 using UnityEngine;
@@ -64,8 +64,9 @@ public class exSpriteFont : exSpriteBase {
 	public string text {
 		get { return _text; }
 		set {
+			// Traced when it changes: some labels (the puzzle's timer) are set on every fixed step.
+			if (_text != value) Engine.Log("text: " + name + ": " + value);
 			_text = value;
-			Engine.Log("text: " + name + ": " + value);
 		}
 	}
 }
