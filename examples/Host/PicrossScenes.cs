@@ -92,6 +92,9 @@ public static class Picross {
 	}
 
 	public static void BuildGameScreen() {
+		// The board paints in FixedUpdate while the pointer is down, and a tap holds it for one
+		// frame: at 50 frames a second every frame has its fixed step, so no tap falls between two.
+		Engine.frameTime = Time.fixedDeltaTime;
 		var atlas = Atlas();
 		GameCamera();
 		var game = Obj("Game", null, 0, 0, 0).AddComponent<Game>();
@@ -241,8 +244,10 @@ public class PicrossView : MonoBehaviour {
 		if (stars.Length > 0) show("stars", stars.Count(s => s.check.renderer.enabled) + " of 3, sardines to add " + PlayerInfo.Instance.sardineToAddTmp);
 		foreach (var kv in now) {
 			string was;
-			if (shown.TryGetValue(kv.Key, out was) && was == kv.Value) continue;
+			bool known = shown.TryGetValue(kv.Key, out was);
+			if (known && was == kv.Value) continue;
 			shown[kv.Key] = kv.Value;
+			if (!known && kv.Value == "empty") continue;     // the slots start empty
 			Engine.Log("view: " + kv.Key + ": " + kv.Value);
 		}
 	}
