@@ -4,9 +4,7 @@ using UnityEngine;
 
 public static partial class Scenes {
 	public static void prompt() {
-		var cam = new GameObject("Main Camera") { tag = "MainCamera" };
-		cam.AddComponent<Camera>();
-		cam.transform.position = new Vector3(0, 0, -10);
+		MainCamera();
 
 		new GameObject("nameCheck").AddComponent<nameCheck>();
 		var name = new GameObject("myNameIs");
@@ -57,7 +55,6 @@ public static partial class Scenes {
 		var n = go.AddComponent<nappi>();
 		n.usual = new Texture2D(64, 64) { name = name + " usual" };
 		n.clicked = new Texture2D(64, 64) { name = name + " clicked" };
-		go.AddComponent<PromptTap>();
 		return n;
 	}
 }
@@ -73,14 +70,5 @@ public class PromptButton : MonoBehaviour {
 		if (!GUI.Button(new Rect(10, 10, 200, 40), label)) return;
 		if (message == "ChangeName") target.SendMessage(message, PlayerPrefs.GetString("PlayerName"));
 		else target.SendMessage(message);
-	}
-}
-
-// A scene's 3D button: a press over its collider sends Click.
-public class PromptTap : MonoBehaviour {
-	void Update() {
-		RaycastHit hit;
-		if (Input.GetMouseButtonDown(0) && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.gameObject == gameObject)
-			SendMessage("Click");
 	}
 }

@@ -107,7 +107,7 @@ public class RacingOnlineTests : IDisposable {
 	}
 
 	[Fact]
-	public void Job3_UnpostedScoreIsPostedInHundredths() {
+	public async System.Threading.Tasks.Task Job3_UnpostedScoreIsPostedInHundredths() {
 		Serve();
 		Load();
 		Confirm("DAVE");
@@ -116,8 +116,7 @@ public class RacingOnlineTests : IDisposable {
 		Load();
 		Assert.Equal(1, PlayerPrefs.GetInt("Posted"));
 		string hash = Md5.Md5Sum("DAVE" + Servers.Leaderboard.SecretKey), pass = Md5.Md5Sum(PlayerPrefs.GetString("Password"));
-		var http = new HttpClient();
-		Assert.Equal("4250", http.GetStringAsync("http://scores.example/scoreServer/game/get.php?username=DAVE&password=" + pass + "&level=prompt_time&hash=" + hash).Result);
+		Assert.Equal("4250", await new HttpClient().GetStringAsync("http://scores.example/scoreServer/game/get.php?username=DAVE&password=" + pass + "&level=prompt_time&hash=" + hash));
 	}
 
 	[Fact]
