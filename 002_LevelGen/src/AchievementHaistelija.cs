@@ -86,7 +86,7 @@ public class AchievementHaistelija : MonoBehaviour
     {
         // Reset on every load so repeated loads recount instead of accumulating.
         laskuri = 0;
-        for (int i = 0; i < ACHIEVEMENTS_IDS.Length-1; i++) {
+        for (int i = 0; i < ACHIEVEMENTS_IDS.Length; i++) {
             GPAchievement ach = SA_Singleton<GooglePlayManager>.instance.GetAchievement(ACHIEVEMENTS_IDS[i]);
             if (ach != null)
             {

@@ -152,12 +152,14 @@ public class RacingOnlineTests : IDisposable {
 		Engine.Run(1);
 		Assert.Equal(1, PlayerPrefs.GetInt("Registered"));
 		for (int i = 0; i < 7; i++) GooglePlayManager.instance.UnlockAchievement("YOUR_ACHIEVEMENT_ID_0" + i);
+		GooglePlayManager.instance.UnlockAchievement("YOUR_ACHIEVEMENT_ID_20");
 		Engine.Key(KeyCode.Escape); // back to the prompt: the helpers start again
 		Engine.Step(2);
 		Assert.Equal(GPAchievementState.STATE_UNLOCKED, GooglePlayManager.instance.GetAchievement("achievement_zombie_splasher_100").state);
 		Assert.Equal(1, PlayerPrefs.GetInt("VANPurchased"));
 		Assert.Equal(1, PlayerPrefs.GetInt("PICKUPPurchased"));
-		Assert.Equal(1, PlayerPrefs.GetInt("TRUCKPurchased")); // 7 unlocked
+		Assert.Equal(1, PlayerPrefs.GetInt("airportPurchased")); // the last one counts too
+		Assert.Equal(1, PlayerPrefs.GetInt("TRUCKPurchased")); // 8 unlocked
 		Assert.Equal(0, PlayerPrefs.GetInt("PLANEPurchased"));
 		Assert.Equal(0, PlayerPrefs.GetInt("DUMMYPurchased")); // unlocked, but fewer than 15
 		Assert.False(PlayerPrefs.HasKey("BUSPurchased"));
