@@ -18,12 +18,6 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 	Dictionary<string, List<Action>> listeners = new Dictionary<string, List<Action>>();
 	Dictionary<string, GPAchievement> achievements = new Dictionary<string, GPAchievement>();
 
-	// The player's achievements already unlocked on the service: GOOGLEPLAY_UNLOCKED=id,id,...
-	void Awake() {
-		foreach (string id in (Environment.GetEnvironmentVariable("GOOGLEPLAY_UNLOCKED") ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-			achievements[id.Trim()] = new GPAchievement { state = GPAchievementState.STATE_UNLOCKED };
-	}
-
 	public void addEventListener(string eventName, Action handler) {
 		if (!listeners.ContainsKey(eventName)) listeners[eventName] = new List<Action>();
 		listeners[eventName].Add(handler);
