@@ -82,6 +82,7 @@ public static partial class Scenes {
 		Obj("engineSound", Vector3.zero, typeof(AudioSource), typeof(muteFix));
 		Obj("escapeGoTo", Vector3.zero, typeof(escapeGoTo));
 		Obj("admobTester", Vector3.zero, typeof(admobTester));
+		Obj("scoreSender", Vector3.zero, typeof(HS2), typeof(checkIfScoreSent));
 	}
 
 	public static void suburbia() { mall(); }
