@@ -39,6 +39,16 @@ public partial class SceneScript {
 	}
 
 	/// <summary>
+	/// Hides the spikes and coins that the view has left behind. Floor pieces stay: a joined
+	/// stretch of floor can reach far above its centre.
+	/// </summary>
+	void LateUpdate() {
+		if (!gameStarted || poolTriangle == null) return;
+		DisableBehindObject(poolTriangle);
+		DisableBehindObject(poolCoins);
+	}
+
+	/// <summary>
 	/// A short flash in inverted colours, then the black screen with the final score; the next
 	/// scene is let in once it has been shown.
 	/// </summary>

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameNetworking;
 using LevelGen;
 using UnityEngine;
 using Xunit;
@@ -6,7 +9,50 @@ using T = LevelGen.LevelSegment.Type;
 using Side = LevelGen.LevelSegment.Side;
 using Mod = LevelGen.Level.LevelModifier;
 
+// The runner: its level generator and rules, and the jobs through the start's scenes.
 public class RunnerTests {
+
+	static void Load(string scene, string dataPath = null) {
+		Engine.Reset(dataPath);
+		Program.Register();
+		Random.seed = 3;
+		CommonApp.isDebugEnabled = false;
+		SceneScript.playerDeadOnSpike = true;
+		SceneScript.devDisableSpikes = false;
+		SceneScript.devDisableOscilation = true;
+		SceneScript.applyGravityOnSecondJump = false;
+		DevGui.enableParticles = true;
+		Background.lastSceneWasEndGame = false;
+		MainMenuTwins.menuAnim = 0;
+		Achievement.Instance.ResetAchievements();
+		Application.LoadLevel(scene);
+		Engine.Step(2);
+	}
+
+	static SceneScript Scene { get { return Object.FindObjectOfType<SceneScript>(); } }
+	static GameScript Game { get { return Object.FindObjectOfType<GameScript>(); } }
+	static float TileHeight { get { return 0.1f * 1.14f * 0.999f; } }
+
+	// The level row of a piece placed by the scene at height y.
+	static int Row(float y) { return Mathf.RoundToInt((y + 1f) / TileHeight - 2.5f); }
+
+	// A pooled copy of a prefab put where the player is (the contacts pick it up on the next step).
+	static ObjBaked DropOnPlayer(GameObject prefab, PlayerScript p) {
+		ObjBaked o = CommonApp.CreateObject(Scene.panelDynamic, prefab).GetComponent<ObjBaked>();
+		o.rb2d.position = p.rb2d.position;
+		Engine.Step(2);
+		return o;
+	}
+
+	// A touch held for a while (a jump needs more than the 0.05 s of its first window to end).
+	static void Press(string zone, float seconds) {
+		Engine.Press(GameObject.Find(zone));
+		Engine.Run(seconds);
+		Engine.Release();
+		Engine.Step(1);
+	}
+
+	static string AchId(AchManager.Achs a) { return GameNetworkingBehaviour.Instance.GetAchievementId((int)a); }
 
 	static LevelGen.Level NewLevel(float playerSide = -1f) {
 		Engine.Reset();
@@ -104,7 +150,7 @@ public class RunnerTests {
 		LevelSegment s = new LevelSegment(0, a, allSpikes);
 		Assert.True(max2.MeetsRule(s, SegmentRule.MustMeetSide.Left));
 		Assert.False(max2.MeetsRule(s, SegmentRule.MustMeetSide.Right));
-		Assert.True(max2.MeetsRule(s, SegmentRule.MustMeetSide.OnlyOne));
+		Assert.False(max2.MeetsRule(s, SegmentRule.MustMeetSide.OnlyOne));   // no side bits: never met
 		Assert.False(max2.MeetsRule(s, SegmentRule.MustMeetSide.Both));
 		Assert.True(max2.MeetsRule(s, SegmentRule.MustMeetSide.OneOrBoth));
 		RuleObjectOnEnd noHoles = new RuleObjectOnEnd(T.Hole, 0, 0, RuleObjectOnEnd.Mode.MaxObjectsTotal);
@@ -160,5 +206,207 @@ public class RunnerTests {
 		SegmentRuleSet never = new SegmentRuleSet(SegmentRule.MustMeetSide.None, new RuleRandomProbability(-1f));
 		s = new LevelSegment(0, "SF", "FF", new SegmentModifier[] { new ModifierSwapSides(never) }, null).GetCopyWithModifiers(prev);
 		Assert.Equal(T.Spike, s.GetTypeAt(0, Side.Left));
+	}
+
+	// Job 2: rows of floor, spikes and coins come from the level through the pools; spikes behind are hidden.
+	[Fact]
+	public void SceneBuildsRowsFromTheLevel() {
+		Load("MiniGame");
+		SceneScript.playerDeadOnSpike = false;
+		Engine.Run(12f);
+		float bottom = TileHeight * Game.gameAdvance - 1f;
+		Transform[] spikes = Scene.panelSpikes.transform.Cast<Transform>().ToArray();
+		Assert.Contains(spikes, t => t.gameObject.activeSelf);
+		foreach (Transform t in spikes) {
+			if (!t.gameObject.activeSelf) continue;
+			Assert.True(t.position.y >= bottom);
+			Side side = t.position.x < 0f ? Side.Left : Side.Right;
+			Assert.Equal(0.99f * 0.1f * 1.14f * 0.999f, Mathf.Abs(t.position.x), 3);
+			Assert.Equal(T.Spike, Game.currentLevel.GetTileAt(Row(t.position.y), side));
+		}
+		Assert.Contains(spikes, t => !t.gameObject.activeSelf);
+		Transform[] coins = Scene.panelDynamic.transform.Cast<Transform>().ToArray();
+		Assert.NotEmpty(coins);
+		Assert.All(coins, t => Assert.True(!t.gameObject.activeSelf || t.position.y >= bottom));
+		Assert.True(Scene.panelFloor.transform.childCount > 1);
+	}
+
+	// Job 3: a tap jumps the player away from the floor; over a hole the player falls to the other side.
+	[Fact]
+	public void TapJumpsAndAHoleTakesThePlayerAcross() {
+		Load("MiniGame");
+		SceneScript.playerDeadOnSpike = false;
+		PlayerScript p = Scene.playerObject;
+		Engine.Run(1f);
+		float x = p.rb2d.position.x;
+		Assert.True(x < 0f && p.IsOnGround());
+		Press("Left", 0.07f);
+		Assert.True(p.rb2d.position.x < x - 0.05f);
+		Engine.Run(0.5f);
+		Assert.Equal(x, p.rb2d.position.x, 3);
+		while (p.rb2d.position.x < 0f && Time.time < 30f) Engine.Step(1);
+		Assert.Equal(T.Hole, Game.currentLevel.GetTileAt(Row(p.rb2d.position.y), Side.Left));
+		Engine.Run(1f);
+		Assert.True(p.rb2d.position.x > 0f);
+	}
+
+	// Job 4: a duplicator makes a mirrored twin and doubles the score; a spike on a twin, or the twins
+	// touching, ends twin mode.
+	[Fact]
+	public void DuplicatorMakesTwinsUntilOneIsLost() {
+		Load("MiniGame");
+		SceneScript.playerDeadOnSpike = false;
+		Engine.Run(1f);
+		PlayerScript p = Scene.playerObject;
+		DropOnPlayer(Scene.objectDoublerPrefab, p);
+		PlayerScript twin = Scene.playerCloneObject;
+		Assert.NotNull(twin);
+		Assert.Equal(-p.rb2d.position.x, twin.rb2d.position.x, 1);
+		Assert.True(Game.currentLevel.GetModifier(Mod.TwinMode));
+		int before = Game.GetPoints();
+		Engine.Run(1f);
+		Assert.InRange(Game.GetPoints() - before, 7, 9);
+		SceneScript.playerDeadOnSpike = true;
+		twin.SendMessage("OnCollisionEnter2D", new Collision2D { collider = Scene.objectSpikePrefab.GetComponent<Collider2D>() });
+		Assert.Null(Scene.playerCloneObject);
+		Assert.False(Game.currentLevel.GetModifier(Mod.TwinMode));
+		DropOnPlayer(Scene.objectDoublerPrefab, p);
+		Scene.playerCloneObject.rb2d.position = p.rb2d.position;
+		Engine.Step(2);
+		Assert.Null(Scene.playerObject);
+		Assert.NotNull(Scene.playerCloneObject);
+		Assert.False(Game.currentLevel.GetModifier(Mod.TwinMode));
+	}
+
+	// Job 5: points grow with the distance and a coin adds 10; the meters label shows them.
+	[Fact]
+	public void PointsGrowWithDistanceAndCoins() {
+		Load("MiniGame");
+		Engine.Run(2f);
+		Assert.Equal(8, Game.GetPoints());
+		DropOnPlayer(Scene.coinPrefab, Scene.playerObject);
+		Assert.Equal(18, Game.GetPoints());
+		Assert.Equal("18", GameObject.Find("Meters").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Contains(Engine.lines, l => l.StartsWith("log: sound: CollectOrb"));
+	}
+
+	// Job 6: the last player on a spike ends the run; the best score is kept across runs; the end menu
+	// comes after the finish animation, pulses on a new best, goes home or plays again.
+	[Fact]
+	public void FinishSavesTheBestScoreAndShowsTheEndMenu() {
+		string data = Path.Combine(Path.GetTempPath(), "runner-test-" + System.Guid.NewGuid().ToString("N"));
+		Load("MiniGame", data);
+		Engine.Run(2f);
+		Scene.playerObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = Scene.objectSpikePrefab.GetComponent<Collider2D>() });
+		int score = DataManager.m_score;
+		Assert.True(score >= 8);
+		Assert.Equal(score, DataManager.m_bestScore);
+		Engine.Run(1f);
+		Assert.Equal("MiniGame", Application.loadedLevelName);
+		Assert.Equal(score.ToString(), GameObject.Find("FinalScore").GetComponent<UnityEngine.UI.Text>().text);
+		Engine.Run(1f);
+		Assert.Equal("EndGameMenu", Application.loadedLevelName);
+		Assert.Contains("text: BestScore: " + score, Engine.lines);
+		Engine.Run(0.5f);
+		Assert.True(GameObject.Find("BestPanel").transform.localScale.x > 1.05f);
+		Engine.Tap(GameObject.Find("Replay"));
+		Engine.Run(1f);
+		Assert.Equal("MiniGame", Application.loadedLevelName);
+		Game.AddPoints(-100);
+		Scene.playerObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = Scene.objectSpikePrefab.GetComponent<Collider2D>() });
+		Engine.Run(2f);
+		Assert.Equal("EndGameMenu", Application.loadedLevelName);
+		Assert.Equal(score, DataManager.m_bestScore);
+		Engine.Run(0.5f);
+		Assert.Equal(1f, GameObject.Find("BestPanel").transform.localScale.x);
+		Engine.Tap(GameObject.Find("Home"));
+		Engine.Run(0.5f);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Engine.Reset(data);
+		Assert.Equal(score, DataManager.m_bestScore);
+	}
+
+	// Job 7: the achievements the run reports reach the service.
+	[Fact]
+	public void RunReportsAchievements() {
+		Load("MiniGame");
+		SceneScript.playerDeadOnSpike = true;
+		Engine.Run(1f);
+		PlayerScript p = Scene.playerObject;
+		for (int i = 0; i < 50; i++) {
+			p.rb2d.position = new Vector2(-p.rb2d.position.x, p.rb2d.position.y);
+			Engine.Step(2);
+		}
+		Assert.True(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.Bipolar)));
+		for (int i = 0; i < 34; i++) DropOnPlayer(Scene.coinPrefab, p);
+		Assert.Equal(100f * 34 / 500, Achievement.Instance.GetAchievementCompletedPercent(AchId(AchManager.Achs.Pointer)), 3);
+		Collision2D spike = new Collision2D { collider = Scene.objectSpikePrefab.GetComponent<Collider2D>() };
+		for (int i = 0; i < 5; i++) {
+			Scene.DuplicatePlayer();
+			Scene.playerCloneObject.SendMessage("OnCollisionEnter2D", spike);
+		}
+		Assert.Equal(100f * 5 / 75, Achievement.Instance.GetAchievementCompletedPercent(AchId(AchManager.Achs.Pairing)), 3);
+		Assert.True(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.NoLove)));
+		Scene.DuplicatePlayer();
+		Game.AddPoints(801);
+		Scene.playerCloneObject.SendMessage("OnCollisionEnter2D", spike);
+		Assert.True(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.Conjoined)));
+		Press("Left", 0.07f);
+		DropOnPlayer(Scene.coinPrefab, p);
+		Assert.False(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.LastFortune)));
+		p.SendMessage("OnCollisionEnter2D", spike);
+		Assert.True(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.LastFortune)));
+	}
+
+	// Job 8: the menu's background scrolls stars and clouds; Play turns it and loads the game; the play
+	// label switches its animation.
+	[Fact]
+	public void MainMenuScrollsAndPlayTurnsTheBackground() {
+		Load("MainMenu");
+		Background bg = Object.FindObjectOfType<Background>();
+		Engine.Run(1f);
+		Assert.True(bg.panelStars.transform.childCount > 5 && bg.panelClouds.transform.childCount > 0);
+		Assert.InRange(bg.movingDecoration.localPosition.x, 0.19f, 0.21f);
+		Engine.Tap(GameObject.Find("PlayLabel"));
+		Assert.Equal(1, MainMenuTwins.menuAnim);
+		Engine.Run(1f);
+		Assert.Contains("text: PlayText1: PL", Engine.lines);
+		Engine.Tap(GameObject.Find("PlayButton"));
+		Engine.Run(0.4f);
+		Assert.InRange(bg.transform.eulerAngles.z, 280f, 350f);
+		Engine.Run(0.5f);
+		Assert.Equal("MiniGame", Application.loadedLevelName);
+		Assert.Equal(270f, bg.transform.eulerAngles.z, 1);
+		Assert.False(bg.gradientForRotation.activeSelf);
+		Assert.Same(bg, Object.FindObjectOfType<Background>());
+	}
+
+	// Job 9: in a debug build the dev GUI's toggles change the flags they name; otherwise it is gone.
+	[Fact]
+	public void DevGuiTogglesItsFlags() {
+		Load("MiniGame");
+		Assert.Null(Object.FindObjectOfType<DevGui>());
+		Load("DevMiniGame");
+		Engine.Click("Open Dev GUI");
+		Engine.Step(1);
+		float difficulty = Game.currentLevel.Difficulty;
+		foreach (string label in new[] { "Inmunity: Off", "Spikes: On", "Oscillation: Off", "+Grav: On", "Party: On", "+Level: " + (difficulty * 100f).ToString("F1") + "%" }) {
+			Engine.Click(label);
+			Engine.Step(1);
+		}
+		Assert.False(SceneScript.playerDeadOnSpike);
+		Assert.True(SceneScript.devDisableSpikes);
+		Assert.False(SceneScript.devDisableOscilation);
+		Assert.True(SceneScript.applyGravityOnSecondJump);
+		Assert.False(DevGui.enableParticles);
+		Engine.Run(4f);
+		Assert.True(Game.currentLevel.Difficulty >= difficulty + 0.1f);
+		Engine.Click("+Twin");
+		Engine.Step(1);
+		Assert.NotNull(Scene.playerCloneObject);
+		Engine.Click("-Twin: ");
+		Engine.Step(1);
+		Assert.Null(Scene.playerCloneObject);
+		CommonApp.isDebugEnabled = false;
 	}
 }
