@@ -20,7 +20,7 @@ public static partial class Scenes {
 		menu.playTxt1 = UIText("PlayText1", menu.playString, "PLAY");
 		menu.playTxt2 = UIText("PlayText2", menu.playString, "PLAY");
 		// The play label's button switches its animation (the dev menu's "PlayAnim" does the same).
-		UIButton("PlayLabel", canvas.transform, 0f, 0.5f).GetComponent<Button>().onClick.AddListener(menu.ChangeAnimation);
+		UIButton("PlayLabel", canvas.transform, 0f, 0.5f).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.ChangeAnimation);
 	}
 
 	// MiniGame in a debug build: the dev GUI shows (its "Open Dev GUI" button opens it).
@@ -93,10 +93,10 @@ public static partial class Scenes {
 		menu.m_scoreText = UIText("Score", menu.topObj, "");
 		menu.m_bestScoreText = UIText("BestScore", UIObject("BestPanel", menu.botObj), "");
 		GameObject home = UIButton("Home", menu.botObj, -0.5f, -0.5f);
-		home.GetComponent<Button>().onClick.AddListener(menu.GoHome);
+		home.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.GoHome);
 		GameObject replay = UIButton("Replay", menu.botObj, 0.5f, -0.5f);
 		replay.tag = "PlayButton";
-		replay.GetComponent<Button>().onClick.AddListener(menu.Replay);
+		replay.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.Replay);
 		GetBackground(replay);
 	}
 
@@ -117,7 +117,7 @@ public static partial class Scenes {
 		bg.panelClouds = Child("Clouds", bg.movingDecoration);
 		bg.starPrefab = Decoration("Star", 16);
 		bg.cloudPrefab = Decoration("Cloud", 64);
-		if (playButton != null) playButton.GetComponent<Button>().onClick.AddListener(bg.PlayPressed);
+		if (playButton != null) playButton.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(bg.PlayPressed);
 	}
 
 	static GameObject Child(string name, Transform parent) {
@@ -214,7 +214,7 @@ public static partial class Scenes {
 		GameObject o = UIObject(name, parent).gameObject;
 		o.transform.position = new Vector3(x, y, 0f);
 		o.AddComponent<BoxCollider>();
-		o.AddComponent<Button>();
+		o.AddComponent<UnityEngine.UI.Button>();
 		return o;
 	}
 }
