@@ -62,6 +62,9 @@ public partial class SceneScript {
 		finalInverter.enabled = false;
 		finalBlack.enabled = true;
 		show.enabled = true;
+		// The runner has no splash scene to load the text table, so the final score's caption
+		// loads it here, in the system's language (English unless French).
+		LanguageManager.Instance.loadLangugagesViaCSV(Application.systemLanguage == SystemLanguage.French ? 2 : 1);
 		TakeScreenshot();
 		yield return new WaitForSeconds(1.5f);
 		game.ReadyToLoadNextScene();
