@@ -20,6 +20,7 @@ public static partial class Scenes {
 		menu.playTxt1 = UIText("PlayText1", menu.playString, "PLAY");
 		menu.playTxt2 = UIText("PlayText2", menu.playString, "PLAY");
 		// The play label's button switches its animation (the dev menu's "PlayAnim" does the same).
+		new GameObject("DevGuiMenu").AddComponent<DevGuiMenu>();
 		UIButton("PlayLabel", canvas.transform, 0f, 0.5f).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.ChangeAnimation);
 	}
 
@@ -213,7 +214,7 @@ public static partial class Scenes {
 	static GameObject UIButton(string name, Transform parent, float x, float y) {
 		GameObject o = UIObject(name, parent).gameObject;
 		o.transform.position = new Vector3(x, y, 0f);
-		o.AddComponent<BoxCollider>();
+		o.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
 		o.AddComponent<UnityEngine.UI.Button>();
 		return o;
 	}
