@@ -8,8 +8,6 @@ namespace GameNetworking {
 		static GameNetworkingBehaviour instance = new GameNetworkingBehaviour();
 		public static GameNetworkingBehaviour Instance { get { return instance; } }
 
-		public bool IsSignedIn() { return false; }
-
 		public string GetAchievementId(int index) { return "achievement_" + index; }
 	}
 
