@@ -19,8 +19,8 @@ public static partial class Scenes {
 		menu.playString = UIObject("PlayString", canvas.transform);
 		menu.playTxt1 = UIText("PlayText1", menu.playString, "PLAY");
 		menu.playTxt2 = UIText("PlayText2", menu.playString, "PLAY");
-		// The play label's button switches its animation (the dev menu's "PlayAnim" does the same).
 		new GameObject("DevGuiMenu").AddComponent<DevGuiMenu>();
+		// The play label's button switches its animation (the dev menu's "PlayAnim" does the same).
 		UIButton("PlayLabel", canvas.transform, 0f, 0.5f).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(menu.ChangeAnimation);
 	}
 
