@@ -39,6 +39,16 @@ public partial class SceneScript {
 	}
 
 	/// <summary>
+	/// Hides the spikes and coins that the view has left behind. Floor pieces stay: a joined
+	/// stretch of floor can reach far above its centre.
+	/// </summary>
+	void LateUpdate() {
+		if (!gameStarted || poolTriangle == null) return;
+		DisableBehindObject(poolTriangle);
+		DisableBehindObject(poolCoins);
+	}
+
+	/// <summary>
 	/// A short flash in inverted colours, then the black screen with the final score; the next
 	/// scene is let in once it has been shown.
 	/// </summary>
@@ -52,6 +62,9 @@ public partial class SceneScript {
 		finalInverter.enabled = false;
 		finalBlack.enabled = true;
 		show.enabled = true;
+		// The runner has no splash scene to load the text table, so the final score's caption
+		// loads it here, in the system's language (English unless French).
+		LanguageManager.Instance.loadLangugagesViaCSV(Application.systemLanguage == SystemLanguage.French ? 2 : 1);
 		TakeScreenshot();
 		yield return new WaitForSeconds(1.5f);
 		game.ReadyToLoadNextScene();
