@@ -236,6 +236,7 @@ public class PicrossView : MonoBehaviour {
 			show("hypothesis button", Mode(game.buttonHypothese));
 			show("magic button", Mode(game.buttonMagic));
 			show("over", game.isGamOver() ? "yes" : "no");
+			show("painting frame", game.paintingFrame.renderer.enabled ? "shown" : "hidden");
 		}
 		var popups = FindObjectOfType<PopupManager>();
 		if (popups != null) show("popup", popups.getCurrentPopup() == null ? "none" : popups.getCurrentPopup().name);
