@@ -91,6 +91,13 @@ public static class Picross {
 		return popup;
 	}
 
+	// The short message line (share results) that the game and the menu find by type.
+	public static MessageView MessageView() {
+		var message = Obj("MessageView", null, 0, 0, -60).AddComponent<MessageView>();
+		message.label = Text("message", message.transform, 0, 0, 0);
+		return message;
+	}
+
 	public static void BuildGameScreen() {
 		// The board paints in FixedUpdate while the pointer is down, and a tap holds it for one
 		// frame: at 50 frames a second every frame has its fixed step, so no tap falls between two.
@@ -194,8 +201,7 @@ public static class Picross {
 			Button<Button>(atlas, "btBg" + i, pause, -150 + 150 * i, -180, 100, 60).GetComponent<exSprite>().color = bgColours[i];
 		pausePopup.checkSprite = Sprite(atlas, "check", pause, -150, -180, -2, 30, 30).transform;
 		popups.PopupPause = Engine.Prefab(pause.gameObject).transform;
-		var message = Obj("MessageView", null, 0, 0, -60).AddComponent<MessageView>();
-		message.label = Text("message", message.transform, 0, 0, 0);
+		MessageView();
 	}
 }
 
