@@ -212,55 +212,73 @@ public static class Picross {
 // Slot_LINE_COLUMN (from 0) so that input lines can tap them.
 public class PicrossView : MonoBehaviour {
 	Dictionary<string, string> shown = new Dictionary<string, string>();
+	Dictionary<object, int> codes = new Dictionary<object, int>();   // what each slot, row and column showed
+	Game game;
+	Board board;
+	Slot first;                                   // a new first slot: a new board
+	ErrorSprite[] errors;
 
-	void LateUpdate() {
-		var now = new List<KeyValuePair<string, string>>();
-		Action<string, string> show = (k, v) => now.Add(new KeyValuePair<string, string>(k, v));
-		var game = FindObjectOfType<Game>();
-		var board = FindObjectOfType<Board>();
-		if (board != null && board.numberOfLines > 0 && board.lineArrayListNumbers != null) {
-			show("board", board.numberOfLines + "x" + board.numberOfColumns + ", " + board.numberOfColorMax + " colours");
-			var errors = board.GetComponentsInChildren<ErrorSprite>();
-			for (int i = 0; i < board.numberOfLines; i++)
-				show("row " + i, Clues(board.lineArrayListNumbers[i], errors.Length > i && errors[i].isDisplayed()));
-			for (int j = 0; j < board.numberOfColumns; j++)
-				show("column " + j, Clues(board.columnArrayListNumbers[j], errors.Length > board.numberOfLines + j && errors[board.numberOfLines + j].isDisplayed()));
-			for (int i = 0; i < board.numberOfLines; i++) for (int j = 0; j < board.numberOfColumns; j++) {
-				var slot = board.getSlot((short)i, (short)j);
-				slot.name = "Slot_" + i + "_" + j;
-				// Read once its tweens are over: a guess is drawn smaller.
-				if (slot.GetComponent<iTween>() != null && shown.ContainsKey(slot.name)) continue;
-				int c = slot.getColorIndex();
-				show(slot.name, (c < 0 ? "empty" : "colour " + c) + (slot.transform.localScale.x < 0.9f ? " (guess)" : "") + (slot.getFirstHypothese() ? " (first guess)" : ""));
-			}
-			var buttons = board.btColors.Where(b => b.renderer.enabled).Select(b => b.name + " at x " + Math.Round(b.transform.position.x));
-			var bar = board.btColors[0].transform.parent.GetComponent<exSprite>();
-			show("colour buttons", string.Join(", ", buttons) + " (" + SpriteName(bar) + ")");
-		}
-		if (game != null) {
-			show("cat", SpriteName(game.catAvatar.catMouth));
-			show("hypothesis button", Mode(game.buttonHypothese));
-			show("magic button", Mode(game.buttonMagic));
-			show("over", game.isGamOver() ? "yes" : "no");
-			show("painting frame", game.paintingFrame.renderer.enabled ? "shown" : "hidden");
-		}
-		var popups = FindObjectOfType<PopupManager>();
-		if (popups != null) show("popup", popups.getCurrentPopup() == null ? "none" : popups.getCurrentPopup().name);
-		if (Camera.main != null) { var c = Camera.main.backgroundColor; show("background", c.r.ToString("0.00") + " " + c.g.ToString("0.00") + " " + c.b.ToString("0.00")); }
-		var stars = FindObjectsOfType<StarRecap>();
-		if (stars.Length > 0) show("stars", stars.Count(s => s.check.renderer.enabled) + " of 3, sardines to add " + PlayerInfo.Instance.sardineToAddTmp);
-		foreach (var kv in now) {
-			string was;
-			bool known = shown.TryGetValue(kv.Key, out was);
-			if (known && was == kv.Value) continue;
-			shown[kv.Key] = kv.Value;
-			if (!known && kv.Value == "empty") continue;     // the slots start empty
-			Engine.Log("view: " + kv.Key + ": " + kv.Value);
-		}
+	void Start() {
+		game = FindObjectOfType<Game>();
+		board = FindObjectOfType<Board>();
 	}
 
-	static string Clues(List<Number> numbers, bool error) {
-		return string.Join(" ", numbers.Select(n => (n.isAGroup() ? "[" + n.getDisplayValue() + "]" : n.getDisplayValue().ToString()) + (n.isChecked() ? "*" : ""))) + (error ? " ERROR" : "");
+	void LateUpdate() {
+		if (board != null && board.numberOfLines > 0 && board.lineArrayListNumbers != null) {
+			if (board.getSlot(0, 0) != first) {
+				first = board.getSlot(0, 0);
+				errors = board.GetComponentsInChildren<ErrorSprite>();
+				codes.Clear();
+				Show("board", board.numberOfLines + "x" + board.numberOfColumns + ", " + board.numberOfColorMax + " colours");
+			}
+			for (int i = 0; i < board.numberOfLines + board.numberOfColumns; i++) {
+				bool row = i < board.numberOfLines;
+				var numbers = row ? board.lineArrayListNumbers[i] : board.columnArrayListNumbers[i - board.numberOfLines];
+				bool error = errors[i].isDisplayed();
+				int code = error ? 1 : 0;
+				for (int k = 0; k < numbers.Count; k++) code |= (numbers[k].isChecked() ? 2 : 0) << k;
+				if (Changed(numbers, code))
+					Show(row ? "row " + i : "column " + (i - board.numberOfLines), string.Join(" ", numbers.Select(n =>
+						(n.isAGroup() ? "[" + n.getDisplayValue() + "]" : n.getDisplayValue().ToString()) + (n.isChecked() ? "*" : ""))) + (error ? " ERROR" : ""));
+			}
+			for (int i = 0; i < board.numberOfLines; i++) for (int j = 0; j < board.numberOfColumns; j++) {
+				var slot = board.getSlot((short)i, (short)j);
+				if (!codes.ContainsKey(slot)) { slot.name = "Slot_" + i + "_" + j; codes[slot] = 0; continue; }   // the slots start empty
+				if (slot.GetComponent<iTween>() != null) continue;   // read once its tweens are over: a guess is drawn smaller
+				int c = slot.getColorIndex();
+				bool guess = slot.transform.localScale.x < 0.9f;
+				if (Changed(slot, (c + 1) * 4 + (guess ? 2 : 0) + (slot.getFirstHypothese() ? 1 : 0)))
+					Show(slot.name, (c < 0 ? "empty" : "colour " + c) + (guess ? " (guess)" : "") + (slot.getFirstHypothese() ? " (first guess)" : ""));
+			}
+			var bar = board.btColors[0].transform.parent.GetComponent<exSprite>();
+			Show("colour buttons", string.Join(", ", board.btColors.Where(b => b.renderer.enabled).Select(b => b.name + " at x " + Math.Round(b.transform.position.x))) + " (" + SpriteName(bar) + ")");
+		}
+		if (game != null) {
+			Show("cat", SpriteName(game.catAvatar.catMouth));
+			Show("hypothesis button", Mode(game.buttonHypothese));
+			Show("magic button", Mode(game.buttonMagic));
+			Show("over", game.isGamOver() ? "yes" : "no");
+			Show("painting frame", game.paintingFrame.renderer.enabled ? "shown" : "hidden");
+			if (game.popupManager != null) Show("popup", game.popupManager.getCurrentPopup() == null ? "none" : game.popupManager.getCurrentPopup().name);
+			var stars = game.isGamOver() ? FindObjectsOfType<StarRecap>() : new StarRecap[0];
+			if (stars.Length > 0) Show("stars", stars.Count(s => s.check.renderer.enabled) + " of 3, sardines to add " + PlayerInfo.Instance.sardineToAddTmp);
+		}
+		var c3 = Camera.main.backgroundColor;
+		Show("background", c3.r.ToString("0.00") + " " + c3.g.ToString("0.00") + " " + c3.b.ToString("0.00"));
+	}
+
+	bool Changed(object key, int code) {
+		int was;
+		if (codes.TryGetValue(key, out was) && was == code) return false;
+		codes[key] = code;
+		return true;
+	}
+
+	void Show(string key, string value) {
+		string was;
+		if (shown.TryGetValue(key, out was) && was == value) return;
+		shown[key] = value;
+		Engine.Log("view: " + key + ": " + value);
 	}
 
 	static string SpriteName(exSprite s) {
