@@ -189,13 +189,15 @@ public class PicrossGameTests : IDisposable {
 		Assert.True(Error(0));                       // errors rechecked
 		Assert.Equal("00:03", Game.timerTxt.text);
 		Assert.Equal(-1, Player.getContinueLevelId());
-		Tap("btColor0"); Tap(0, 3);
+		Tap("btColorCross"); Tap(0, 3);             // painting over a colour needs the recolor option
 		Paint(0, 1);
-		Engine.Run(1.1f);
+		Assert.True(Game.isGamOver());
+		Engine.Run(3.5f);
 		Tap("btQuit");                               // the continue button after a win
 		Engine.Step(1);
-		Assert.Equal(-1, Player.getContinueLevelId());
-		Assert.Equal("", Player.getContinueLevelSlots());
+		Assert.Equal("MenuScene", Application.loadedLevelName);
+		Assert.Equal(-1, PlayerPrefs.GetInt("continueLevelId"));
+		Assert.Equal("", PlayerPrefs.GetString("continueLevelSlots"));
 	}
 
 	[Fact]
