@@ -37,8 +37,8 @@ namespace Servers {
 				try { ctx = l.GetContext(); } catch { return; }
 				try {
 					string answer = Leaderboard.Handle(ctx.Request) ?? ContentHost.Handle(ctx.Request);
-					if (answer == null) ctx.Response.StatusCode = 404;
-					byte[] body = Encoding.UTF8.GetBytes(answer ?? "not found");
+					byte[] body = answer == null ? ContentHost.HandleBytes(ctx.Request) : Encoding.UTF8.GetBytes(answer);
+					if (body == null) { ctx.Response.StatusCode = 404; body = Encoding.UTF8.GetBytes("not found"); }
 					ctx.Response.ContentLength64 = body.Length;
 					ctx.Response.OutputStream.Write(body, 0, body.Length);
 				} catch (Exception e) {
