@@ -178,7 +178,9 @@ public static class Picross {
 		game.catPaw = Engine.Prefab(Sprite(atlas, "catPaw", null, 0, 0, 0, 60, 60).gameObject).GetComponent<exSprite>();
 
 		// The popups the puzzle opens, and the message view.
-		var popups = Obj("PopupManager", null, 0, 0, 0, typeof(Animator)).AddComponent<PopupManager>();
+		// Kept across scenes: the one the menu made is the one the game finds, so it gets these too.
+		var popups = UnityEngine.Object.FindObjectOfType<PopupManager>();
+		if (popups == null) popups = Obj("PopupManager", null, 0, 0, 0, typeof(Animator)).AddComponent<PopupManager>();
 		popups.screenshortAnimator = popups.GetComponent<Animator>();
 		popups.PopupHypothese = Engine.Prefab(Popup(atlas, "PopupHypothese", "btHypoOk", "btHypoCancel").gameObject).transform;
 		popups.PopupHypotheseTuto = Engine.Prefab(Popup(atlas, "PopupHypotheseTuto", "btResumeHypo").gameObject).transform;

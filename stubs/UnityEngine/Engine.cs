@@ -106,6 +106,7 @@ namespace UnityEngine {
 			else destroyQueue.Add(new KeyValuePair<Object, float>(o, Time.time + t));
 		}
 
+		static HashSet<GameObject> dying = new HashSet<GameObject>();
 		internal static void DestroyNow(Object o) {
 			if (!o) return;
 			var g = o as GameObject;
@@ -116,8 +117,11 @@ namespace UnityEngine {
 				c.go.components.Remove(c);
 				return;
 			}
+			// A Destroy of the same object from its own OnDestroy (as Unity allows) does nothing more.
+			if (!dying.Add(g)) return;
 			foreach (var child in g.transform.children.ToArray()) DestroyNow(child.gameObject);
 			foreach (var c in g.components.ToArray()) Ended(c);
+			dying.Remove(g);
 			if (g.transform.parentT != null) g.transform.parentT.children.Remove(g.transform);
 			g.destroyed = true;
 			objects.Remove(g);
