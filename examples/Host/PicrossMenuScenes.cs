@@ -130,7 +130,7 @@ public static class PicrossMenu {
 		hud.achievementButton = Btn(atlas, "btAchievement", hud.bottomButtons, -100, 0);
 		hud.highscoreButton = Btn(atlas, "btHighscores", hud.bottomButtons, 100, 0);
 		Btn(atlas, "btShare", hud.bottomButtons, 300, 0);
-		var nav = Picross.Obj("NavigationButtons", hud.transform, 0, -300, 0).AddComponent<NavigationButtons>();
+		var nav = Picross.Obj("NavigationButtons", hud.transform, 0, -600, 0).AddComponent<NavigationButtons>();
 		nav.btRetry = Btn(atlas, "btRetry", nav.transform, -100, 0);
 		nav.btNext = Btn(atlas, "btNext", nav.transform, 100, 0);
 
@@ -165,18 +165,18 @@ public static class PicrossMenu {
 	static Component Title(exAtlas atlas, CatAvatar cat) {
 		var title = Picross.Obj("TitleScene", null, 0, 0, 0).AddComponent<TitleScreen>();
 		var t = title.transform;
-		title.btPlay = Btn(atlas, "btPlay", t, 0, 0, "menu_play");
-		title.btTuesday = Btn(atlas, "btTuesday", t, 0, -150, "menu_tuesday");
-		title.btSeason = Btn(atlas, "btTuesdaySeason", t, 0, -300, "menu_season");
+		title.btPlay = Btn(atlas, "btPlay", t, 0, 150, "menu_play");
+		title.btTuesday = Btn(atlas, "btTuesday", t, 0, 0, "menu_tuesday");
+		title.btSeason = Btn(atlas, "btTuesdaySeason", t, 0, -150, "menu_season");
 		foreach (var b in new[] { title.btPlay, title.btTuesday, title.btSeason }) b.label.gameObject.AddComponent<MultiLangText>();
-		title.continueSprite = Picross.Sprite(atlas, "continueMark", t, 120, 0, -2, 30, 30);
-		title.tuesdayContinueSprite = Picross.Sprite(atlas, "tuesdayContinueMark", t, 120, -150, -2, 30, 30);
-		title.seasontuesdayContinueSprite = Picross.Sprite(atlas, "seasonContinueMark", t, 120, -300, -2, 30, 30);
-		title.tuesdayCheckSprite = Picross.Sprite(atlas, "tuesdayCheckMark", t, -120, -150, -2, 30, 30);
-		Btn(atlas, "continueNormalRemoveBt", t, 250, 0);
-		Btn(atlas, "continueTuesdayRemoveBt", t, 250, -150);
-		Btn(atlas, "continueSeasonTuesdayRemoveBt", t, 250, -300);
-		title.tuesdayTimeLeft = Picross.Text("tuesdayTimeLeft", t, 0, -200, -1).gameObject.AddComponent<TuesdayTimeLeft>();
+		title.continueSprite = Picross.Sprite(atlas, "continueMark", t, 120, 150, -2, 30, 30);
+		title.tuesdayContinueSprite = Picross.Sprite(atlas, "tuesdayContinueMark", t, 120, 0, -2, 30, 30);
+		title.seasontuesdayContinueSprite = Picross.Sprite(atlas, "seasonContinueMark", t, 120, -150, -2, 30, 30);
+		title.tuesdayCheckSprite = Picross.Sprite(atlas, "tuesdayCheckMark", t, -120, 0, -2, 30, 30);
+		Btn(atlas, "continueNormalRemoveBt", t, 250, 150);
+		Btn(atlas, "continueTuesdayRemoveBt", t, 250, 0);
+		Btn(atlas, "continueSeasonTuesdayRemoveBt", t, 250, -150);
+		title.tuesdayTimeLeft = Picross.Text("tuesdayTimeLeft", t, 0, -220, -1).gameObject.AddComponent<TuesdayTimeLeft>();
 		title.timeLeft = title.tuesdayTimeLeft.GetComponent<exSpriteFont>();
 		title.catAvatar = cat;
 		var more = Picross.Obj("MoreGames", t, -700, 250, 0).AddComponent<MoreGames>();
@@ -349,7 +349,7 @@ public class MenuView : MonoBehaviour {
 			show(more[i].name, (more[i].renderer.enabled ? "shown " : "hidden ") + more[i].url);
 		}
 		var options = FindObjectOfType<OptionsScene>();
-		if (options != null)
+		if (options != null && !seen.Add(options.GetInstanceID()))
 			show("options", "music " + On(options.musicButton) + ", sound " + On(options.soundButton) + ", recolor " + On(options.recoloredButton));
 		var music = Camera.main == null ? null : Camera.main.GetComponent<AudioSource>();
 		if (music != null) show("music", (music.isPlaying ? "playing " : "stopped ") + (music.clip == null ? "-" : music.clip.name) + ", sound volume " + AudioListener.volume);
