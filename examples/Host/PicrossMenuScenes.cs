@@ -232,7 +232,7 @@ public static class PicrossMenu {
 		var screen = Picross.Obj("LevelSelection", null, 0, 0, 0, typeof(AudioSource)).AddComponent<LevelSelection>();
 		screen.levelButtonPrefab = levelButton;
 		screen.gfx_newLevel = Prefab<ParticleSystem>(Picross.Obj("gfxNewLevel", null, 0, 0, 0).AddComponent<ParticleSystem>());
-		var popup = InfoPopup(atlas, "PopupGalleryFinished");
+		var popup = InfoPopup(atlas, "PopupGalleryFinished", "btClosePopup");
 		var reward = popup.gameObject.AddComponent<PopupNewGallery>();
 		reward.magicBrushSprite = Picross.Sprite(atlas, "rewardBrush", popup.transform, -100, -150, -1, 60, 60);
 		reward.sardineSprite = Picross.Sprite(atlas, "rewardSardines", popup.transform, 100, -150, -1, 60, 60);

@@ -13,6 +13,11 @@ namespace Servers {
 
 		public static void Main(string[] args) {
 			int port = args.Length > 0 ? int.Parse(args[0]) : 8642;
+			// An optional date (e.g. 2026-12-13T12:00:00Z) starts the content host's clock there.
+			if (args.Length > 1) {
+				DateTime at = DateTime.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal), started = DateTime.UtcNow;
+				ContentHost.clock = () => at + (DateTime.UtcNow - started);
+			}
 			Start(port);
 			Console.WriteLine("servers: listening on port " + port);
 			Thread.Sleep(Timeout.Infinite);
