@@ -79,7 +79,7 @@ public static class Picross {
 		var cam = Obj("Main Camera", null, 0, 0, -80, typeof(Camera), typeof(TuesdayCamera)).GetComponent<Camera>();
 		cam.tag = "MainCamera";
 		cam.orthographic = true;
-		cam.orthographicSize = 480;
+		cam.orthographicSize = 600;  // tall enough that a 15-line board stays above the button bar
 		return cam;
 	}
 
