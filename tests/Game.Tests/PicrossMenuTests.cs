@@ -10,7 +10,6 @@ using Xunit;
 // The picross game's splash and menus, through the host's Splash and MenuScene scenes, with the
 // content host started on this machine and reached as through http_proxy.
 public class PicrossMenuTests : IDisposable {
-	const int PORT = 8793;
 	// A Sunday: the week ends 90061 s later, on Tuesday 00:00 UTC.
 	static readonly DateTime NOW = new DateTime(2026, 12, 15, 0, 0, 0, DateTimeKind.Utc).AddSeconds(-90061);
 	static readonly IWebProxy before = HttpClient.DefaultProxy;
@@ -18,8 +17,13 @@ public class PicrossMenuTests : IDisposable {
 
 	public PicrossMenuTests() {
 		Servers.ContentHost.clock = () => NOW;
-		Servers.Server.Start(PORT);
-		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + PORT);
+		// A free port: another run of these tests may be serving on this machine at the same time.
+		var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		Servers.Server.Start(port);
+		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
 		Program.Register();
 		Engine.Reset();
 		// A fresh player: PlayerInfo reads the (now empty) PlayerPrefs again.
