@@ -38,8 +38,12 @@ public static class PicrossMenu {
 
 	static T Btn<T>(exAtlas atlas, string name, Transform parent, float x, float y, string label = null) where T : Button {
 		var b = Picross.Button<T>(atlas, name, parent, x, y, 160, 80);
-		if (label != null) b.label = Picross.Text(name + "Label", b.transform, 0, 0, -1);
-		if (label != null) b.label.text = label;
+		// A label's text is a key of the text table, translated when it starts.
+		if (label != null) {
+			b.label = Picross.Text(name + "Label", b.transform, 0, 0, -1);
+			b.label.text = label;
+			b.label.gameObject.AddComponent<MultiLangText>();
+		}
 		return b;
 	}
 
@@ -168,7 +172,6 @@ public static class PicrossMenu {
 		title.btPlay = Btn(atlas, "btPlay", t, 0, 150, "menu_play");
 		title.btTuesday = Btn(atlas, "btTuesday", t, 0, 0, "menu_tuesday");
 		title.btSeason = Btn(atlas, "btTuesdaySeason", t, 0, -150, "menu_season");
-		foreach (var b in new[] { title.btPlay, title.btTuesday, title.btSeason }) b.label.gameObject.AddComponent<MultiLangText>();
 		title.continueSprite = Picross.Sprite(atlas, "continueMark", t, 120, 150, -2, 30, 30);
 		title.tuesdayContinueSprite = Picross.Sprite(atlas, "tuesdayContinueMark", t, 120, 0, -2, 30, 30);
 		title.seasontuesdayContinueSprite = Picross.Sprite(atlas, "seasonContinueMark", t, 120, -150, -2, 30, 30);
@@ -264,7 +267,7 @@ public static class PicrossMenu {
 		var screen = Picross.Obj("SeasonSelection", null, 0, 0, 0).AddComponent<SeasonSelection>();
 		screen.buttonsSeason = new ButtonMenuTuesdaySeason[Constants.NUMBER_OF_TUESDAY_SEASONS];
 		for (int i = 0; i < screen.buttonsSeason.Length; i++) {
-			screen.buttonsSeason[i] = Btn<ButtonMenuTuesdaySeason>(atlas, "btSeason" + (i + 1), screen.transform, 0, -150 * i, "season " + (i + 1));
+			screen.buttonsSeason[i] = Btn<ButtonMenuTuesdaySeason>(atlas, "btSeason" + (i + 1), screen.transform, 0, -150 * i, "season_year[]_" + i);
 			screen.buttonsSeason[i].year = i + 1;
 		}
 		return screen;
