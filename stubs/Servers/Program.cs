@@ -13,6 +13,11 @@ namespace Servers {
 
 		public static void Main(string[] args) {
 			int port = args.Length > 0 ? int.Parse(args[0]) : 8642;
+			// An optional date (e.g. 2026-12-13T12:00:00Z) starts the content host's clock there.
+			if (args.Length > 1) {
+				DateTime at = DateTime.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal), started = DateTime.UtcNow;
+				ContentHost.clock = () => at + (DateTime.UtcNow - started);
+			}
 			Start(port);
 			Console.WriteLine("servers: listening on port " + port);
 			Thread.Sleep(Timeout.Infinite);
@@ -37,8 +42,8 @@ namespace Servers {
 				try { ctx = l.GetContext(); } catch { return; }
 				try {
 					string answer = Leaderboard.Handle(ctx.Request) ?? ContentHost.Handle(ctx.Request);
-					if (answer == null) ctx.Response.StatusCode = 404;
-					byte[] body = Encoding.UTF8.GetBytes(answer ?? "not found");
+					byte[] body = answer == null ? ContentHost.HandleBytes(ctx.Request) : Encoding.UTF8.GetBytes(answer);
+					if (body == null) { ctx.Response.StatusCode = 404; body = Encoding.UTF8.GetBytes("not found"); }
 					ctx.Response.ContentLength64 = body.Length;
 					ctx.Response.OutputStream.Write(body, 0, body.Length);
 				} catch (Exception e) {
