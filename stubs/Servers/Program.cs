@@ -23,11 +23,19 @@ namespace Servers {
 			Thread.Sleep(Timeout.Infinite);
 		}
 
-		public static void Start(int port) {
+		// Port 0 takes a free one; the port served is returned.
+		public static int Start(int port) {
+			if (port == 0) {
+				var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+			}
 			listener = new HttpListener();
 			listener.Prefixes.Add("http://*:" + port + "/");
 			listener.Start();
 			new Thread(Loop) { IsBackground = true }.Start();
+			return port;
 		}
 
 		public static void Stop() {

@@ -18,11 +18,7 @@ public class PicrossMenuTests : IDisposable {
 	public PicrossMenuTests() {
 		Servers.ContentHost.clock = () => NOW;
 		// A free port: another run of these tests may be serving on this machine at the same time.
-		var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		Servers.Server.Start(port);
+		int port = Servers.Server.Start(0);
 		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
 		Program.Register();
 		Engine.Reset();

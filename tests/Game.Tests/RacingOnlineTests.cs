@@ -8,17 +8,20 @@ using Xunit;
 // The racing game's name prompt against the leaderboard server stand-in (started by each test
 // that needs it, reached through the proxy setting as a run reaches it through http_proxy).
 public class RacingOnlineTests : IDisposable {
-	const int Port = 18733;
+	static int port;
 
 	public RacingOnlineTests() {
 		Engine.Reset();
 		Engine.RegisterScene("prompt", Scenes.prompt);
-		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + Port);
+		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");   // nothing serves until Serve()
 	}
 
 	public void Dispose() { Servers.Server.Stop(); }
 
-	static void Serve() { Servers.Server.Start(Port); }
+	static void Serve() {
+		port = Servers.Server.Start(0);
+		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
+	}
 	static void Load() { Application.LoadLevel("prompt"); Engine.Step(2); }
 	static string Text(string name) { return GameObject.Find(name).GetComponent<TextMesh>().text; }
 	static float Pref(string key) { return PlayerPrefs.GetFloat(key); }
