@@ -142,7 +142,7 @@ public class PicrossGameTests : IDisposable {
 		Engine.Run(0.6f);
 		Assert.Equal("PopupMagicBuy(Clone)", Popup());
 		Tap("btBuyMagic");
-		Assert.Contains("store: buy com.calralor.logicart.stars_3 cancelled", Engine.lines);
+		Assert.Contains("store: buy " + PicrossAssets.MAGIC_STARS_3_PRODUCT_ID + " cancelled", Engine.lines);
 		Assert.Equal(0, Player.getMagicPaintBrushNumber());
 	}
 
