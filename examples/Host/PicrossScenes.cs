@@ -99,9 +99,6 @@ public static class Picross {
 	}
 
 	public static void BuildGameScreen() {
-		// The board paints in FixedUpdate while the pointer is down, and a tap holds it for one
-		// frame: at 50 frames a second every frame has its fixed step, so no tap falls between two.
-		Engine.frameTime = Time.fixedDeltaTime;
 		var atlas = Atlas();
 		GameCamera();
 		var game = Obj("Game", null, 0, 0, 0).AddComponent<Game>();

@@ -3,8 +3,8 @@ using System.Linq;
 
 namespace UnityEngine {
 	public static partial class Engine {
-		// Press and release over the object's collider: two frames.
-		public static void Tap(GameObject go) { Press(go); Frame(); Release(); Frame(); }
+		// Press over the object's collider, held for a tenth of a second as a finger does, then release.
+		public static void Tap(GameObject go) { Press(go); Run(0.1f); Release(); Frame(); }
 
 		// Holds the mouse button (and a touch) over the object's collider until Release.
 		public static void Press(GameObject go) {

@@ -6,8 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // The picross puzzle screen (GameScene of the start) and the rules it rests on.
-public class PicrossGameTests : IDisposable {
-	public void Dispose() { Engine.frameTime = 1 / 60f; }   // GameScene runs at 50 frames a second
+public class PicrossGameTests {
 
 	static PlayerInfo Player { get { return PlayerInfo.Instance; } }
 	static Board Board { get { return UnityEngine.Object.FindObjectOfType<Board>(); } }

@@ -137,9 +137,11 @@ public class RacingOnlineTests : IDisposable {
 		Load();
 		var tw = GameObject.Find("twitter");
 		var n = tw.GetComponent<nappi>();
-		Engine.Tap(tw);
+		Engine.Press(tw);
+		Engine.Step(1);
 		Assert.Equal("http://twitter.com/intent/tweet?text=" + WWW.EscapeURL(n.text) + "&url=https%3a%2f%2fitunes.apple.com%2ffi%2fapp%2fidYOUR_APP_ID&related=%40studio_example&lang=en", Application.openedURLs[0]);
 		Assert.Same(n.clicked, tw.GetComponent<Renderer>().material.mainTexture);
+		Engine.Release();
 		Engine.Run(0.2f);
 		Assert.Same(n.usual, tw.GetComponent<Renderer>().material.mainTexture);
 		Engine.Tap(GameObject.Find("facebook"));
