@@ -1,6 +1,5 @@
 // Stand-in for the Google Play Games plugin (namespaces GooglePlayGames and GooglePlayGames.BasicApi):
-// a sign-in service with nobody signed in. Activate makes it Social.Active; signing in fails and
-// reports are refused (callbacks get false on the next frame); the UIs do not open.
+// a sign-in service with nobody signed in: the engine's not-signed-in platform, made Social.Active by Activate.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -11,7 +10,7 @@ namespace GooglePlayGames.BasicApi { public static class BasicApiNamespace { } }
 
 namespace GooglePlayGames {
 
-	public class PlayGamesPlatform : ISocialPlatform, ILocalUser {
+	public class PlayGamesPlatform : Local {
 		public static bool DebugLogEnabled;
 
 		static PlayGamesPlatform instance;
@@ -28,26 +27,5 @@ namespace GooglePlayGames {
 			Engine.Log("social: play games activated");
 			return Instance;
 		}
-
-		public ILocalUser localUser { get { return this; } }
-		public bool authenticated { get { return false; } }
-
-		public void Authenticate(Action<bool> callback) {
-			Engine.Log("social: play games sign-in failed");
-			SocialCallbacks.Later(callback, false);
-		}
-
-		public void ReportProgress(string achievementID, double progress, Action<bool> callback) {
-			Engine.Log("social: play games achievement " + achievementID + " " + progress + ": not signed in");
-			SocialCallbacks.Later(callback, false);
-		}
-
-		public void ReportScore(long score, string board, Action<bool> callback) {
-			Engine.Log("social: play games score " + score + " to " + board + ": not signed in");
-			SocialCallbacks.Later(callback, false);
-		}
-
-		public void ShowAchievementsUI() { Engine.Log("social: play games achievements UI: not signed in"); }
-		public void ShowLeaderboardUI() { Engine.Log("social: play games leaderboard UI: not signed in"); }
 	}
 }
