@@ -416,8 +416,6 @@ namespace UnityEngine {
 		public static float timeScale = 1;
 		public static int frameCount;
 		public static float fixedTime { get { return time; } }
-		public static float unscaledTime { get { return realtimeSinceStartup; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
 
 	public static partial class Debug {

@@ -69,8 +69,6 @@ namespace UnityEngine {
 		static List<Touch> touchList = new List<Touch>();
 		internal static Touch? touch;
 		public static Vector3 mousePosition;
-		public static Vector3 acceleration;
-		public static bool multiTouchEnabled = true;
 
 		internal static void Reset() { down.Clear(); held.Clear(); up.Clear(); queued.Clear(); holding.Clear(); axes.Clear(); touchList.Clear(); touch = null; mousePosition = Vector3.zero; }
 		// A press queued by the host is down (and held) for one frame and up on the next;
