@@ -16,8 +16,7 @@ public static partial class Scenes {
 
 	// The menus: the title, the screens ScreensManager makes from its prefabs, the HUD, the popups.
 	public static void MenuScene() {
-		if (!PicrossMenu.textsLoaded) Picross.LoadTexts();
-		PicrossMenu.textsLoaded = true;
+		Picross.LoadTexts();
 		// PICROSS_TUTO gives the tutorial state already reached (as for GameScene).
 		int tuto;
 		if (int.TryParse(Environment.GetEnvironmentVariable("PICROSS_TUTO"), out tuto))
@@ -302,7 +301,6 @@ public static class PicrossMenu {
 		options.soundButton = buttons[1];
 		options.recoloredButton = buttons[2];
 		options.loadCloudButton = Btn(atlas, "btLoadCloud", t, -300, -160);
-		options.creditPopup = Prefab<PopupInfo>(InfoPopup(atlas, "CreditsPopup"));
 		string[] others = { "btCredits", "btRestore", "btTuto", "btWebSite", "btTwitter", "btFacebook" };
 		for (int i = 0; i < others.Length; i++) Btn(atlas, others[i], t, 300, 200 - 100 * i);
 		return options;

@@ -53,9 +53,10 @@ public static class Picross {
 		return Tappable(Sprite(atlas, name, parent, x, y, -1, w, h).gameObject, w, h, "button").AddComponent<T>();
 	}
 
-	// What the splash does first: the text table (column 1, English).
+	// What the splash does first: the text table (column 1, English), unless a scene loaded it before.
 	public static void LoadTexts() {
-		LanguageManager.Instance.loadLangugagesViaCSV(1);
+		if (!PicrossMenu.textsLoaded) LanguageManager.Instance.loadLangugagesViaCSV(1);
+		PicrossMenu.textsLoaded = true;
 	}
 
 	// With no menu before it: PICROSS_TUTO gives the tutorial state already reached, then the title's

@@ -74,14 +74,16 @@ public static class Program {
 		return false;
 	}
 
-	// What an object holds (tag, active, position, colour, text), or a static field as Type.field.
+	// What an object holds (tag, active, position, renderer, text, volume), or a static field as Type.field.
 	public static string Show(string what) {
 		var go = GameObject.Find(what);
 		if (go != null) {
 			var r = go.GetComponent<Renderer>();
 			var t = go.GetComponent<TextMesh>();
+			var a = go.GetComponent<AudioSource>();
 			return "show: " + what + " tag=" + go.tag + " active=" + go.activeSelf + " position=" + go.transform.position +
-				(r != null ? " color=" + r.material.color : "") + (t != null ? " text=" + t.text + " alpha=" + t.color.a.ToString("F2") : "");
+				(r != null ? " color=" + r.material.color + " enabled=" + r.enabled + " texture=" + (r.material.mainTexture != null ? r.material.mainTexture.name : "none") : "") +
+				(t != null ? " text=" + t.text + " alpha=" + t.color.a.ToString("F2") : "") + (a != null ? " volume=" + a.volume.ToString("F2") : "");
 		}
 		int dot = what.LastIndexOf('.');
 		var type = dot < 0 ? null : typeof(core).Assembly.GetType(what.Substring(0, dot));

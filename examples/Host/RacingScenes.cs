@@ -11,7 +11,7 @@ public static partial class Scenes {
 	}
 
 	static Camera MainCamera() {
-		var cam = Obj("Main Camera", new Vector3(0, 0, -10), typeof(Camera), typeof(Clicker)).GetComponent<Camera>();
+		var cam = Obj("Main Camera", new Vector3(0, 0, -10), typeof(Camera), typeof(clicker)).GetComponent<Camera>();
 		cam.tag = "MainCamera";
 		cam.orthographic = true;
 		return cam;
@@ -26,7 +26,7 @@ public static partial class Scenes {
 		for (int i = 0; i < menu.targets.Length; i++) menu.targets[i] = -10 * i;
 		for (int i = 0; i < levels.Length; i++) {
 			menu.startButtons[i] = Obj("start_" + levels[i], new Vector3(0, 10 + i, 0), typeof(BoxCollider));
-			menu.startButtons[i].AddComponent<StartButton>().level = levels[i];
+			menu.startButtons[i].AddComponent<startButton>().level = levels[i];
 		}
 		foreach (var forward in new[] { true, false }) {
 			var b = Obj(forward ? "forwardButton" : "backwardButton", new Vector3(forward ? 4 : -4, -3, 0), typeof(TextMesh), typeof(BoxCollider), typeof(AudioSource));
@@ -97,19 +97,4 @@ public static partial class Scenes {
 	public static void intro() {
 		Obj("loadScene", Vector3.zero, typeof(loadScene));
 	}
-}
-
-// Scene content: a tap on a collider sends Click to its object, as the scenes' buttons do.
-public class Clicker : MonoBehaviour {
-	void Update() {
-		RaycastHit hit;
-		if (Input.GetMouseButtonDown(0) && Physics.Raycast(GetComponent<Camera>().ScreenPointToRay(Input.mousePosition), out hit))
-			hit.collider.gameObject.SendMessage("Click", SendMessageOptions.DontRequireReceiver);
-	}
-}
-
-// Scene content: a menu entry's start button loads its level.
-public class StartButton : MonoBehaviour {
-	public string level;
-	void Click() { Application.LoadLevel(level); }
 }

@@ -33,7 +33,7 @@ public static partial class Scenes {
 	public static void MiniGame() {
 		// RUNNER_SEED=N gives the same level on every run.
 		string seed = System.Environment.GetEnvironmentVariable("RUNNER_SEED");
-		if (seed != null) Random.seed = int.Parse(seed);
+		if (!string.IsNullOrEmpty(seed)) Random.seed = int.Parse(seed);
 		GetBackground(null);
 		Transform cameraBase = new GameObject("CameraBase").transform;
 		Camera("Main Camera", cameraBase);
@@ -175,18 +175,19 @@ public static partial class Scenes {
 
 	// Prefabs of the floor and spike pieces: a body, a sprite and a box. RunnerContacts works out
 	// their contacts; their colliders are off so that ray tests (a coin's line of sight) see only the players.
-	static GameObject Piece(string name, float scale) {
+	static GameObject Piece(string name, float scale, bool sprite = true) {
 		GameObject o = Engine.Prefab(new GameObject(name));
 		o.transform.localScale = Vector3.one * scale;
-		o.AddComponent<SpriteRenderer>();
+		if (sprite) o.AddComponent<SpriteRenderer>();
 		o.AddComponent<Rigidbody2D>().isKinematic = true;
 		o.AddComponent<BoxCollider2D>().enabled = false;
 		o.AddComponent<ObjBaked>();
 		return o;
 	}
 
+	// A coin or a duplicator: its sprite is a child (a coin's flies to the player when taken).
 	static GameObject Interactive(string name, InteractiveObject.ObjectType type) {
-		GameObject o = Piece(name, 1f);
+		GameObject o = Piece(name, 1f, false);
 		Child(name + "Sprite", o.transform).AddComponent<SpriteRenderer>();
 		o.AddComponent<InteractiveObject>().type = type;
 		return o;
@@ -248,7 +249,7 @@ public class RunnerContacts : MonoBehaviour {
 			}
 			foreach (Transform t in scene.panelDynamic.transform) {
 				InteractiveObject o = t.GetComponent<InteractiveObject>();
-				if (o == null || !t.gameObject.activeSelf || (o.type == InteractiveObject.ObjectType.Coin && !o.spr.enabled)) continue;
+				if (o == null || !t.gameObject.activeSelf) continue;
 				float h = o.type == InteractiveObject.ObjectType.Coin ? coinHalf : doublerHalf * t.lossyScale.x;
 				if (Overlap(p, half, t.position, new Vector3(h, h, 0f))) Touch(p, t.gameObject, false);
 			}

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -28,6 +29,8 @@ namespace UnityEngine {
 			pendingLevel = null; building = 0; fixedClock = 0;
 			Time.time = 0; Time.timeScale = 1; Time.frameCount = 0; Time.realtimeSinceStartup = 0; Time.deltaTime = frameTime; Time.timeSinceLevelLoad = 0;
 			Input.Reset(); GUI.Reset();
+			// The game's scripts read and write numbers as the engine does, whatever the machine's language.
+			CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 			Application.loadedLevelName = ""; Application.openedURLs.Clear(); Application.quitCalled = false;
 			lines.Clear();
 			Application.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "engine-" + Guid.NewGuid().ToString("N"));
@@ -140,6 +143,7 @@ namespace UnityEngine {
 
 		// ---- Instantiate: a deep copy of the object tree; references inside it point to the copies ----
 		internal static Object Clone(Object original, Vector3? pos, Quaternion? rot) {
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var srcGo = original as GameObject ?? ((Component)original).go;
 			var map = new Dictionary<Object, Object>();
 			var copy = CopyTree(srcGo, null, map);

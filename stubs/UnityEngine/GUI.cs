@@ -46,7 +46,9 @@ namespace UnityEngine {
 			typed = pendingTyped; pendingTyped = null;
 			labels.Clear();
 		}
+		// A label matches with or without its trailing spaces (the host's input lines are trimmed).
 		internal static bool Clicked(string label) {
+			if (label != null && !clicks.Contains(label)) label = label.TrimEnd();
 			if (label == null || !clicks.Contains(label)) return false;
 			clicks.Remove(label);
 			Engine.Log("gui: clicked " + label);

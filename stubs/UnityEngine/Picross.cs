@@ -25,7 +25,7 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>The Java bridge of an Android device; it knows java.util.Locale, the language of Application.systemLanguage.</summary>
+	/// <summary>The Java bridge of an Android device; it knows java.util.Locale: the machine's language.</summary>
 	public class AndroidJavaObject : IDisposable {
 		protected readonly string className;
 
@@ -35,8 +35,7 @@ namespace UnityEngine {
 
 		public T Call<T>(string methodName, params object[] args) {
 			if (className == "java/util/Locale" && methodName == "getLanguage" && typeof(T) == typeof(string)) {
-				SystemLanguage l = Application.systemLanguage;
-				return (T)(object)(l == SystemLanguage.French ? "fr" : l == SystemLanguage.Finnish ? "fi" : "en");
+				return (T)(object)Application.language;
 			}
 			throw new NotSupportedException("Java method " + className + "." + methodName);
 		}

@@ -24,8 +24,15 @@ namespace UnityEngine {
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage {
 			get {
-				string lang = Environment.GetEnvironmentVariable("LANG") ?? CultureInfo.CurrentCulture.Name;
-				return lang.StartsWith("fr") ? SystemLanguage.French : lang.StartsWith("fi") ? SystemLanguage.Finnish : SystemLanguage.English;
+				SystemLanguage l;
+				return Enum.TryParse(new CultureInfo(language).EnglishName, out l) ? l : SystemLanguage.Unknown;
+			}
+		}
+		// The machine's language in two letters, from LANG (the C and POSIX locales are English).
+		internal static string language {
+			get {
+				string code = (Environment.GetEnvironmentVariable("LANG") ?? CultureInfo.CurrentUICulture.Name).Split('_', '-', '.')[0].ToLowerInvariant();
+				return code == "" || code == "c" || code == "posix" ? "en" : code;
 			}
 		}
 		public static List<string> openedURLs = new List<string>();

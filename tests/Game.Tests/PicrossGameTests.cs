@@ -48,6 +48,7 @@ public class PicrossGameTests {
 
 	[Fact]
 	public void LoadBuildsTheBoardFromTheLevelFile() {
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // numbers as the engine reads them
 		Load(3);
 		Assert.Equal(10, Board.numberOfLines);
 		Assert.Equal(5, Board.numberOfColumns);

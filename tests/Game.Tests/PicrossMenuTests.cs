@@ -24,7 +24,7 @@ public class PicrossMenuTests : IDisposable {
 		Engine.Reset();
 		// A fresh player: PlayerInfo reads the (now empty) PlayerPrefs again.
 		typeof(PlayerInfo).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(P, null);
-		Picross.LoadTexts();
+		LanguageManager.Instance.loadLangugagesViaCSV(1);
 	}
 
 	public void Dispose() {
@@ -76,9 +76,12 @@ public class PicrossMenuTests : IDisposable {
 			Assert.False(GameObject.Find("btTuesday") != null);
 			Assert.Equal(250, P.getSardines());
 			Assert.Equal(0, P.sardineToAddTmp);
+			Application.LoadLevel("GameScene");
+			Engine.Step(2);
+			Assert.Equal("Semaine", LanguageManager.Instance.getString("week"));
 		} finally {
 			Environment.SetEnvironmentVariable("LANG", lang);
-			Picross.LoadTexts();
+			LanguageManager.Instance.loadLangugagesViaCSV(1);
 		}
 	}
 
@@ -268,6 +271,9 @@ public class PicrossMenuTests : IDisposable {
 		Assert.Equal(0f, AudioListener.volume);
 		Tap("btCredits");
 		Assert.True(Logged("menu: popups: PopupCredit"));
+		Tap("btClosePopup");
+		Tap("btRecolorOn");
+		Assert.False(P.isRecolorOn());
 		AudioListener.volume = 1;
 	}
 

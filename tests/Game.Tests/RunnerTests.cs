@@ -287,7 +287,8 @@ public class RunnerTests {
 		DropOnPlayer(Scene.coinPrefab, Scene.playerObject);
 		Assert.Equal(18, Game.GetPoints());
 		Assert.Equal("18", GameObject.Find("Meters").GetComponent<UnityEngine.UI.Text>().text);
-		Assert.Contains(Engine.lines, l => l.StartsWith("log: sound: CollectOrb"));
+		Engine.Run(0.3f);
+		Assert.Single(Engine.lines, l => l.StartsWith("log: sound: CollectOrb"));
 	}
 
 	// Job 6: the last player on a spike ends the run; the best score is kept across runs; the end menu
@@ -404,7 +405,7 @@ public class RunnerTests {
 		Engine.Click("+Twin");
 		Engine.Step(1);
 		Assert.NotNull(Scene.playerCloneObject);
-		Engine.Click("-Twin: ");
+		Program.Do("click -Twin:");
 		Engine.Step(1);
 		Assert.Null(Scene.playerCloneObject);
 		CommonApp.isDebugEnabled = false;
