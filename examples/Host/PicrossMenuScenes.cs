@@ -95,22 +95,10 @@ public static class PicrossMenu {
 		tuesdayCamera.screenManager = screens;
 		screens.audioClipButton = new AudioClip { name = "click" };
 		screens.screenshotFeedBack = Picross.Obj("screenshotFeedBack", null, 0, 0, -30).transform;
-		var message = Picross.Obj("MessageView", null, 0, 0, -60).AddComponent<MessageView>();
-		message.label = Picross.Text("message", message.transform, 0, 0, 0);
+		Picross.MessageView();
 
-		// The cat that speaks the tutorial hints.
-		var rig = Picross.Obj("catRig", null, -600, 300, -10);
-		var cat = Picross.Obj("CatAvatar", rig.transform, 0, 0, 0, typeof(Animation)).AddComponent<CatAvatar>();
-		cat.catMouth = Picross.Sprite(atlas, "catMouth", cat.transform, 0, -20, -1, 40, 20);
-		cat.catEyeLeft = Picross.Sprite(atlas, "catEyeLeft", cat.transform, -20, 10, -1, 20, 20);
-		cat.catEyeRight = Picross.Sprite(atlas, "catEyeRight", cat.transform, 20, 10, -1, 20, 20);
-		cat.particuleHypothese = Picross.Obj("hypotheseParticles", cat.transform, 0, 0, 0).AddComponent<ParticleSystem>();
-		cat.particuleZZZZ = Picross.Obj("sleepParticles", cat.transform, 0, 0, 0).AddComponent<ParticleSystem>();
-		var bubble = Picross.Obj("Bubble", null, -230, 0, -50).AddComponent<BubbleText>();
-		bubble.border = Picross.Obj("bubbleBorder", bubble.transform, 0, 0, 0).AddComponent<exSpriteBorder>();
-		bubble.textInBubble = Picross.Text("bubbleText", bubble.transform, 0, 0, -1);
-		bubble.btClose = Btn(atlas, "btClosePopup", bubble.transform, 0, 40).GetComponent<exSprite>();
-		cat.bubblePrefab = Prefab<BubbleText>(bubble);
+		// The cat that speaks the tutorial hints; ScreensManager closes its bubble (btClosePopup).
+		var cat = Picross.Cat(atlas, -600, bubble => Btn(atlas, "btClosePopup", bubble, 0, 40).GetComponent<exSprite>());
 
 		// The HUD: back/options button, remove-ads button, top header, bottom buttons.
 		var hud = Picross.Obj("HUD", null, 0, 0, 0).AddComponent<HUDMenu>();

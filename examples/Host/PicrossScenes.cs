@@ -99,6 +99,26 @@ public static class Picross {
 		return message;
 	}
 
+	// The cat: its rig (moved when it speaks), face sprites, particles and bubble prefab, whose
+	// close button the screen makes on the bubble.
+	public static CatAvatar Cat(exAtlas atlas, float x, Func<Transform, exSprite> closeButton) {
+		var rig = Obj("catRig", null, x, 300, -10);
+		var cat = Obj("CatAvatar", rig.transform, 0, 0, 0, typeof(Animation)).AddComponent<CatAvatar>();
+		cat.catMouth = Sprite(atlas, "catMouth", cat.transform, 0, -20, -1, 40, 20);
+		cat.catEyeLeft = Sprite(atlas, "catEyeLeft", cat.transform, -20, 10, -1, 20, 20);
+		cat.catEyeRight = Sprite(atlas, "catEyeRight", cat.transform, 20, 10, -1, 20, 20);
+		cat.catHat = Sprite(atlas, "catHat", cat.transform, 0, 50, -1, 60, 30);
+		cat.particuleHypothese = Obj("hypotheseParticles", cat.transform, 0, 0, 0).AddComponent<ParticleSystem>();
+		cat.particuleZZZZ = Obj("sleepParticles", cat.transform, 0, 0, 0).AddComponent<ParticleSystem>();
+		var bubble = Obj("Bubble", null, -230, 0, -50).AddComponent<BubbleText>();
+		bubble.border = Obj("bubbleBorder", bubble.transform, 0, 0, 0).AddComponent<exSpriteBorder>();
+		bubble.border.width = 400;
+		bubble.textInBubble = Text("bubbleText", bubble.transform, 0, 0, -1);
+		bubble.btClose = closeButton(bubble.transform);
+		cat.bubblePrefab = Engine.Prefab(bubble.gameObject).GetComponent<BubbleText>();
+		return cat;
+	}
+
 	public static void BuildGameScreen() {
 		var atlas = Atlas();
 		GameCamera();
@@ -121,21 +141,7 @@ public static class Picross {
 		var error = Sprite(atlas, "error", null, 0, 0, 0, 30, 30).gameObject.AddComponent<ErrorSprite>();
 		board.errorSpritePrefab = Engine.Prefab(error.gameObject).GetComponent<ErrorSprite>();
 
-		// The cat: its rig (moved when it speaks), face sprites, particles and bubble prefab.
-		var rig = Obj("catRig", null, -300, 300, -10);
-		var cat = Obj("CatAvatar", rig.transform, 0, 0, 0, typeof(Animation)).AddComponent<CatAvatar>();
-		cat.catMouth = Sprite(atlas, "catMouth", cat.transform, 0, -20, -1, 40, 20);
-		cat.catEyeLeft = Sprite(atlas, "catEyeLeft", cat.transform, -20, 10, -1, 20, 20);
-		cat.catEyeRight = Sprite(atlas, "catEyeRight", cat.transform, 20, 10, -1, 20, 20);
-		cat.catHat = Sprite(atlas, "catHat", cat.transform, 0, 50, -1, 60, 30);
-		cat.particuleHypothese = Obj("hypotheseParticles", cat.transform, 0, 0, 0).AddComponent<ParticleSystem>();
-		cat.particuleZZZZ = Obj("sleepParticles", cat.transform, 0, 0, 0).AddComponent<ParticleSystem>();
-		var bubble = Obj("Bubble", null, -230, 0, -50).AddComponent<BubbleText>();
-		bubble.border = Obj("bubbleBorder", bubble.transform, 0, 0, 0).AddComponent<exSpriteBorder>();
-		bubble.border.width = 400;
-		bubble.textInBubble = Text("bubbleText", bubble.transform, 0, 0, -1);
-		bubble.btClose = Tappable(Sprite(atlas, "btCloseBubble", bubble.transform, 0, 40, -1, 60, 60).gameObject, 60, 60, "Untagged").GetComponent<exSprite>();
-		cat.bubblePrefab = Engine.Prefab(bubble.gameObject).GetComponent<BubbleText>();
+		var cat = Cat(atlas, -300, bubble => Tappable(Sprite(atlas, "btCloseBubble", bubble, 0, 40, -1, 60, 60).gameObject, 60, 60, "Untagged").GetComponent<exSprite>());
 		game.catAvatar = cat;
 
 		// The button bar: the four colours, the cross (a colour button of index -1), hypothesis, magic.

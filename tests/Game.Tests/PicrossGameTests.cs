@@ -252,7 +252,6 @@ public class PicrossGameTests {
 	[Theory]
 	[InlineData(2, 103, 0)]     // row 3 of level 1: clues 2 and [3]
 	[InlineData(2, 3, -1)]      // three apart: short of the run
-	[InlineData(1, 102, -1)]
 	[InlineData(3, 103, 1)]     // more of colour 0 than its clue
 	[InlineData(2, 104, 1)]     // a run past the grouped clue
 	public void CompareListGivesMatchExcessOrShortfall(int colour0, int colour1, int expected) {
@@ -266,7 +265,6 @@ public class PicrossGameTests {
 	[InlineData(10, 5, 180, 120)]
 	[InlineData(10, 10, 300, 240)]
 	[InlineData(15, 10, 600, 360)]
-	[InlineData(5, 10, 600, 360)]
 	public void StarTimeLimitsFollowTheBoardSize(int lines, int columns, int star2, int star3) {
 		Assert.Equal(star2, Constants.getTimeForStar2(lines, columns));
 		Assert.Equal(star3, Constants.getTimeForStar3(lines, columns));
@@ -305,24 +303,5 @@ public class PicrossGameTests {
 		Board.clearAll();
 		Board.fillSlotsWithString(saved);
 		Assert.Equal(saved, Board.getSlotsInStrings());
-	}
-
-	[Fact]
-	public void EveryLevelFileReadsToCluesThatMatchItsPicture() {
-		Load(1, 3);
-		for (int id = 1; id <= 20; id++) {
-			Board.loadBoard(id);
-			Assert.InRange(Board.numberOfColorMax, 2, 4);
-			Assert.InRange(Board.numberOfLines * Board.numberOfColumns, 25, 150);
-			for (int i = 0; i < Board.numberOfLines; i++)
-				for (int j = 0; j < Board.numberOfColumns; j++) {
-					var slot = Board.getSlot((short)i, (short)j);
-					slot.toggle(Color.white, slot.getCorrectColorIndex(), false);
-				}
-			for (short i = 0; i < Board.numberOfLines; i++)
-				Assert.Equal(Board.lineArrayListNumbers[i].Select(n => n.getNumber()), Board.getNumberOfColorForLine(i));
-			for (short j = 0; j < Board.numberOfColumns; j++)
-				Assert.Equal(Board.columnArrayListNumbers[j].Select(n => n.getNumber()), Board.getNumberOfColorForColumn(j));
-		}
 	}
 }

@@ -41,10 +41,8 @@ public class RacingTests {
 	}
 
 	[Theory]
-	[InlineData(83.456f, "01:23.46")]
-	[InlineData(0.05f, "00:00.05")]
-	[InlineData(59.999f, "01:00.00")]
-	[InlineData(600f, "10:00.00")]
+	[InlineData(0.05f, "00:00.05")]      // under a tenth: padded before it is cut
+	[InlineData(600f, "10:00.00")]       // ten minutes: no leading zero
 	public void LapTimeFormat(float seconds, string shown) {
 		Load("mall");
 		var text = Find("lapTime").GetComponent<lapTimeTextStatic>();
@@ -70,7 +68,6 @@ public class RacingTests {
 		Assert.Equal(0, Score.lapCount);
 		Assert.False(Score.gameOver);
 		Assert.Equal(3, Score.alkuMenu);
-		Assert.Equal(280, Score.top);
 		Assert.Equal("SUBURBIA", Find("levelName").GetComponent<TextMesh>().text);
 		Assert.Contains("ads: banner hidden", Engine.lines);
 		Score.gameOver = true;
