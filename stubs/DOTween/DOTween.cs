@@ -19,8 +19,6 @@ namespace DG.Tweening {
 		internal TweenCallback onComplete;
 		internal bool started, completed, killed, inSequence;
 
-		public bool IsActive() { return !killed && !completed; }
-
 		public void Kill() { killed = true; }
 
 		internal virtual void Startup() { }

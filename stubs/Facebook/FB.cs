@@ -47,8 +47,6 @@ public static class FB {
 	public static string AppId = "";
 	public static bool IsInitialized { get; private set; }
 	public static bool IsLoggedIn { get { return false; } }
-	public static string UserId { get { return ""; } }
-	public static string AccessToken { get { return ""; } }
 
 	static void Later(Action a) {
 		if (!runner) {
@@ -73,8 +71,6 @@ public static class FB {
 		Engine.Log("facebook: login " + scope + ": cancelled");
 		Answer(callback, new FBResult(CANCELLED));
 	}
-
-	public static void Logout() { }
 
 	public static void API(string query, Facebook.HttpMethod method, Facebook.FacebookDelegate callback = null, Dictionary<string, string> formData = null) {
 		Refuse(query, method, callback);

@@ -1,9 +1,6 @@
 // Stand-in for the mobile ads plugin: nothing is shown; each call says so in the trace.
 using UnityEngine;
 
-namespace GoogleMobileAds {
-}
-
 namespace GoogleMobileAds.Api {
 	public enum AdPosition { Top, Bottom }
 

@@ -164,10 +164,5 @@ namespace Soomla.Store {
 		public static void TakeItem(string itemId, int amount) {
 			balances[itemId] = Math.Max(0, GetItemBalance(itemId) - amount);
 		}
-
-		/// <summary>Test hook: back to nothing owned.</summary>
-		public static void ClearBalances() {
-			balances.Clear();
-		}
 	}
 }

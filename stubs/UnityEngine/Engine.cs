@@ -415,11 +415,9 @@ namespace UnityEngine {
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1;
 		public static int frameCount;
-		public static float fixedTime { get { return time; } }
 	}
 
 	public static partial class Debug {
-		public static bool isDebugBuild = true;
 		public static void Log(object m) { Engine.Log("log: " + m); }
 		public static void Log(object m, Object context) { Log(m); }
 		public static void LogWarning(object m) { Engine.Log("log: warning: " + m); }
@@ -432,6 +430,5 @@ namespace UnityEngine {
 		public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
 		public static void DrawRay(Vector3 a, Vector3 b) { }
 		public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-		public static void Break() { }
 	}
 }

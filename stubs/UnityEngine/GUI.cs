@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public partial class GUIStyleState { public Color textColor = Color.black; public Texture2D background; }
+	public partial class GUIStyleState { public Texture2D background; }
 	public partial class GUIStyle {
 		public int fontSize;
 		public FontStyle fontStyle;
@@ -17,7 +17,7 @@ namespace UnityEngine {
 		public static implicit operator GUIStyle(string s) { return new GUIStyle(); }
 	}
 	public partial class GUISkin : Object {
-		public GUIStyle label = new GUIStyle(), button = new GUIStyle(), textField = new GUIStyle(), box = new GUIStyle(), toggle = new GUIStyle(), window = new GUIStyle();
+		public GUIStyle label = new GUIStyle(), button = new GUIStyle(), box = new GUIStyle(), toggle = new GUIStyle(), window = new GUIStyle();
 		public Font font;
 	}
 	public partial class GUIContent {
@@ -33,7 +33,7 @@ namespace UnityEngine {
 		internal static string pendingTyped;
 		public static List<string> labels = new List<string>();
 		public static GUISkin skin = new GUISkin();
-		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
+		public static Color color = Color.white, backgroundColor = Color.white;
 		public static int depth;
 		public static bool enabled = true, changed;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
@@ -72,24 +72,16 @@ namespace UnityEngine {
 		public static void Box(Rect r, string text) { labels.Add(text); }
 		public static void Box(Rect r, string text, GUIStyle s) { labels.Add(text); }
 		public static void Box(Rect r, Texture t) { }
-		public static void DrawTexture(Rect r, Texture t) { }
 		public static string TextField(Rect r, string text) { return Typed(text); }
 		public static string TextField(Rect r, string text, int max) { var t = Typed(text); return t.Length > max ? t.Substring(0, max) : t; }
 		public static string TextField(Rect r, string text, GUIStyle s) { return Typed(text); }
 		public static string TextField(Rect r, string text, int max, GUIStyle s) { return TextField(r, text, max); }
 		public static bool Toggle(Rect r, bool value, string text) { return Clicked(text) ? !value : value; }
 		public static float HorizontalSlider(Rect r, float v, float min, float max) { return v; }
-		public static void FocusControl(string n) { }
-		public static void SetNextControlName(string n) { }
 	}
 
 	public static partial class GUILayout {
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandWidth(bool b) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandHeight(bool b) { return new GUILayoutOption(); }
-		public static GUILayoutOption MinWidth(float w) { return new GUILayoutOption(); }
-		public static GUILayoutOption MinHeight(float h) { return new GUILayoutOption(); }
 		public static bool Button(string text, params GUILayoutOption[] o) { return GUI.Clicked(text); }
 		public static bool Button(string text, GUIStyle s, params GUILayoutOption[] o) { return GUI.Clicked(text); }
 		public static void Label(string text, params GUILayoutOption[] o) { GUI.labels.Add(text); }
@@ -109,10 +101,6 @@ namespace UnityEngine {
 		public static void EndVertical() { }
 		public static void BeginArea(Rect r) { }
 		public static void BeginArea(Rect r, GUIStyle s) { }
-		public static void EndArea() { }
-		public static Vector2 BeginScrollView(Vector2 p, params GUILayoutOption[] o) { return p; }
-		public static void EndScrollView() { }
 		public static void Space(float p) { }
-		public static void FlexibleSpace() { }
 	}
 }

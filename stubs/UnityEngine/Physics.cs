@@ -82,8 +82,8 @@ namespace UnityEngine {
 	// Bodies keep velocity and position and move by their velocity each fixed step.
 	public partial class Rigidbody : Component {
 		public Vector3 velocity, angularVelocity;
-		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true;
+		public float mass = 1, drag;
+		public bool isKinematic;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
@@ -100,7 +100,7 @@ namespace UnityEngine {
 	public partial class Rigidbody2D : Component {
 		public Vector2 velocity;
 		public float mass = 1, gravityScale = 1, drag, angularVelocity;
-		public bool isKinematic, fixedAngle;
+		public bool isKinematic;
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
 		// As in Unity, a force waits for the next physics step; an impulse changes the velocity at once.
@@ -183,24 +183,17 @@ namespace UnityEngine {
 			}
 			return hit;
 		}
-		public static Collider2D OverlapPoint(Vector2 p) {
-			return Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.enabled && c.bounds.Contains(new Vector3(p.x, p.y, c.bounds.center.z)));
-		}
 	}
 
 	// Moves straight to its destination at its speed (no navigation mesh).
 	public partial class NavMeshAgent : Behaviour {
 		Vector3 dest; bool hasDest;
-		public float speed = 3.5f, stoppingDistance, acceleration = 8, angularSpeed = 120;
-		public bool updateRotation = true, isStopped;
+		public float speed = 3.5f;
+		public bool isStopped;
 		public Vector3 velocity;
 		public Vector3 destination { get { return hasDest ? dest : transform.position; } set { dest = value; hasDest = true; } }
-		public bool SetDestination(Vector3 p) { destination = p; return true; }
 		public float remainingDistance { get { return hasDest ? Vector3.Distance(transform.position, dest) : 0; } }
-		public bool hasPath { get { return hasDest; } }
 		public void Stop() { isStopped = true; }
-		public void Resume() { isStopped = false; }
-		public void Warp(Vector3 p) { transform.position = p; }
 		internal override void EngineUpdate() {
 			if (!isEnabled || isStopped || !hasDest) { velocity = Vector3.zero; return; }
 			Vector3 before = transform.position;

@@ -12,16 +12,10 @@ namespace UnityEngine {
 
 	public static partial class Application {
 		public static string loadedLevelName = "";
-		public static int loadedLevel { get { return 0; } }
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 		public static string persistentDataPath = "";
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string version = "1.0";
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage {
 			get {
 				string lang = Environment.GetEnvironmentVariable("LANG") ?? CultureInfo.CurrentCulture.Name;
@@ -34,31 +28,25 @@ namespace UnityEngine {
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadAsync(name); }
 		public static void OpenURL(string url) { openedURLs.Add(url); Engine.Log("url: " + url); }
 		public static void Quit() { quitCalled = true; Engine.Log("quit"); }
-		public static void CaptureScreenshot(string file) { Engine.Log("screenshot: " + file); }
 	}
 
 	public partial struct Resolution { public int width, height, refreshRate; }
-	public static partial class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public static partial class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static partial class Screen {
 		public static int width = 1280, height = 720;
-		public static float dpi = 160;
 		public static int sleepTimeout = -2;
 		public static bool fullScreen = true;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public static partial class SystemInfo {
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-		public static string deviceModel { get { return "host"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public partial struct Touch {
-		public int fingerId;
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
 		public int tapCount;
 	}
@@ -93,21 +81,15 @@ namespace UnityEngine {
 
 		public static bool GetKeyDown(KeyCode k) { return down.Contains("key:" + k); }
 		public static bool GetKeyDown(string k) { return down.Contains("key:" + k); }
-		public static bool GetKey(KeyCode k) { return held.Contains("key:" + k); }
 		public static bool GetKeyUp(KeyCode k) { return up.Contains("key:" + k); }
 		public static bool GetButtonDown(string b) { return down.Contains("button:" + b); }
-		public static bool GetButton(string b) { return held.Contains("button:" + b); }
 		public static bool GetButtonUp(string b) { return up.Contains("button:" + b); }
 		public static bool GetMouseButtonDown(int i) { return down.Contains("mouse:" + i); }
 		public static bool GetMouseButton(int i) { return held.Contains("mouse:" + i); }
 		public static bool GetMouseButtonUp(int i) { return up.Contains("mouse:" + i); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
 		public static int touchCount { get { return touchList.Count; } }
-		public static Touch GetTouch(int i) { return touchList[i]; }
 	}
 
 	public enum KeyCode {
@@ -155,8 +137,6 @@ namespace UnityEngine {
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string d) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : d; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); Engine.Log("prefs: " + key + " deleted"); }
-		public static void DeleteAll() { values.Clear(); Engine.Log("prefs: all deleted"); }
 	}
 
 	public partial class TextAsset : Object {
@@ -203,6 +183,5 @@ namespace UnityEngine {
 			return o;
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { loaded = true }; }
-		public static void UnloadAsset(Object o) { }
 	}
 }

@@ -10,16 +10,11 @@ namespace UnityEngine {
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
 		public Shader shader;
-		public int renderQueue;
 		Dictionary<string, object> props = new Dictionary<string, object>();
 		public Material(Shader s) { shader = s; }
 		public Material(Material m) { color = m.color; mainTexture = m.mainTexture; shader = m.shader; name = m.name; props = new Dictionary<string, object>(m.props); }
-		public void SetColor(string n, Color c) { if (n == "_Color") color = c; else props[n] = c; }
-		public Color GetColor(string n) { object v; return n == "_Color" ? color : props.TryGetValue(n, out v) ? (Color)v : Color.clear; }
 		public void SetFloat(string n, float f) { props[n] = f; }
 		public float GetFloat(string n) { object v; return props.TryGetValue(n, out v) ? (float)v : 0; }
-		public void SetTexture(string n, Texture t) { if (n == "_MainTex") mainTexture = t; else props[n] = t; }
-		public void SetTextureOffset(string n, Vector2 o) { mainTextureOffset = o; }
 	}
 
 	public partial class Shader : Object {
@@ -30,17 +25,12 @@ namespace UnityEngine {
 	public partial class Renderer : Component {
 		public bool enabled = true;
 		Material shared, own;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		public Material sharedMaterial { get { return shared; } set { shared = value; own = null; } }
 		// Like Unity, the first use of .material gives this renderer its own copy.
 		public Material material {
 			get { if (own == null) { own = shared == null ? new Material((Shader)null) : new Material(shared); shared = own; } return own; }
 			set { shared = own = value; }
 		}
-		public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
-		public Material[] sharedMaterials { get { return new[] { shared }; } set { sharedMaterial = value.FirstOrDefault(); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 		internal void Detach() { own = null; }
 	}
@@ -49,12 +39,10 @@ namespace UnityEngine {
 	public partial class SpriteRenderer : Renderer {
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 	}
 
 	public partial class Texture : Object {
 		public int width, height;
-		public FilterMode filterMode;
 		public TextureWrapMode wrapMode;
 	}
 	public enum FilterMode { Point, Bilinear, Trilinear }
@@ -65,9 +53,6 @@ namespace UnityEngine {
 		public Texture2D(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
 		public Texture2D(int w, int h, TextureFormat f, bool mip) : this(w, h) { }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear; }
-		public void SetPixels(Color[] c) { Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length)); }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void Apply() { }
 		public void ReadPixels(Rect r, int x, int y) { }
 		public byte[] EncodeToPNG() { return new byte[0]; }
@@ -104,8 +89,6 @@ namespace UnityEngine {
 		string value = "";
 		public Color color = Color.white;
 		public int fontSize;
-		public float characterSize = 1, offsetZ, lineSpacing = 1;
-		public TextAnchor anchor;
 		public TextAlignment alignment;
 		public FontStyle fontStyle;
 		public Font font;
@@ -118,17 +101,11 @@ namespace UnityEngine {
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public partial class Camera : Behaviour {
 		public bool orthographic;
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+		public float orthographicSize = 5, fieldOfView = 60, depth;
 		public Color backgroundColor;
-		public CameraClearFlags clearFlags;
-		public int cullingMask = -1;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public RenderTexture targetTexture;
 		public static Camera main { get { return FindObjectsOfType<Camera>().Where(c => c.isEnabled).OrderByDescending(c => c.CompareTag("MainCamera")).FirstOrDefault(); } }
-		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		// Half extents of the view at distance d in front of the camera.
 		Vector2 Half(float d) {
 			float h = orthographic ? orthographicSize : d * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
@@ -145,26 +122,23 @@ namespace UnityEngine {
 			return new Vector3((l.x / h.x + 1) / 2, (l.y / h.y + 1) / 2, l.z);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 w) { Vector3 v = WorldToViewportPoint(w); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
 		public Ray ScreenPointToRay(Vector3 p) {
 			if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward);
 			Vector3 o = transform.position;
 			return new Ray(o, ScreenToWorldPoint(new Vector3(p.x, p.y, 1)) - o);
 		}
-		public Ray ViewportPointToRay(Vector3 p) { return ScreenPointToRay(new Vector3(p.x * Screen.width, p.y * Screen.height, 0)); }
-		public void Render() { }
 	}
 	public partial class RenderTexture : Texture {
 		public RenderTexture(int w, int h, int depth) { width = w; height = h; }
 		public static RenderTexture active;
 	}
-	public partial class Light : Behaviour { public Color color = Color.white; public float intensity = 1; }
+	public partial class Light : Behaviour { public Color color = Color.white; }
 
 	public partial class AudioClip : Object { public float length; }
 	public partial class AudioSource : Behaviour {
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, panStereo, time;
-		public bool mute, loop, playOnAwake = true, ignoreListenerVolume;
+		public float volume = 1, pitch = 1, time;
+		public bool loop, playOnAwake = true, ignoreListenerVolume;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Play(ulong delay) { isPlaying = true; }
@@ -173,7 +147,6 @@ namespace UnityEngine {
 		public void PlayOneShot(AudioClip c, float v) { }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
 	}
 	public partial class AudioListener : Behaviour {
 		public static float volume = 1;
@@ -185,7 +158,7 @@ namespace UnityEngine {
 	public enum PlayMode { StopSameLayer, StopAll }
 	public partial class AnimationState {
 		public string name;
-		public float speed = 1, time, length = 1, weight = 1;
+		public float speed = 1, time, length = 1;
 		public bool enabled;
 		public WrapMode wrapMode;
 	}
@@ -193,7 +166,6 @@ namespace UnityEngine {
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		string playing;
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		public bool isPlaying { get { return playing != null; } }
 		public AnimationState this[string n] { get { AnimationState s; if (!states.TryGetValue(n, out s)) states[n] = s = new AnimationState { name = n }; return s; } }
@@ -205,25 +177,15 @@ namespace UnityEngine {
 		public void CrossFade(string n, float t) { Play(n); }
 		public void Stop() { playing = null; }
 		public void Stop(string n) { if (playing == n) playing = null; }
-		public bool IsPlaying(string n) { return playing == n; }
-		public void AddClip(AnimationClip c, string n) { this[n].length = c.length; }
-		public void Rewind() { }
-		public void Sample() { }
 	}
 	public partial class RuntimeAnimatorController : Object { }
 	public partial class Animator : Behaviour {
 		public Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public float speed = 1;
-		public RuntimeAnimatorController runtimeAnimatorController;
 		public string playing;
 		public void SetTrigger(string n) { parameters[n] = true; }
-		public void ResetTrigger(string n) { parameters.Remove(n); }
-		public void SetBool(string n, bool v) { parameters[n] = v; }
-		public bool GetBool(string n) { object v; return parameters.TryGetValue(n, out v) && (bool)v; }
 		public void SetFloat(string n, float v) { parameters[n] = v; }
 		public float GetFloat(string n) { object v; return parameters.TryGetValue(n, out v) ? (float)v : 0; }
-		public void SetInteger(string n, int v) { parameters[n] = v; }
-		public int GetInteger(string n) { object v; return parameters.TryGetValue(n, out v) ? (int)v : 0; }
 		public void Play(string n) { playing = n; }
 		public void Play(string n, int layer) { playing = n; }
 		public void Play(string n, int layer, float t) { playing = n; }
@@ -232,7 +194,7 @@ namespace UnityEngine {
 	public partial class ParticleSystem : Component {
 		public bool isPlaying { get; private set; }
 		public bool loop = true, playOnAwake = true;
-		public float emissionRate = 10, startSpeed = 5, startSize = 1, startLifetime = 5, duration = 5, playbackSpeed = 1;
+		public float duration = 5;
 		public Color startColor = Color.white;
 		public bool enableEmission = true;
 		public int particleCount { get; private set; }
@@ -242,6 +204,5 @@ namespace UnityEngine {
 		public void Stop(bool children) { Stop(); }
 		public void Pause() { isPlaying = false; }
 		public void Clear() { particleCount = 0; }
-		public void Emit(int n) { particleCount += n; }
 	}
 }

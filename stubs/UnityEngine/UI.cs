@@ -9,7 +9,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent {
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 }
@@ -54,12 +53,11 @@ namespace UnityEngine.UI {
 namespace UnityEngine {
 	public class CanvasGroup : Behaviour {
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true;
+		public bool interactable = true;
 	}
 
 	// A UI object's Transform; anchoredPosition is its local x and y.
 	public class RectTransform : Transform {
-		public Vector2 sizeDelta;
 		public Vector2 anchoredPosition {
 			get { return localPosition; }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }

@@ -75,6 +75,5 @@ namespace UnityEngine {
 			}
 			return sb.ToString();
 		}
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
 	}
 }
