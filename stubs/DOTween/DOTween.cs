@@ -19,8 +19,6 @@ namespace DG.Tweening {
 		internal TweenCallback onComplete;
 		internal bool started, completed, killed, inSequence;
 
-		public void Kill() { killed = true; }
-
 		internal virtual void Startup() { }
 		internal abstract void Apply(float t);
 

@@ -230,12 +230,6 @@ namespace UnityEngine {
 			return true;
 		}
 
-		internal static object Invoke(MonoBehaviour b, string name, object arg) {
-			var m = Find(b.GetType(), name, arg != null);
-			if (m == null) { Debug.LogError("no method " + name + " on " + b.GetType().Name); return null; }
-			return Invoke(b, m, arg);
-		}
-
 		static object Invoke(MonoBehaviour b, MethodInfo m, object arg) {
 			var ps = m.GetParameters();
 			object[] args = ps.Length == 0 ? null : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
@@ -391,8 +385,6 @@ namespace UnityEngine {
 		internal bool loaded;
 		bool allow = true;
 		public bool isDone { get { return loaded; } }
-		public float progress { get { return loaded ? 1 : 0.9f; } }
-		public int priority;
 		public bool allowSceneActivation { get { return allow; } set { allow = value; } }
 	}
 
@@ -419,16 +411,8 @@ namespace UnityEngine {
 
 	public static partial class Debug {
 		public static void Log(object m) { Engine.Log("log: " + m); }
-		public static void Log(object m, Object context) { Log(m); }
 		public static void LogWarning(object m) { Engine.Log("log: warning: " + m); }
-		public static void LogWarning(object m, Object context) { LogWarning(m); }
 		public static void LogError(object m) { Engine.Log("log: error: " + m); }
-		public static void LogError(object m, Object context) { LogError(m); }
 		public static void LogException(Exception e) { Engine.Log("log: exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-		public static void DrawRay(Vector3 a, Vector3 b) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
 	}
 }

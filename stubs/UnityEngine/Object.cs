@@ -33,8 +33,6 @@ namespace UnityEngine {
 			if (go != null) go.transform.root.gameObject.keep = true;
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null); }
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position, rotation); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type t) { return FindObjectsOfType(t).FirstOrDefault(); }
@@ -59,7 +57,6 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			components.Add(new Transform { go = this });
@@ -71,18 +68,12 @@ namespace UnityEngine {
 		public Transform transform { get { return (Transform)components[0]; } }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return !destroyed && !prefab && selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value) {
 			if (selfActive == value) return;
 			bool was = activeInHierarchy;
 			selfActive = value;
 			Engine.ActiveChanged(this, was);
 		}
-		public void SetActiveRecursively(bool value) {
-			foreach (Transform c in transform.children.ToArray()) c.gameObject.SetActiveRecursively(value);
-			SetActive(value);
-		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t) {
@@ -96,11 +87,9 @@ namespace UnityEngine {
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type t) { return components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c)); }
-		public Component GetComponent(string t) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == t); }
 		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
 		public Component[] GetComponents(Type t) { return components.Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-		public Component GetComponentInChildren(Type t) { return GetComponentsInChildren(t).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) {
@@ -112,10 +101,6 @@ namespace UnityEngine {
 			if (!inactive && !g.selfActive) return;
 			list.AddRange(g.GetComponents(t));
 			foreach (var c in g.transform.children) Collect(c.gameObject, t, inactive, list);
-		}
-		public T GetComponentInParent<T>() {
-			for (var t = transform; t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-			return default(T);
 		}
 
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
@@ -129,16 +114,10 @@ namespace UnityEngine {
 			if (!any && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver! (" + name + ")");
 		}
-		public void BroadcastMessage(string method) { BroadcastMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, object value) { BroadcastMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, SendMessageOptions o) { BroadcastMessage(method, null, o); }
 		public void BroadcastMessage(string method, object value, SendMessageOptions options) {
 			if (!activeInHierarchy) return;
 			SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 			foreach (var c in transform.children.ToArray()) c.gameObject.BroadcastMessage(method, value, SendMessageOptions.DontRequireReceiver);
-		}
-		public void SendMessageUpwards(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			for (var t = transform; t != null; t = t.parent) t.gameObject.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public static GameObject Find(string name) {
@@ -167,33 +146,18 @@ namespace UnityEngine {
 		public bool CompareTag(string t) { return go.tag == t; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return go.GetComponent(t); }
-		public Component GetComponent(string t) { return go.GetComponent(t); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public Component[] GetComponents(Type t) { return go.GetComponents(t); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type t) { return go.GetComponentInChildren(t); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return go.GetComponentsInChildren(t, includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public void SendMessage(string m) { go.SendMessage(m); }
 		public void SendMessage(string m, object v) { go.SendMessage(m, v); }
-		public void SendMessage(string m, SendMessageOptions o) { go.SendMessage(m, o); }
 		public void SendMessage(string m, object v, SendMessageOptions o) { go.SendMessage(m, v, o); }
-		public void BroadcastMessage(string m) { go.BroadcastMessage(m); }
-		public void BroadcastMessage(string m, object v) { go.BroadcastMessage(m, v); }
-		public void BroadcastMessage(string m, object v, SendMessageOptions o) { go.BroadcastMessage(m, v, o); }
-		public void SendMessageUpwards(string m, object v = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(m, v, o); }
 		// Unity 4 shortcuts.
 		public Renderer renderer { get { return go.renderer; } }
 		public Collider collider { get { return go.collider; } }
 		public Collider2D collider2D { get { return go.collider2D; } }
-		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Rigidbody2D rigidbody2D { get { return go.rigidbody2D; } }
 		public Animation animation { get { return go.animation; } }
 		public Camera camera { get { return go.camera; } }
-		public AudioSource audio { get { return go.audio; } }
-		public ParticleSystem particleSystem { get { return go.particleSystem; } }
 		// Per-frame work of engine components (bodies, agents).
 		internal virtual void EngineUpdate() { }
 		internal virtual void EngineFixedUpdate() { }
@@ -203,12 +167,9 @@ namespace UnityEngine {
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public partial class Behaviour : Component {
@@ -223,20 +184,9 @@ namespace UnityEngine {
 		internal bool awoken, started;
 		public static void print(object message) { Debug.Log(message); }
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
-		public Coroutine StartCoroutine(string method, object value) {
-			var e = Engine.Invoke(this, method, value) as IEnumerator;
-			return e == null ? null : Engine.StartCoroutine(this, e, method);
-		}
-		public void StopCoroutine(string method) { Engine.StopCoroutines(this, c => c.method == method); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void Invoke(string method, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = method, at = Time.time + time, rate = -1 }); }
 		public void InvokeRepeating(string method, float time, float rate) { Engine.invokes.Add(new Engine.Pending { owner = this, method = method, at = Time.time + time, rate = rate }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(p => p.owner == this); }
 		public void CancelInvoke(string method) { Engine.invokes.RemoveAll(p => p.owner == this && p.method == method); }
-		public bool IsInvoking(string method) { return Engine.invokes.Any(p => p.owner == this && p.method == method); }
-		public bool IsInvoking() { return Engine.invokes.Any(p => p.owner == this); }
 	}
 
 	public partial class Transform : Component, IEnumerable {
@@ -247,7 +197,6 @@ namespace UnityEngine {
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays) {
 			Vector3 pos = position; Quaternion rot = rotation;
 			if (parentT != null) parentT.children.Remove(this);
@@ -257,7 +206,6 @@ namespace UnityEngine {
 		}
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
 		public int childCount { get { return children.Count; } }
-		public void SetSiblingIndex(int i) { if (parentT == null) return; parentT.children.Remove(this); parentT.children.Insert(Math.Min(i, parentT.children.Count), this); }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public Transform Find(string path) {
 			Transform t = this;
@@ -282,22 +230,16 @@ namespace UnityEngine {
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) {
 			Vector3 s = lossyScale, l = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
 		}
-		public void Translate(Vector3 d) { Translate(d, Space.Self); }
-		public void Translate(Vector3 d, Space space) { position += space == Space.Self ? rotation * d : d; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Translate(float x, float y, float z, Space space) { Translate(new Vector3(x, y, z), space); }
 		public void Rotate(Vector3 e) { Rotate(e, Space.Self); }
 		public void Rotate(Vector3 e, Space space) {
 			if (space == Space.Self) localRotation = localRotation * Quaternion.Euler(e);
 			else rotation = Quaternion.Euler(e) * rotation;
 		}
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 p) { if (p != position) rotation = Quaternion.LookRotation(p - position); }
 	}
@@ -308,12 +250,12 @@ namespace UnityEngine {
 	public class SerializeField : Attribute { }
 	public class HideInInspector : Attribute { }
 	public class ExecuteInEditMode : Attribute { }
-	public class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
-	public class HeaderAttribute : Attribute { public HeaderAttribute(string s) { } }
-	public class TooltipAttribute : Attribute { public TooltipAttribute(string s) { } }
-	public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-	public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-	public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-	public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int a) { } }
-	public class ContextMenu : Attribute { public ContextMenu(string s) { } }
+	public class AddComponentMenu : Attribute { }
+	public class HeaderAttribute : Attribute { }
+	public class TooltipAttribute : Attribute { }
+	public class RangeAttribute : Attribute { }
+	public class SpaceAttribute : Attribute { }
+	public class TextAreaAttribute : Attribute { }
+	public class MultilineAttribute : Attribute { }
+	public class ContextMenu : Attribute { }
 }

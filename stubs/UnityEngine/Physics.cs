@@ -15,20 +15,16 @@ namespace UnityEngine {
 		public Vector3 point;
 		public float distance;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
 	}
 
 	public partial struct RaycastHit2D {
 		public Collider2D collider;
 		public Vector2 point;
 		public float distance;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
 	}
 
 	public partial class Collider : Component {
 		public bool enabled = true;
-		public bool isTrigger;
 		public virtual Vector3 localSize { get { return Vector3.one; } }
 		public virtual Vector3 localCenter { get { return Vector3.zero; } }
 		public Bounds bounds {
@@ -37,7 +33,6 @@ namespace UnityEngine {
 				return new Bounds(transform.TransformPoint(localCenter), new Vector3(Math.Abs(s.x * localSize.x), Math.Abs(s.y * localSize.y), Math.Abs(s.z * localSize.z)));
 			}
 		}
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 	public partial class BoxCollider : Collider {
 		public Vector3 center, size = Vector3.one;
@@ -53,7 +48,6 @@ namespace UnityEngine {
 	public partial class MeshCollider : Collider { }
 
 	public partial class Collider2D : Behaviour {
-		public bool isTrigger;
 		public virtual Vector2 localSize { get { return Vector2.one; } }
 		public virtual Vector2 localOffset { get { return Vector2.zero; } }
 		public Bounds bounds {
@@ -62,7 +56,6 @@ namespace UnityEngine {
 				return new Bounds(transform.TransformPoint(localOffset), new Vector3(Math.Abs(s.x * localSize.x), Math.Abs(s.y * localSize.y), 0));
 			}
 		}
-		public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
 	}
 	public partial class BoxCollider2D : Collider2D {
 		public Vector2 size = Vector2.one, offset;
@@ -81,11 +74,9 @@ namespace UnityEngine {
 
 	// Bodies keep velocity and position and move by their velocity each fixed step.
 	public partial class Rigidbody : Component {
-		public Vector3 velocity, angularVelocity;
-		public float mass = 1, drag;
+		public Vector3 velocity;
+		public float mass = 1;
 		public bool isKinematic;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode mode) {
 			if (mode == ForceMode.Force) velocity += f / mass * Time.fixedDeltaTime;
@@ -93,20 +84,17 @@ namespace UnityEngine {
 			else if (mode == ForceMode.Impulse) velocity += f / mass;
 			else velocity += f;
 		}
-		public void MovePosition(Vector3 p) { transform.position = p; }
 		internal override void EngineFixedUpdate() { if (!isKinematic) transform.position += velocity * Time.fixedDeltaTime; }
 	}
 
 	public partial class Rigidbody2D : Component {
 		public Vector2 velocity;
-		public float mass = 1, gravityScale = 1, drag, angularVelocity;
+		public float mass = 1, gravityScale = 1;
 		public bool isKinematic;
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-		public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
 		// As in Unity, a force waits for the next physics step; an impulse changes the velocity at once.
 		internal Vector2 force;
 		public void AddForce(Vector2 f, ForceMode2D mode) { if (mode == ForceMode2D.Force) force += f; else velocity += f / mass; }
-		public void MovePosition(Vector2 p) { position = p; }
 		internal override void EngineFixedUpdate() {
 			if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime;
 			force = Vector2.zero;
@@ -116,21 +104,14 @@ namespace UnityEngine {
 
 	public partial class Collision {
 		public Collider collider;
-		public Vector3 relativeVelocity;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 	public partial class Collision2D {
 		public Collider2D collider;
-		public Vector2 relativeVelocity;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static partial class Physics {
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, -1); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) {
@@ -143,9 +124,6 @@ namespace UnityEngine {
 				hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
 			}
 			return found;
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) {
-			RaycastHit h; return Raycast(new Ray(origin, direction), out h, maxDistance);
 		}
 
 		// The slab test of a ray against an axis-aligned box; flat boxes count as thin slabs.
@@ -166,7 +144,6 @@ namespace UnityEngine {
 	}
 
 	public static partial class Physics2D {
-		public static Vector2 gravity = new Vector2(0, -9.81f);
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, -1); }
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) {
@@ -193,7 +170,6 @@ namespace UnityEngine {
 		public Vector3 velocity;
 		public Vector3 destination { get { return hasDest ? dest : transform.position; } set { dest = value; hasDest = true; } }
 		public float remainingDistance { get { return hasDest ? Vector3.Distance(transform.position, dest) : 0; } }
-		public void Stop() { isStopped = true; }
 		internal override void EngineUpdate() {
 			if (!isEnabled || isStopped || !hasDest) { velocity = Vector3.zero; return; }
 			Vector3 before = transform.position;

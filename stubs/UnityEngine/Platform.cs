@@ -15,7 +15,6 @@ namespace UnityEngine {
 		public static int targetFrameRate = -1;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static string persistentDataPath = "";
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		public static SystemLanguage systemLanguage {
 			get {
 				string lang = Environment.GetEnvironmentVariable("LANG") ?? CultureInfo.CurrentCulture.Name;
@@ -36,7 +35,6 @@ namespace UnityEngine {
 	public static partial class Screen {
 		public static int width = 1280, height = 720;
 		public static int sleepTimeout = -2;
-		public static bool fullScreen = true;
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 	}
 
@@ -80,7 +78,6 @@ namespace UnityEngine {
 		}
 
 		public static bool GetKeyDown(KeyCode k) { return down.Contains("key:" + k); }
-		public static bool GetKeyDown(string k) { return down.Contains("key:" + k); }
 		public static bool GetKeyUp(KeyCode k) { return up.Contains("key:" + k); }
 		public static bool GetButtonDown(string b) { return down.Contains("button:" + b); }
 		public static bool GetButtonUp(string b) { return up.Contains("button:" + b); }
@@ -149,15 +146,12 @@ namespace UnityEngine {
 		static readonly string[] textExt = { ".xml", ".txt", ".json", ".bytes", ".csv" }, imageExt = { ".png", ".jpg" };
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type type) {
 			string dir = Path.GetDirectoryName(Path.Combine(Root, path)), name = Path.GetFileName(path);
 			if (!Directory.Exists(dir)) return null;
 			var file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name);
 			return file == null ? null : FromFile(file, type);
 		}
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] LoadAll(string path, Type type) {
 			string dir = Path.Combine(Root, path);

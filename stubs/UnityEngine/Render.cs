@@ -8,42 +8,35 @@ namespace UnityEngine {
 	public partial class Material : Object {
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
+		public Vector2 mainTextureScale = Vector2.one;
 		public Shader shader;
 		Dictionary<string, object> props = new Dictionary<string, object>();
 		public Material(Shader s) { shader = s; }
 		public Material(Material m) { color = m.color; mainTexture = m.mainTexture; shader = m.shader; name = m.name; props = new Dictionary<string, object>(m.props); }
-		public void SetFloat(string n, float f) { props[n] = f; }
-		public float GetFloat(string n) { object v; return props.TryGetValue(n, out v) ? (float)v : 0; }
 	}
 
 	public partial class Shader : Object {
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void WarmupAllShaders() { }
 	}
 
 	public partial class Renderer : Component {
 		public bool enabled = true;
 		Material shared, own;
-		public Material sharedMaterial { get { return shared; } set { shared = value; own = null; } }
 		// Like Unity, the first use of .material gives this renderer its own copy.
 		public Material material {
 			get { if (own == null) { own = shared == null ? new Material((Shader)null) : new Material(shared); shared = own; } return own; }
 			set { shared = own = value; }
 		}
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 		internal void Detach() { own = null; }
 	}
 	public partial class MeshRenderer : Renderer { }
 	public partial class LineRenderer : Renderer { }
 	public partial class SpriteRenderer : Renderer {
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public partial class Texture : Object {
 		public int width, height;
-		public TextureWrapMode wrapMode;
 	}
 	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
@@ -88,10 +81,6 @@ namespace UnityEngine {
 	public partial class TextMesh : Component {
 		string value = "";
 		public Color color = Color.white;
-		public int fontSize;
-		public TextAlignment alignment;
-		public FontStyle fontStyle;
-		public Font font;
 		public string text {
 			get { return value; }
 			set { this.value = value; Engine.Log("text: " + name + ": " + value); }
@@ -101,9 +90,8 @@ namespace UnityEngine {
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public partial class Camera : Behaviour {
 		public bool orthographic;
-		public float orthographicSize = 5, fieldOfView = 60, depth;
+		public float orthographicSize = 5, fieldOfView = 60;
 		public Color backgroundColor;
-		public Rect rect = new Rect(0, 0, 1, 1);
 		public static Camera main { get { return FindObjectsOfType<Camera>().Where(c => c.isEnabled).OrderByDescending(c => c.CompareTag("MainCamera")).FirstOrDefault(); } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		// Half extents of the view at distance d in front of the camera.
@@ -128,81 +116,51 @@ namespace UnityEngine {
 			return new Ray(o, ScreenToWorldPoint(new Vector3(p.x, p.y, 1)) - o);
 		}
 	}
-	public partial class RenderTexture : Texture {
-		public RenderTexture(int w, int h, int depth) { width = w; height = h; }
-		public static RenderTexture active;
-	}
-	public partial class Light : Behaviour { public Color color = Color.white; }
+	public partial class RenderTexture : Texture { }
+	public partial class Light : Behaviour { }
 
-	public partial class AudioClip : Object { public float length; }
+	public partial class AudioClip : Object { }
 	public partial class AudioSource : Behaviour {
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, time;
+		public float volume = 1, pitch = 1;
 		public bool loop, playOnAwake = true, ignoreListenerVolume;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Play(ulong delay) { isPlaying = true; }
 		public void PlayDelayed(float d) { isPlaying = true; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float v) { }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 	}
 	public partial class AudioListener : Behaviour {
 		public static float volume = 1;
-		public static bool pause;
 	}
 
-	public partial class AnimationClip : Object { public float length = 1; }
+	public partial class AnimationClip : Object { }
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer, StopAll }
 	public partial class AnimationState {
 		public string name;
-		public float speed = 1, time, length = 1;
 		public bool enabled;
-		public WrapMode wrapMode;
 	}
 	public partial class Animation : Behaviour {
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		string playing;
 		public AnimationClip clip;
-		public WrapMode wrapMode;
-		public bool isPlaying { get { return playing != null; } }
 		public AnimationState this[string n] { get { AnimationState s; if (!states.TryGetValue(n, out s)) states[n] = s = new AnimationState { name = n }; return s; } }
 		public bool Play() { return Play(clip == null ? "default" : clip.name); }
 		public bool Play(string n) { playing = n; this[n].enabled = true; return true; }
-		public bool Play(string n, PlayMode m) { return Play(n); }
-		public bool Play(PlayMode m) { return Play(); }
 		public void CrossFade(string n) { Play(n); }
-		public void CrossFade(string n, float t) { Play(n); }
-		public void Stop() { playing = null; }
-		public void Stop(string n) { if (playing == n) playing = null; }
 	}
 	public partial class RuntimeAnimatorController : Object { }
 	public partial class Animator : Behaviour {
 		public Dictionary<string, object> parameters = new Dictionary<string, object>();
-		public float speed = 1;
-		public string playing;
 		public void SetTrigger(string n) { parameters[n] = true; }
-		public void SetFloat(string n, float v) { parameters[n] = v; }
-		public float GetFloat(string n) { object v; return parameters.TryGetValue(n, out v) ? (float)v : 0; }
-		public void Play(string n) { playing = n; }
-		public void Play(string n, int layer) { playing = n; }
-		public void Play(string n, int layer, float t) { playing = n; }
 	}
 
 	public partial class ParticleSystem : Component {
 		public bool isPlaying { get; private set; }
-		public bool loop = true, playOnAwake = true;
-		public float duration = 5;
 		public Color startColor = Color.white;
 		public bool enableEmission = true;
-		public int particleCount { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Play(bool children) { Play(); }
 		public void Stop() { isPlaying = false; }
-		public void Stop(bool children) { Stop(); }
-		public void Pause() { isPlaying = false; }
-		public void Clear() { particleCount = 0; }
 	}
 }

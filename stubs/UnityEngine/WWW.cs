@@ -10,15 +10,6 @@ namespace UnityEngine {
 	public partial class WWWForm {
 		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value)); }
-		public void AddField(string name, int value) { AddField(name, value.ToString()); }
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
-		public byte[] data {
-			get {
-				var sb = new StringBuilder();
-				foreach (var f in fields) sb.Append(sb.Length > 0 ? "&" : "").Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
-				return Encoding.UTF8.GetBytes(sb.ToString());
-			}
-		}
 	}
 
 	public partial class WWW : IDisposable {
@@ -28,8 +19,6 @@ namespace UnityEngine {
 		public string url { get; private set; }
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
 			this.url = url;
 			var client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
@@ -41,9 +30,6 @@ namespace UnityEngine {
 			if (headers != null) foreach (var h in headers) if (h.Key != "Content-Type") message.Headers.TryAddWithoutValidation(h.Key, h.Value);
 			try { request = client.SendAsync(message); } catch (Exception e) { failure = e.Message; }
 		}
-
-		public bool isDone { get { return request == null || request.IsCompleted; } }
-		public float progress { get { return isDone ? 1 : 0.5f; } }
 
 		// Waits for the answer (the frame loop calls this when a coroutine yields the WWW).
 		internal void WaitDone() {
@@ -60,7 +46,6 @@ namespace UnityEngine {
 		public string error { get { WaitDone(); return failure; } }
 		public byte[] bytes { get { WaitDone(); return body ?? new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Texture2D texture { get { return Texture2D.FromBytes(bytes); } }
 		public void LoadImageIntoTexture(Texture2D t) { t.LoadImage(bytes); }
 		public void Dispose() { }
 
