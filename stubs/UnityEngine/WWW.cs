@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: WWW and WWWForm do real HTTP through HttpClient (which honours
-// the http_proxy setting); a coroutine yielding a WWW resumes when it is done.
+// Stand-in for the Unity engine: WWW does real HTTP through HttpClient (which honours the
+// http_proxy setting); a coroutine yielding a WWW resumes when it is done. WWWForm holds its fields.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
