@@ -4,10 +4,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public partial class GUIStyleState { }
-	public partial class GUIStyle { }
 	public partial class GUISkin : Object { }
-	public partial class GUIContent { }
 	public partial class GUILayoutOption { }
 
 	public static partial class GUI {

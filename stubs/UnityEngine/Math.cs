@@ -56,7 +56,6 @@ namespace UnityEngine {
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
-	public partial struct Vector4 { }
 
 	public partial struct Quaternion {
 		public float x, y, z, w;
@@ -126,7 +125,6 @@ namespace UnityEngine {
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
-	public partial struct Color32 { }
 
 	public partial struct Rect {
 		public float x, y, width, height;

@@ -45,7 +45,6 @@ namespace UnityEngine {
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 	public enum Space { World, Self }
 	public enum HideFlags { None, HideAndDontSave = 61 }
 
@@ -248,14 +247,4 @@ namespace UnityEngine {
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute { public Type type; public RequireComponent(Type t) { type = t; } }
 	public class SerializeField : Attribute { }
-	public class HideInInspector : Attribute { }
-	public class ExecuteInEditMode : Attribute { }
-	public class AddComponentMenu : Attribute { }
-	public class HeaderAttribute : Attribute { }
-	public class TooltipAttribute : Attribute { }
-	public class RangeAttribute : Attribute { }
-	public class SpaceAttribute : Attribute { }
-	public class TextAreaAttribute : Attribute { }
-	public class MultilineAttribute : Attribute { }
-	public class ContextMenu : Attribute { }
 }

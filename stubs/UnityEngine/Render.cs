@@ -87,7 +87,6 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public partial class Camera : Behaviour {
 		public bool orthographic;
 		public float orthographicSize = 5, fieldOfView = 60;
@@ -116,7 +115,6 @@ namespace UnityEngine {
 			return new Ray(o, ScreenToWorldPoint(new Vector3(p.x, p.y, 1)) - o);
 		}
 	}
-	public partial class RenderTexture : Texture { }
 	public partial class Light : Behaviour { }
 
 	public partial class AudioClip : Object { }
