@@ -26,9 +26,7 @@ public class linearMovementNPC1 : MonoBehaviour {
   if(hold)
   return;
   if(z){
-    // Multiplying by Time.deltaTime makes the velocity depend on frame rate rather than being a
-    // fixed speed.
-    GetComponent<Rigidbody>().velocity = transform.forward * Time.deltaTime * moveSpeed;
+    GetComponent<Rigidbody>().velocity = transform.forward * moveSpeed;
     // Only one axis is used, checked in the order z, y, x; passing maxDist teleports back to
     // startPos.
     if(transform.position.z >= maxDist) {
@@ -38,14 +36,14 @@ public class linearMovementNPC1 : MonoBehaviour {
     return;
   }
     if(y){
-    GetComponent<Rigidbody>().velocity = transform.up * Time.deltaTime * moveSpeed;
+    GetComponent<Rigidbody>().velocity = transform.up * moveSpeed;
     if(transform.position.y >= maxDist) {
       StartCoroutine(Looper());
     }
     return;
   }
     if(x){
-    GetComponent<Rigidbody>().velocity = transform.right * Time.deltaTime * moveSpeed;
+    GetComponent<Rigidbody>().velocity = transform.right * moveSpeed;
     if(transform.position.x >= maxDist) {
       StartCoroutine(Looper());
     }

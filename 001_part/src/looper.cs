@@ -16,9 +16,8 @@ public class looper : MonoBehaviour {
 
   public virtual void SetRoute(Transform alku, Transform loppu) {
   startTarget = alku;
-  // startTarget is set from alku for both fields; TakaisinAlkuun uses it as the position to
-  // respawn at.
-  endTarget = alku;
+  // TakaisinAlkuun uses startTarget as the position to respawn at.
+  endTarget = loppu;
   carAI.startpoint = alku;
   carAI.endpoint = loppu;
   navMeshComponent.destination = loppu.position;

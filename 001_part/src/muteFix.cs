@@ -24,7 +24,7 @@ public class muteFix : MonoBehaviour {
     if(sfx)
     if(PlayerPrefs.GetFloat("SFXVolume") > 0) {
         myAudio.volume = 1f;
-      }    
+      } else myAudio.volume = 0;
   
   }
 }

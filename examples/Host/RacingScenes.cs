@@ -65,7 +65,6 @@ public static partial class Scenes {
 		Obj("tank", new Vector3(14, 0, 0), typeof(BoxCollider)).tag = "Tank";
 
 		var car = Obj("car", new Vector3(0, 0, -100), typeof(Rigidbody), typeof(AudioSource)).AddComponent<linearMovementNPC1>();
-		car.moveSpeed = 600;
 		car.maxDist = -70;
 		Transform routeStart = Obj("routeStart", new Vector3(100, 0, 0)).transform, routeEnd = Obj("routeEnd", new Vector3(100, 0, 30)).transform;
 		var civilian = Obj("civilian", routeStart.position, typeof(NavMeshAgent));

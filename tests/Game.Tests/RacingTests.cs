@@ -144,6 +144,7 @@ public class RacingTests {
 		Assert.Equal(-100, car.position.z, 3);
 		Engine.Run(3.9f);                                // the wait is at most delay + 1 s
 		Assert.True(car.position.z > -100);
+		Assert.Equal(10f, car.GetComponent<Rigidbody>().velocity.magnitude, 3);   // moveSpeed per second, whatever the frame rate
 		Engine.Run(3.1f);                                // 30 units at 10 per second, then back to the start
 		Assert.True(car.position.z < -90);
 		var civilian = Find("civilian").transform;
@@ -221,7 +222,7 @@ public class RacingTests {
 		Assert.Equal(0.25f, Find("music").GetComponent<AudioSource>().volume);
 		Assert.Equal(1f, Find("engineSound").GetComponent<AudioSource>().volume);
 		PlayerPrefs.SetFloat("SFXVolume", 0);
-		Load("mall");
-		Assert.Equal(0f, Find("engineSound").GetComponent<AudioSource>().volume);
+		Engine.Step(1);
+		Assert.Equal(0f, Find("engineSound").GetComponent<AudioSource>().volume);   // lowered in play, too
 	}
 }
