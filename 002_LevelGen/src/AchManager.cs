@@ -53,8 +53,7 @@ public static class AchManager
         // and no callback fires again.
         if (Achievement.Instance.GetAchievementUnlocked(m_achID)) return;
 
-        // Achievements not matched by the switch below report progress against this large total,
-        // so a few steps never complete them.
+        // Each stepped achievement below sets its own total.
         int steps_total=100000;
         switch (ach)
         {
@@ -77,6 +76,12 @@ public static class AchManager
                 break;
             case Achs.Pairing:
                 steps_total = mPairingSteps;
+                break;
+            case Achs.KeepItSimple:
+                steps_total = mKeepItSimpleSteps;
+                break;
+            case Achs.Caveman:
+                steps_total = mCavemanSteps;
                 break;
         }
         Achievement.Instance.ReportProgress(m_achID, steps, steps_total);

@@ -113,9 +113,9 @@ public class Background : MonoBehaviour {
 				Vector3 scale = Vector3.one * (cloudScale.GetFloatValue()*(cloud.trans.localPosition.y/cloudHPos.max)+cloudScale.min);
 				if(UnityEngine.Random.Range(0f,1f)<cloudSmallProbability) scale.x*=cloudSmallRange.GetFloatRandom();
 				cloud.trans.localScale = scale;
-				// One spawn in ten gets a gap only a tenth as wide, which groups clouds together.
-				nextCloudPos-=cloudVSeparation.GetFloatRandom() * (UnityEngine.Random.Range(0f,1f)<cloudVSmallSeparationPorbability ? cloudVSmallSeparationMult : 1f);
 			}
+			// One gap in ten is only a tenth as wide, which groups clouds together.
+			nextCloudPos-=cloudVSeparation.GetFloatRandom() * (UnityEngine.Random.Range(0f,1f)<cloudVSmallSeparationPorbability ? cloudVSmallSeparationMult : 1f);
 		}
 		
 		

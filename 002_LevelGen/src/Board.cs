@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using System.IO;
 
@@ -781,11 +782,11 @@ public class Board : MonoBehaviour {
 			if (bgColor!=null) {
 				foreach(XmlNode attr in bgColor.Attributes) {
 					if (attr.Name == "r") {
-						r = float.Parse(attr.Value);
+						r = float.Parse(attr.Value, CultureInfo.InvariantCulture);
 					} else if (attr.Name == "g") {
-						g = float.Parse(attr.Value);
+						g = float.Parse(attr.Value, CultureInfo.InvariantCulture);
 					} else if (attr.Name == "b") {
-						b = float.Parse(attr.Value);
+						b = float.Parse(attr.Value, CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -805,11 +806,11 @@ public class Board : MonoBehaviour {
 			foreach(XmlNode color in colors) {
 				foreach(XmlNode attr in color.Attributes) {
 					if (attr.Name == "r") {
-						r = float.Parse(attr.Value);
+						r = float.Parse(attr.Value, CultureInfo.InvariantCulture);
 					} else if (attr.Name == "g") {
-						g = float.Parse(attr.Value);
+						g = float.Parse(attr.Value, CultureInfo.InvariantCulture);
 					} else if (attr.Name == "b") {
-						b = float.Parse(attr.Value);
+						b = float.Parse(attr.Value, CultureInfo.InvariantCulture);
 					}
 				}
 				

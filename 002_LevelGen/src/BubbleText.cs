@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Speech bubble that shows one or more text pages, sized to fit the text.
@@ -46,9 +47,7 @@ public class BubbleText : MonoBehaviour {
 		if(pDuration > 0f)
 		{
 			btClose.renderer.enabled = false;
-			// The extra second covers the opening scale animation, which takes 0.2 s delay plus
-			// 0.5 s.
-			closeBubble(pDuration + 1f);
+			StartCoroutine(closeTimedBubble(pDuration));
 		}
 		else
 		{
@@ -57,6 +56,20 @@ public class BubbleText : MonoBehaviour {
 			iTween.PunchPosition(btClose.gameObject, iTween.Hash("x", 50f, "time", 0.5f, "delay", 1f, "loopType", "loop"));
 		}
 		
+	}
+
+	// Each page is shown for pDuration, then the last one shrinks. The first page gets an extra
+	// second for the opening scale animation, which takes 0.2 s delay plus 0.5 s.
+	IEnumerator closeTimedBubble(float pDuration)
+	{
+		float delay = pDuration + 1f;
+		while(pendingTextIndex < pendingText.Length - 1)
+		{
+			yield return new WaitForSeconds(delay);
+			closeBubble(0f);
+			delay = pDuration;
+		}
+		closeBubble(delay);
 	}
 
 	void closeBubble(float pDuration)
@@ -86,6 +99,8 @@ public class BubbleText : MonoBehaviour {
 			// Destroyed half a second after the 0.4 s shrink begins, so the animation can finish
 			// first.
 			Destroy(gameObject, pDuration + 0.5f);
+			// No more clicks: the bubble is closing.
+			enabled = false;
 		}
 		else
 		{
@@ -97,6 +112,7 @@ public class BubbleText : MonoBehaviour {
 			if (lines == 1)
 				border.width = textInBubble.text.Length * 15 + 70;
 			border.height = 40 + lines * textInBubble.fontInfo.lineHeight;
+			btClose.transform.localPosition = new Vector3(border.width - 10f, 40, -1f);
 
 			iTween.ScaleFrom(btClose.gameObject, iTween.Hash("x", 0f, "y", 0f, "time", 0.5f, "delay", 1f, "easetype", "easeOutElastic"));
 		}

@@ -106,7 +106,7 @@ public class DevGui : MonoBehaviour {
 					}
 
 					// Force Gravity Toggle
-					if (GUILayout.Button ("+Grav" + ": " + (!SceneScript.applyGravityOnSecondJump ? "On" : "Off"))) {
+					if (GUILayout.Button ("+Grav" + ": " + (SceneScript.applyGravityOnSecondJump ? "On" : "Off"))) {
 						SceneScript.applyGravityOnSecondJump = !SceneScript.applyGravityOnSecondJump;
 					}
 					

@@ -474,6 +474,7 @@ public class Game : MonoBehaviour {
         
         // get the data
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
         
         // create the form
         var wwwForm = new WWWForm();

@@ -75,6 +75,8 @@ public class LanguageManager{
 		for(i = 0; i < countLines; i++)
 		{
 			valuesPerline = allLines[i].Split('\t');
+			// A short line (an empty last line, say) has no text in this language.
+			if(valuesPerline.Length <= pLanguageIndex) continue;
 			key = valuesPerline[0];
 			
 			// Consecutive rows sharing an array key are stored as key_0, key_1 and so on, which is

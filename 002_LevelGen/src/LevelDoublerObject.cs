@@ -23,9 +23,8 @@ public class LevelDoublerObject : MonoBehaviour {
 		// The Y position is set to half the new height, so the bottom edge stays at the local
 		// origin.
 		trans.localPosition = new Vector3(trans.localPosition.x , trans.localScale.y/2f,trans.localPosition.z);
-		// The texture's Y tiling grows by len times its current value, so len 3 turns tiling 1
-		// into 4.
-		mat.mainTextureScale+=Vector2.up * len * mat.mainTextureScale.y;
+		// The texture's Y tiling is multiplied by len as well, so len 3 turns tiling 1 into 3.
+		mat.mainTextureScale+=Vector2.up * (len - 1) * mat.mainTextureScale.y;
 	}
 	#endregion
 	

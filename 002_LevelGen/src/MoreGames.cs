@@ -83,7 +83,7 @@ public class MoreGames : MonoBehaviour {
 								index--;
 								numberOfGames--;
 								thisIsMyGame = true;
-								Destroy(btMoreGamesNew);
+								Destroy(btMoreGamesNew.gameObject);
 								break;
 							} else {
 								btMoreGamesNew.transform.parent = transform;

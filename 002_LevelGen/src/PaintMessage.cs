@@ -69,10 +69,8 @@ public class PaintMessage : MonoBehaviour
             background.renderer.enabled = true;
             if (time < apparitionTime + delay)
             {
-                // The ratio is divided by the delay plus the grow time, so with a delay the bar
-                // reaches only part of full width before it snaps; e.g. a delay of 0.4 reaches
-                // about 0.8.
-                background.scale = new Vector2(hFlipMultiplicator * (time / (apparitionTime + delay)), 1);
+                // Grows from zero to full width over the grow time that follows the delay.
+                background.scale = new Vector2(hFlipMultiplicator * ((time - delay) / apparitionTime), 1);
             }
             else if (background.scale.x != 1f && !HFlip || background.scale.x != -1f && HFlip)
             {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Xml;
 using System.IO;
 
@@ -152,15 +153,15 @@ public class PaintThumbnail : MonoBehaviour {
                 {
                     // Channels are parsed as floats in Color's 0 to 1 range; a missing attribute
                     // keeps the last colour's value.
-                    red = (float.Parse(value.Value));
+                    red = (float.Parse(value.Value, CultureInfo.InvariantCulture));
                 }
                 else if (value.Name == "g")
                 {
-                    green = (float.Parse(value.Value));
+                    green = (float.Parse(value.Value, CultureInfo.InvariantCulture));
                 }
                 else if (value.Name == "b")
                 {
-                    blue = (float.Parse(value.Value));
+                    blue = (float.Parse(value.Value, CultureInfo.InvariantCulture));
                 }
             }
             

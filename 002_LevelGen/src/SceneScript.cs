@@ -92,7 +92,7 @@ public partial class SceneScript : MonoBehaviour {
         achievementName.text = "Unloked: " + name;
         achievementBadge.DOKill();
         achievementBadge.gameObject.SetActive(true);
-        Sequence s = DOTween.Sequence();
+        Sequence s = DOTween.Sequence().SetTarget(achievementBadge);
         s.Append(achievementBadge.DOScaleY(1f, 0.4f));
         s.AppendInterval(4f);
         s.Append(achievementBadge.DOScaleY(0f, 0.4f));

@@ -45,7 +45,7 @@ public class TextUtilsTQ {
 
 		for(int i = 0, length = words.Length; i < length; i++)
 		{
-			if(linelength + words[i].Length*pCharacLength <= pLength)
+			if(linelength == 0 || linelength + words[i].Length*pCharacLength <= pLength)
 			{
 				formatedText += words[i] + " ";
 				linelength += (words[i].Length *pCharacLength)+ 1;

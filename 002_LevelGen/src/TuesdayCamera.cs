@@ -31,9 +31,8 @@ public class TuesdayCamera : MonoBehaviour {
 		}
 		if(listOfPopups.Count > 0 && listOfPopups[0] != null)
 		{
-			// Shows the next popup through displayPopup, which creates a new instance and appends
-			// it to the list; the queued original remains at index 0.
-			displayPopup(listOfPopups[0]);
+			// The next popup, already shown by displayPopup, becomes the current one.
+			currentPopup = listOfPopups[0];
 		}
 	}
 

@@ -162,7 +162,7 @@ public class TuesdayLevelSelection : MonoBehaviour {
 				buttonRestartSeasonLevel.gameObject.SetActive(true);
 				buttonRestartSeasonLevel.transform.position = new Vector3(0,paintedBorder.transform.position.y - paintedBorder.height- 42,0);
 			}
-			if(mustRevealPiece){
+			if(mustRevealPiece && !PlayerInfo.Instance.isDuringRedoneSeasonLevel){
 				PlayerInfo.Instance.revealLevel=false;
 				if(PlayerInfo.Instance.isDuringTuesdaySeason()){
 					//finir une tuesday season => +3000
@@ -251,6 +251,9 @@ public class TuesdayLevelSelection : MonoBehaviour {
 
 		if (!error) {
 			displayLevels ();
+		} else {
+			titleLabel.text = LanguageManager.Instance.getString("error_connection_tuesday");
+			PlayerInfo.Instance.setCurrentWeek(0);
 		}
 		
 	}

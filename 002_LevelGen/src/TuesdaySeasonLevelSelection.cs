@@ -21,7 +21,7 @@ public class TuesdaySeasonLevelSelection : MonoBehaviour {
 
 	void Start () {
 		int seasonId=1;
-		levelSprites = (Sprite[])Resources.LoadAll ("Sprites/TuesdayLevel/Season" + seasonId, typeof(Sprite));
+		levelSprites = Resources.LoadAll<Sprite> ("Sprites/TuesdayLevel/Season" + seasonId);
 
 		paddingX = -200;
 		paddingY=370;

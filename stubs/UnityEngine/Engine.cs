@@ -114,7 +114,9 @@ namespace UnityEngine {
 			if (!o) return;
 			var g = o as GameObject;
 			if (g == null) {
-				var c = (Component)o;
+				var c = o as Component;
+				// An asset (a texture, say) is only marked gone.
+				if (c == null) { o.destroyed = true; return; }
 				if (c is Transform) { DestroyNow(c.go); return; }
 				Ended(c);
 				c.go.components.Remove(c);

@@ -163,11 +163,8 @@ namespace UnityEngine {
 		public static Object[] LoadAll(string path, Type type) {
 			string dir = Path.Combine(Root, path);
 			if (!Directory.Exists(dir)) return new Object[0];
-			var found = Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).Select(f => FromFile(f, type)).Where(o => o != null).ToArray();
-			// An array of the asked type, as Unity gives it (callers cast it to T[]).
-			var typed = (Object[])Array.CreateInstance(type, found.Length);
-			Array.Copy(found, typed, found.Length);
-			return typed;
+			// An Object[], as Unity gives it (LoadAll<T> gives a T[]).
+			return Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).Select(f => FromFile(f, type)).Where(o => o != null).ToArray();
 		}
 		static Object FromFile(string file, Type type) {
 			string ext = Path.GetExtension(file).ToLowerInvariant(), name = Path.GetFileNameWithoutExtension(file);

@@ -48,8 +48,9 @@ public class PicrossGameTests {
 
 	[Fact]
 	public void LoadBuildsTheBoardFromTheLevelFile() {
-		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // numbers as the engine reads them
 		Load(3);
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a device that writes 0,9
+		Load(3, 6, false);
 		Assert.Equal(10, Board.numberOfLines);
 		Assert.Equal(5, Board.numberOfColumns);
 		Assert.Equal(new[] { "2", "3", "0" }, Board.lineArrayListNumbers[2].Select(n => n.getText()));
@@ -236,6 +237,17 @@ public class PicrossGameTests {
 	}
 
 	// ---- the rules ----
+
+	[Fact]
+	public void TimedBubbleShowsEachPageThenCloses() {
+		Load(6);
+		BubbleText bubble = Game.catAvatar.speak(new[] { "One", "Two" }, 1f);
+		Assert.StartsWith("One", bubble.textInBubble.text);
+		Engine.Run(2.1f);
+		Assert.StartsWith("Two", bubble.textInBubble.text);
+		Engine.Run(1.6f);
+		Assert.True(bubble == null);
+	}
 
 	[Fact]
 	public void CluesCountEachColourAndMarkOneRun() {

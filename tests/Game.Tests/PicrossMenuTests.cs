@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -127,9 +128,12 @@ public class PicrossMenuTests : IDisposable {
 		Assert.True(GameObject.Find("btGallery2").GetComponent<ButtonGallery>().isEnable);
 		Assert.False(GameObject.Find("btGallery3").GetComponent<ButtonGallery>().isEnable);
 		Tap("btClosePopup");
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a device that writes 0,3
 		Tap("btGallery1", 2);
 		Level level = GameObject.Find("btLevel_7").GetComponent<Level>();
 		Assert.True(level.thumbnailImage.renderer.enabled);
+		var pixels = typeof(Texture2D).GetField("pixels", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level.thumbnailImage.renderer.material.mainTexture);
+		Assert.Contains(new Color(0.3f, 0.5f, 0.9f), (Color[])pixels);
 		Assert.Equal(5, level.getLineNumber());
 	}
 
@@ -231,6 +235,12 @@ public class PicrossMenuTests : IDisposable {
 	[Fact]
 	public void SeasonWeekFromResourcesAndItsEnd() {
 		Menu();
+		var weeks = new GameObject("SeasonWeeks").AddComponent<TuesdaySeasonLevelSelection>();
+		weeks.sardines = Picross.Text("sardines", null, 0, 0, 0).gameObject.AddComponent<IncrementalText>();
+		weeks.sardinesAdded = Picross.Text("sardinesAdded", null, 0, 0, 0).gameObject.AddComponent<IncrementalText>();
+		Engine.Step(1);
+		Assert.Equal(52, weeks.levelSprites.Length);
+		UnityEngine.Object.Destroy(weeks.gameObject);
 		Tap("btTuesdaySeason");
 		Assert.Equal("SeasonSelection", Screen());
 		Tap("btSeason1", 2);
@@ -246,6 +256,12 @@ public class PicrossMenuTests : IDisposable {
 		Engine.Run(4);
 		Assert.Equal(3100, P.getSardines());
 		Assert.True(GameObject.Find("buttonRestartSeasonLevel").activeSelf);
+		Tap("buttonRestartSeasonLevel", 2);                // a replay of the week gives no second bonus
+		for (int i = 1; i <= 9; i++) P.setSeasonLevelFinish(1, i);
+		P.loadSelectionLevelFromGameScene = true;
+		Application.LoadLevel("MenuScene");
+		Engine.Run(4);
+		Assert.Equal(3100, P.getSardines());
 		Tap("btBack", 2);
 		Assert.Equal("TuesdaySeasonLevelSelection", Screen());
 		Assert.True(Logged("menu: btTuesdaySeasonLevel_1: 9 of 9 done"));
@@ -253,6 +269,21 @@ public class PicrossMenuTests : IDisposable {
 		Assert.Equal("SeasonSelection", Screen());
 		Tap("btBack");
 		Assert.Equal("TitleScene", Screen());
+	}
+
+	// Popups shown on the camera close one at a time, the newest first.
+	[Fact]
+	public void CameraPopupsCloseOneAtATime() {
+		Menu();
+		TuesdayCamera camera = Camera.main.GetComponent<TuesdayCamera>();
+		Transform popup = new GameObject("CameraPopup").transform;
+		camera.displayPopup(popup);
+		camera.displayPopup(popup);
+		for (int left = 1; left >= 0; left--) {
+			camera.closePopup();
+			Engine.Step(1);
+			Assert.Equal(left, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "CameraPopup(Clone)"));
+		}
 	}
 
 	// Job 6: the toggles are stored and applied (sound off turns the music off); the credits open.

@@ -150,7 +150,7 @@ public class RunnerTests {
 		LevelSegment s = new LevelSegment(0, a, allSpikes);
 		Assert.True(max2.MeetsRule(s, SegmentRule.MustMeetSide.Left));
 		Assert.False(max2.MeetsRule(s, SegmentRule.MustMeetSide.Right));
-		Assert.False(max2.MeetsRule(s, SegmentRule.MustMeetSide.OnlyOne));   // no side bits: never met
+		Assert.True(max2.MeetsRule(s, SegmentRule.MustMeetSide.OnlyOne));    // met on the left alone
 		Assert.False(max2.MeetsRule(s, SegmentRule.MustMeetSide.Both));
 		Assert.True(max2.MeetsRule(s, SegmentRule.MustMeetSide.OneOrBoth));
 		RuleObjectOnEnd noHoles = new RuleObjectOnEnd(T.Hole, 0, 0, RuleObjectOnEnd.Mode.MaxObjectsTotal);
@@ -194,8 +194,9 @@ public class RunnerTests {
 		Assert.Equal(T.Spike, s.GetTypeAt(0, Side.Right));
 		s = new LevelSegment(0, "SF", "FF", new SegmentModifier[] { new ModifierSwapSides() }, null).GetCopyWithModifiers(prev);
 		Assert.Equal(T.Spike, s.GetTypeAt(0, Side.Right));
-		s = new LevelSegment(0, "SFF", "FFF", new SegmentModifier[] { new ModifierInverstSides() }, null).GetCopyWithModifiers(prev);
-		Assert.Equal(T.Spike, s.GetTypeAt(2, Side.Left));
+		s = new LevelSegment(0, "HFF", "FFF", new SegmentModifier[] { new ModifierInverstSides() }, null).GetCopyWithModifiers(prev);
+		Assert.Equal(T.Hole, s.GetTypeAt(2, Side.Left));
+		Assert.Equal(T.Hole, s.GetTypeAt(2, Side.Both));
 		// Coins for the side the player is not on: the player is on the right, so they go left.
 		LevelGen.Level.currentLevel.WipeCoins();
 		new LevelSegment(0, "FFFF", null, null, new SegmentModifier[] { new ModifierAddCoins(new float[] { 1f }, new float[] { 2f }, Side.NotPlayerSide) }).GetCopyWithModifiers(prev, 40);
@@ -357,6 +358,8 @@ public class RunnerTests {
 		Assert.False(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.LastFortune)));
 		p.SendMessage("OnCollisionEnter2D", spike);
 		Assert.True(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.LastFortune)));
+		AchManager.AchievedAchievement(AchManager.Achs.KeepItSimple, AchManager.mKeepItSimpleSteps);
+		Assert.True(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.KeepItSimple)));
 	}
 
 	// Job 8: the menu's background scrolls stars and clouds; Play turns it and loads the game; the play
@@ -391,7 +394,7 @@ public class RunnerTests {
 		Engine.Click("Open Dev GUI");
 		Engine.Step(1);
 		float difficulty = Game.currentLevel.Difficulty;
-		foreach (string label in new[] { "Inmunity: Off", "Spikes: On", "Oscillation: Off", "+Grav: On", "Party: On", "+Level: " + (difficulty * 100f).ToString("F1") + "%" }) {
+		foreach (string label in new[] { "Inmunity: Off", "Spikes: On", "Oscillation: Off", "+Grav: Off", "Party: On", "+Level: " + (difficulty * 100f).ToString("F1") + "%" }) {
 			Engine.Click(label);
 			Engine.Step(1);
 		}

@@ -388,6 +388,8 @@ namespace LevelGen {
                 }
                 rightSide = sideData;
             }
+
+            CalculateCenterSide();
         }
 
         private void RecalculateLength() {

@@ -122,7 +122,7 @@ namespace LevelGen {
                     case LevelSegment.Side.NotPlayerSide:
                         // A positive PlayerSide is taken as the player on the right, so coins go
                         // left; zero also sends them left.
-                        side = Level.currentLevel.GetParameter(Level.LevelParams.PlayerSide) > 0f ? LevelSegment.Side.Left : LevelSegment.Side.Right;
+                        side = Level.currentLevel.GetParameter(Level.LevelParams.PlayerSide) >= 0f ? LevelSegment.Side.Left : LevelSegment.Side.Right;
                         break;
                     case LevelSegment.Side.PlayerSide:
                         side = Level.currentLevel.GetParameter(Level.LevelParams.PlayerSide) < 0f ? LevelSegment.Side.Left : LevelSegment.Side.Right;

@@ -77,15 +77,15 @@ namespace LevelGen {
         }
 
         /// <summary>
-        /// Left, Right and Both are bit flags; OneOrBoth also has the Left and Right bits set,
-        /// which RuleObjectOnEnd relies on.
+        /// Left, Right and Both are bit flags; OneOrBoth and OnlyOne also have the Left and Right
+        /// bits set, which RuleObjectOnEnd relies on.
         /// </summary>
         public enum MustMeetSide {
             Left = 1,
             Right = 2,
             Both = 3,
             OneOrBoth = 7,
-            OnlyOne = 16,
+            OnlyOne = 19,
             None = 32
         }
 
@@ -225,8 +225,8 @@ namespace LevelGen {
 
         public override bool MeetsRule(LevelSegment segment, MustMeetSide side) {
             bool met1 = false, met2 = false;
-            // OnlyOne has neither the Left nor Right bit, so both results stay false and it never
-            // passes; None likewise never passes.
+            // None has neither the Left nor Right bit, so both results stay false and it never
+            // passes.
             if ((side & MustMeetSide.Left) > 0) {
                 met1 = CheckSide(GetDataFromSide(segment, MustMeetSide.Left));
             }
