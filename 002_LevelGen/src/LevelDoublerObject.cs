@@ -24,7 +24,7 @@ public class LevelDoublerObject : MonoBehaviour {
 		// origin.
 		trans.localPosition = new Vector3(trans.localPosition.x , trans.localScale.y/2f,trans.localPosition.z);
 		// The texture's Y tiling is multiplied by len as well, so len 3 turns tiling 1 into 3.
-		mat.mainTextureScale+=Vector2.up * (len - 1) * mat.mainTextureScale.y;
+		mat.mainTextureScale = new Vector2(mat.mainTextureScale.x, mat.mainTextureScale.y * len);
 	}
 	#endregion
 	
