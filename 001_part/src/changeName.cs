@@ -21,12 +21,10 @@ public class changeName : MonoBehaviour {
 	IEnumerator ChangeName(string newname) {
 		guide.text = "Connecting...";	
 		
-		string myPass = null;
-		myPass = PlayerPrefs.GetString("Password");
+		string myPass = PlayerPrefs.GetString("Password");
 		hashedpass = Md5.Md5Sum(myPass);
 		
-		string oldName = null;
-		oldName = PlayerPrefs.GetString("RecordName");
+		string oldName = PlayerPrefs.GetString("RecordName");
 		realhash = Md5.Md5Sum(oldName + secretKey);
 		
 		renewPass = SystemInfo.deviceUniqueIdentifier + newname;
@@ -97,8 +95,7 @@ public class changeName : MonoBehaviour {
 			namechanged = true;
 		}
 		else {
-			float onlineTime;
-			onlineTime = 0;
+			float onlineTime = 0;
 			
 			if(float.TryParse(get_score.text, out onlineTime)) onlineTime = float.Parse(get_score.text);
 			onlineTime = onlineTime/100;

@@ -8,7 +8,7 @@ public class checkIfScoreSent : MonoBehaviour {
 	void Start () {
 		levelcode = Application.loadedLevelName + "_time";
 		if(!HSCtrl)
-			HSCtrl = this.gameObject.GetComponent(typeof(HS2)) as HS2;
+			HSCtrl = GetComponent<HS2>();
 		
 		if(PlayerPrefs.HasKey("Posted") && PlayerPrefs.GetInt("Posted") < 1) StartCoroutine(Post());
 	}

@@ -47,6 +47,6 @@ public class checkpoint : MonoBehaviour {
 	void Colors() {
 		foreach (Transform waypoint in playerTransform.GetComponent<lapCounterPlayer>().waypoints)
 			waypoint.GetComponent<Renderer>().material.color = Color.red;
-		((lapCounterPlayer)playerTransform.GetComponent(typeof(lapCounterPlayer))).waypoints[lapCounterPlayer.currentCheckpoint].GetComponent<Renderer>().material.color = Color.green;
+		playerTransform.GetComponent<lapCounterPlayer>().waypoints[lapCounterPlayer.currentCheckpoint].GetComponent<Renderer>().material.color = Color.green;
 	}
 }

@@ -18,9 +18,9 @@ public class checkpointCarousel : MonoBehaviour {
 	}
 
 	void ActivateUusKoodi() {
-		if((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer)) == null) return;
-		if(transform == ((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints[carouselCounterPlayer.currentCheckpoint].transform) {
-			if(carouselCounterPlayer.currentCheckpoint+1 < ((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints.Length) {
+		if(playerTransform.GetComponent<carouselCounterPlayer>() == null) return;
+		if(transform == playerTransform.GetComponent<carouselCounterPlayer>().waypoints[carouselCounterPlayer.currentCheckpoint].transform) {
+			if(carouselCounterPlayer.currentCheckpoint+1 < playerTransform.GetComponent<carouselCounterPlayer>().waypoints.Length) {
 				if(carouselCounterPlayer.currentCheckpoint == 0) {
 					carouselCounterPlayer.currentLap++;
 					if(carouselCounterPlayer.currentLap > 0) {
@@ -37,8 +37,8 @@ public class checkpointCarousel : MonoBehaviour {
 	}
 
 	void Colors() {
-		foreach (Transform waypoint in ((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints)
+		foreach (Transform waypoint in playerTransform.GetComponent<carouselCounterPlayer>().waypoints)
 			waypoint.GetComponent<Renderer>().material.color = Color.red;
-		((carouselCounterPlayer)playerTransform.GetComponent(typeof(carouselCounterPlayer))).waypoints[carouselCounterPlayer.currentCheckpoint].GetComponent<Renderer>().material.color = Color.green;
+		playerTransform.GetComponent<carouselCounterPlayer>().waypoints[carouselCounterPlayer.currentCheckpoint].GetComponent<Renderer>().material.color = Color.green;
 	}
 }

@@ -14,7 +14,7 @@ public class getButtons : MonoBehaviour {
 	
 	void Start () {
 		if(!cam)
-			cam = this.gameObject.GetComponent(typeof(Camera)) as Camera;
+			cam = GetComponent<Camera>();
 	
 	}
 	

@@ -27,8 +27,7 @@ public class lapCounterPlayer : MonoBehaviour {
     for(int i = 0; i < seekWaypoints.Length; i++){
       // One tagged object without a checkpoint component aborts filling, leaving later slots null.
       if(seekWaypoints[i].GetComponent<checkpoint>() == null) {return;}
-      var myPos = 0;
-      myPos = seekWaypoints[i].GetComponent<checkpoint>().porttinumero;
+      int myPos = seekWaypoints[i].GetComponent<checkpoint>().porttinumero;
       waypoints[myPos] = seekWaypoints[i].transform;
       
     }

@@ -6,7 +6,7 @@ public class lapCounterTextMesh : MonoBehaviour {
   public TextMesh teksti;
   public virtual void Start () {
     if(!teksti) {
-      teksti = (TextMesh)gameObject.GetComponent(typeof(TextMesh));
+      teksti = GetComponent<TextMesh>();
     }
    
     if(teksti) {

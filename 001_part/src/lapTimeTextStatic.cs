@@ -11,7 +11,7 @@ public class lapTimeTextStatic : MonoBehaviour {
  
   public virtual void Start () {
     if(!tm) {
-      tm = (TextMesh)gameObject.GetComponent(typeof(TextMesh));
+      tm = GetComponent<TextMesh>();
       
     }
     // The text starts fully transparent and appears only when Show is called.
@@ -39,29 +39,28 @@ public class lapTimeTextStatic : MonoBehaviour {
 // Padding to two digits keeps the Substring calls in range for times under 0.1 s.
 if(klo2.Length <= 1)
 klo2 = "0" + klo2;
-string n;
-string m;
-string h;
+string hundredths;
+string seconds;
+string minutes;
 
-   m = klo2.Substring(0,klo2.Length-2);
-   int intM;
-   if (int.TryParse(m,out intM)) {
-    intM= int.Parse(m);
+   seconds = klo2.Substring(0,klo2.Length-2);
+   int intSeconds;
+   if (int.TryParse(seconds,out intSeconds)) {
+    intSeconds= int.Parse(seconds);
    }
-   // The "h" part here is whole minutes, and "m" is the seconds that remain.
-   var h2 = Mathf.Floor(intM/60);
-   intM = intM % 60;
+   var wholeMinutes = Mathf.Floor(intSeconds/60);
+   intSeconds = intSeconds % 60;
    //convert back to string
-    m = string.Empty + intM;
+    seconds = string.Empty + intSeconds;
     //display with leading zero
-    if(intM < 10)
-    m = "0" + intM;
-     h = string.Empty + h2;
+    if(intSeconds < 10)
+    seconds = "0" + intSeconds;
+     minutes = string.Empty + wholeMinutes;
    //display with leading zero
-   if(h2 < 10)
-   h = "0" + h2;
-   n = klo2.Substring(klo2.Length - 2);
-  niceTime = h + ":" + m + "." + n;
+   if(wholeMinutes < 10)
+   minutes = "0" + wholeMinutes;
+   hundredths = klo2.Substring(klo2.Length - 2);
+  niceTime = minutes + ":" + seconds + "." + hundredths;
   Show(niceTime);
   }
   

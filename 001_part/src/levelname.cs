@@ -9,7 +9,7 @@ public class levelname : MonoBehaviour {
 	public virtual void Start () {
   
   if(!tm) {
-  tm = (TextMesh)gameObject.GetComponent(typeof(TextMesh));
+  tm = GetComponent<TextMesh>();
   }
   // Overwrites the inspector value with the current scene name in upper case.
   mf = Application.loadedLevelName;

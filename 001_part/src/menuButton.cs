@@ -20,7 +20,7 @@ public class menuButton : MonoBehaviour {
 			target = GameObject.Find("target");
 		}
 		if(!thisText) {
-			thisText = (TextMesh)gameObject.GetComponent(typeof(TextMesh));
+			thisText = GetComponent<TextMesh>();
 		}
 		// colors[0] is the dimmed press color and colors[1] is the text's original color.
 		colors = new Color[2];
@@ -43,8 +43,7 @@ public class menuButton : MonoBehaviour {
   /// </summary>
   public virtual IEnumerator Click()
   {
-    var buttonOn = true;
-if(Score.lukko == buttonOn)
+if(Score.lukko)
 yield break;
     if(clickLock)
     yield break;

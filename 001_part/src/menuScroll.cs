@@ -14,8 +14,8 @@ public class menuScroll : MonoBehaviour {
  public bool aloitaNollasta;
  public GameObject[] startButtons;
  public bool moving;
-  float floater;
-    float floater2;
+  float xAxis;
+    float fifthAxis;
     
  public virtual void Awake() {
  // Without aloitaNollasta, the menu reopens at the entry saved in Score.alkuMenu.
@@ -29,15 +29,15 @@ public class menuScroll : MonoBehaviour {
  
   public virtual void Update() {
     
-    floater = Input.GetAxis("1_X axis");
-     floater2 = Input.GetAxis("1_5th axis");
+    xAxis = Input.GetAxis("1_X axis");
+     fifthAxis = Input.GetAxis("1_5th axis");
      bool goLeft = false;
      bool goRight = false;
     
     // Any stick tilt counts as a step; the 0.4 s clickdelay and the moving flag throttle repeats.
-    if(floater < 0 || floater2 < 0) {
+    if(xAxis < 0 || fifthAxis < 0) {
      goLeft = true;
-    }else if(floater > 0 || floater2 > 0) {
+    }else if(xAxis > 0 || fifthAxis > 0) {
       goRight = true;
     }
     
@@ -51,7 +51,7 @@ public class menuScroll : MonoBehaviour {
       }
     if(goLeft || Input.GetButtonDown("joystick 1 button 4"))
     Backward();
-    else if(goRight || Input.GetButtonDown("joystick 1 button 5") || floater > 0 || floater2 > 0)
+    else if(goRight || Input.GetButtonDown("joystick 1 button 5") || xAxis > 0 || fifthAxis > 0)
     Forward();
     
     if(Input.GetButtonDown("joystick 1 button 10") || Input.GetButtonDown("joystick 1 button 0"))
@@ -61,9 +61,8 @@ public class menuScroll : MonoBehaviour {
     
     // Snaps to the target once within minDist, because the Lerp only approaches it.
     if(Mathf.Abs(transform.position.z - target) < minDist) {
-      var newTarget = target;
       var posi = transform.position;
-      posi.z = newTarget;
+      posi.z = target;
       transform.position = posi;
       moving = false;
     }
@@ -127,9 +126,8 @@ public class menuScroll : MonoBehaviour {
 
   
    target = targets[mones];
-   var newTarget = target;
       var posi = transform.position;
-      posi.z = newTarget;
+      posi.z = target;
       transform.position = posi;
   }
 }

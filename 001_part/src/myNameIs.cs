@@ -7,7 +7,7 @@ public class myNameIs : MonoBehaviour {
  
 	public virtual void Start () {
     if(!teksti) {
-      teksti = (TextMesh)gameObject.GetComponent(typeof(TextMesh));
+      teksti = GetComponent<TextMesh>();
     }
     
     // Creates the key as an empty string so that Update shows blank text instead of skipping.
