@@ -201,7 +201,7 @@ public partial class SceneScript : MonoBehaviour {
         // Starts at -2 so the first tiles land below the screen bottom, and the run covers the
         // screen height plus a margin of three tiles.
         tilesGenerated = -2;
-        for (int i = (int)(GetSceneHeight() / tileHeight) + 3, piqwe = tilesGenerated; piqwe < i; piqwe++)
+        for (int end = (int)(GetSceneHeight() / tileHeight) + 3, i = tilesGenerated; i < end; i++)
         {
             tilesGenerated++;
             CreateTile(LevelSegment.Type.Floor, LevelSegment.Side.Left);
