@@ -636,7 +636,7 @@ public partial class SceneScript : MonoBehaviour {
     {
         // Counts changes of side by both twins; the achievement is reported exactly at the 50th
         // change.
-        if (++achSideSwitches == 50)
+        if (++achSideSwitches == AchManager.gBipolarTimes)
         {
             AchManager.AchievedAchievement(AchManager.Achs.Bipolar, 1);
         }
@@ -1072,7 +1072,7 @@ public partial class SceneScript : MonoBehaviour {
     void DestroySecondPlayer(GameObject player)
     {
 
-        if (game.GetPoints() - achTwinModePoints > 800f)
+        if (game.GetPoints() - achTwinModePoints > AchManager.gConjoinedPoints)
         {
             AchManager.AchievedAchievement(AchManager.Achs.Conjoined, 1);
         }
@@ -1088,7 +1088,7 @@ public partial class SceneScript : MonoBehaviour {
             achTwinDestroyed = 0;
         }
 
-        if (achTwinDestroyed == 5)
+        if (achTwinDestroyed == AchManager.gNoLoveTimes)
             AchManager.AchievedAchievement(AchManager.Achs.NoLove, 1);
 
 
