@@ -90,9 +90,7 @@ public class GameScript : MonoBehaviour
 	{
 		// The score is saved before the slowdown, so points gained while slowing down are not
 		// recorded.
-		int points = GetPoints();
-
-        DataManager.m_score = points;
+		DataManager.m_score = GetPoints();
 	}
 
 	/// <summary>

@@ -50,8 +50,7 @@ public class PlayerScript : ObjBaked {
 
 	void OnCollisionEnter2D(Collision2D Info)
 	{
-		string name = Info.gameObject.tag;
-		if (name.Equals("Spike"))
+		if (Info.gameObject.tag.Equals("Spike"))
 		{
 			scene.PlayerTouchedSpike(this);
 		}
