@@ -62,7 +62,7 @@ public class InteractiveObject : MonoBehaviour {
 				Vector3 start = trans.position;
 				// The coin counts only if a ray cast from its centre toward the player hits the
 				// player's collider first; otherwise it is ignored.
-				if (Physics2D.Raycast((Vector2)start, info.transform.position - start).collider != info)
+				if (Physics2D.Raycast(start, info.transform.position - start).collider != info)
 					return;
 			}
 

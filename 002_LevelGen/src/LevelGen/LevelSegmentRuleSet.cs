@@ -142,13 +142,13 @@ namespace LevelGen {
             // Inverted only takes effect with requireAll: then no requested modifier may be
             // active. Otherwise requireAll needs all of them, and the default needs at least one.
             if (inverted && requireAll) {
-                return (Level.currentLevel.GetModifiers() & (int)mods) == 0;
+                return (Level.currentLevel.GetModifiers() & mods) == 0;
             }
             else if (requireAll) {
-                return (Level.currentLevel.GetModifiers() & (int)mods) == mods;
+                return (Level.currentLevel.GetModifiers() & mods) == mods;
             }
             else {
-                return (Level.currentLevel.GetModifiers() & (int)mods) > 0;
+                return (Level.currentLevel.GetModifiers() & mods) > 0;
             }
         }
     }
