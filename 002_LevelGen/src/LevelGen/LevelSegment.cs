@@ -221,18 +221,18 @@ namespace LevelGen {
         /// </summary>
         public LevelSegment GetCopyWithModifiers(LevelSegment prevSegment, int startAtPos=-1) {
             this.prevSegment = prevSegment;
-            LevelSegment x = new LevelSegment(
+            LevelSegment copy = new LevelSegment(
                 startAtPos < 0 ? levelStartingPos : startAtPos, 
                 (Type[])leftSide.Clone(), (Type[])rightSide.Clone(), 
                 modifierLeft, modifierRight,
                 rulesAfter, rulesBefore);
-            x.prevSegment = prevSegment;
+            copy.prevSegment = prevSegment;
 
-            x.layoutSegment = this;
+            copy.layoutSegment = this;
 
-            x.ApplyModifiers();
+            copy.ApplyModifiers();
 
-            return x;
+            return copy;
         }
 
         /// <summary>
@@ -548,14 +548,14 @@ namespace LevelGen {
         /// The furthest position found across all floors, or -1 when none has the object.
         /// </summary>
         public int GetLastObjectPos(LevelSegment.Type objType, LevelSegment.Side atSide = LevelSegment.Side.Both) {
-            int f = -1, min;
+            int furthest = -1, pos;
             foreach (LevelSegment s in segments) {
-                min = s.GetLastObjectPos(objType, atSide);
-                if (min > f) {
-                    f = min;
+                pos = s.GetLastObjectPos(objType, atSide);
+                if (pos > furthest) {
+                    furthest = pos;
                 }
             }
-            return f;
+            return furthest;
         }
 
         public int GetHoleCount() {
