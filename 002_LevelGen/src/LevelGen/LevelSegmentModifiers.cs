@@ -26,26 +26,25 @@ namespace LevelGen {
     }
 
     /// <summary>
-    /// Modifier that adds *num* objects *atPos* on the current segment, on the appropiate side if desired type != Type.Hole
+    /// Modifier that adds *amount* objects *atPos* on the current segment, on the appropiate side if desired type != Type.Hole
     /// </summary>
     public class ModifierAddObjectAt : SegmentModifier {
-        int num, atPos;
-        LevelSegment.Type obj;
+        int amount, atPos;
+        LevelSegment.Type objType;
         LevelSegment.InsertionMode mode;
 
-        public ModifierAddObjectAt(int num, int atPos, LevelSegment.Type obj, LevelSegment.InsertionMode mode,params SegmentRuleSet[] ifMeetsRules) {
-            this.num = num;
+        public ModifierAddObjectAt(int amount, int atPos, LevelSegment.Type objType, LevelSegment.InsertionMode mode,params SegmentRuleSet[] ifMeetsRules) {
+            this.amount = amount;
             this.atPos = atPos;
-            this.obj = obj;
+            this.objType = objType;
             this.mode = mode;
             this.ifMeetsRules = ifMeetsRules;
         }
 
         public override void ApplyModifier(LevelSegment toSegment, LevelSegment prevSegment, LevelSegment.Side toSide) {
             if (MeetsRules(prevSegment)) {
-                // num is the amount, atPos the offset within the piece; a hole always goes to both
-                // lanes.
-                toSegment.InsertAtPos(num, atPos, toSide, obj, mode);
+                // atPos is the offset within the piece; a hole always goes to both lanes.
+                toSegment.InsertAtPos(amount, atPos, toSide, objType, mode);
             }
         }
     }
