@@ -374,14 +374,14 @@ namespace LevelGen {
             Type[] sideData;
             // Reverses each flagged lane. Reading at length - i - 1 relies on both lanes already
             // being length long.
-            if ((1 & (int)atSide) > 0) {
+            if ((atSide & Side.Left) > 0) {
                 sideData = new Type[leftSide.Length];
                 for (int i = 0; i < leftSide.Length; i++) {
                     sideData[i] = leftSide[length - i - 1];
                 }
                 leftSide = sideData;
             }
-            if((2 & (int)atSide) > 0) {
+            if((atSide & Side.Right) > 0) {
                 sideData = new Type[rightSide.Length];
                 for (int i = 0; i < rightSide.Length; i++) {
                     sideData[i] = rightSide[length - i - 1];
