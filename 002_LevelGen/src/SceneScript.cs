@@ -201,7 +201,7 @@ public partial class SceneScript : MonoBehaviour {
         // Starts at -2 so the first tiles land below the screen bottom, and the run covers the
         // screen height plus a margin of three tiles.
         tilesGenerated = -2;
-        for (int i = (int)(GetSceneHeight() / tileHeight) + 3, piqwe = tilesGenerated; piqwe < i; piqwe++)
+        for (int end = (int)(GetSceneHeight() / tileHeight) + 3, i = tilesGenerated; i < end; i++)
         {
             tilesGenerated++;
             CreateTile(LevelSegment.Type.Floor, LevelSegment.Side.Left);
@@ -636,7 +636,7 @@ public partial class SceneScript : MonoBehaviour {
     {
         // Counts changes of side by both twins; the achievement is reported exactly at the 50th
         // change.
-        if (++achSideSwitches == 50)
+        if (++achSideSwitches == AchManager.gBipolarTimes)
         {
             AchManager.AchievedAchievement(AchManager.Achs.Bipolar, 1);
         }
@@ -1072,7 +1072,7 @@ public partial class SceneScript : MonoBehaviour {
     void DestroySecondPlayer(GameObject player)
     {
 
-        if (game.GetPoints() - achTwinModePoints > 800f)
+        if (game.GetPoints() - achTwinModePoints > AchManager.gConjoinedPoints)
         {
             AchManager.AchievedAchievement(AchManager.Achs.Conjoined, 1);
         }
@@ -1088,7 +1088,7 @@ public partial class SceneScript : MonoBehaviour {
             achTwinDestroyed = 0;
         }
 
-        if (achTwinDestroyed == 5)
+        if (achTwinDestroyed == AchManager.gNoLoveTimes)
             AchManager.AchievedAchievement(AchManager.Achs.NoLove, 1);
 
 
