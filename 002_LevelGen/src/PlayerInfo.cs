@@ -226,8 +226,8 @@ public class PlayerInfo {
 				PlayerInfo.Instance.playTime = Mathf.Max(PlayerInfo.Instance.playTime, node["data"]["playTime"].AsInt);
 				
 				//choose choice that are OK
-				if(!(bool)node["data"]["recolorOn"].AsBool){
-					PlayerInfo.Instance.recolorOn = (bool)node["data"]["recolorOn"].AsBool;
+				if(!node["data"]["recolorOn"].AsBool){
+					PlayerInfo.Instance.recolorOn = node["data"]["recolorOn"].AsBool;
 				}
 				
 				
@@ -240,11 +240,11 @@ public class PlayerInfo {
 				}
 				
 
-				if((bool)node["data"]["hasShownTutoHelp"].AsBool){
-					PlayerInfo.Instance.hasShownTutoHelp = (bool)node["data"]["hasShownTutoHelp"].AsBool;
+				if(node["data"]["hasShownTutoHelp"].AsBool){
+					PlayerInfo.Instance.hasShownTutoHelp = node["data"]["hasShownTutoHelp"].AsBool;
 				}
-				if((bool)node["data"]["hasShownTutoMagic"].AsBool){
-					PlayerInfo.Instance.hasShownTutoMagic = (bool)node["data"]["hasShownTutoMagic"].AsBool;
+				if(node["data"]["hasShownTutoMagic"].AsBool){
+					PlayerInfo.Instance.hasShownTutoMagic = node["data"]["hasShownTutoMagic"].AsBool;
 				}
 
 				saveAllLocalDataAfterMerge();
@@ -520,7 +520,7 @@ public class PlayerInfo {
 
 			if (pValue > scoreLevels[pIndex - 1 ]) {
 				scoreLevels[pIndex - 1 ] = pValue;
-				PlayerPrefs.SetInt("scoreLevels_" + (int)(pIndex-1), pValue);
+				PlayerPrefs.SetInt("scoreLevels_" + (pIndex-1), pValue);
 				PlayerPrefs.Save();
 			}
 		}

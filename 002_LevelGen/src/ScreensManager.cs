@@ -262,7 +262,7 @@ public class ScreensManager : MonoBehaviour {
 				// Tutorial states 1 and 2 are also the ids of the two tutorial levels, so Play
 				// launches them directly.
 				if(PlayerInfo.Instance.getTutorialState() == 1 || PlayerInfo.Instance.getTutorialState() == 2){
-					PlayerInfo.Instance.currentLevel = (short)(PlayerInfo.Instance.getTutorialState());
+					PlayerInfo.Instance.currentLevel = PlayerInfo.Instance.getTutorialState();
 					changeScene("GameScene");
 				} else if(PlayerInfo.Instance.getContinueLevelId() >= 0){
 					PlayerInfo.Instance.isCurrentLevelIsTuesday = false;
@@ -404,7 +404,7 @@ public class ScreensManager : MonoBehaviour {
 		} else if(pButton.name.Contains("btRemoveProgressOk")){
 			// currentScreen may not be the title screen; the sprite and label updates are skipped
 			// when it has no TitleScreen.
-			TitleScreen titleScreen = ((Transform)currentScreen).GetComponent<TitleScreen>();
+			TitleScreen titleScreen = currentScreen.GetComponent<TitleScreen>();
 			// The season flag is checked before the weekly one; if neither is set, the normal
 			// continue slot is erased.
 			if(popupManager.popupRemoveProgressLevelIsTuesdaySeason){
@@ -567,11 +567,11 @@ public class ScreensManager : MonoBehaviour {
 	/// </summary>
 	void moveGallery(float pX){
 		if(currentScreen != null){
-			LevelSelection levelSelection = ((Transform)currentScreen).GetComponent<LevelSelection>();
+			LevelSelection levelSelection = currentScreen.GetComponent<LevelSelection>();
 			if(levelSelection != null){
 				galleryHaveMoved = levelSelection.moveBy(pX);
 			} else{
-				TuesdaySeasonLevelSelectionGallery levelGallery = ((Transform)currentScreen).GetComponent<TuesdaySeasonLevelSelectionGallery>();
+				TuesdaySeasonLevelSelectionGallery levelGallery = currentScreen.GetComponent<TuesdaySeasonLevelSelectionGallery>();
 				if(levelGallery != null){
 					galleryHaveMoved = levelGallery.moveBy(pX);
 				}
@@ -581,11 +581,11 @@ public class ScreensManager : MonoBehaviour {
 
 	void releaseGallery(float pX){
 		if(currentScreen != null){
-			LevelSelection levelSelection = ((Transform)currentScreen).GetComponent<LevelSelection>();
+			LevelSelection levelSelection = currentScreen.GetComponent<LevelSelection>();
 			if(levelSelection != null){
 				levelSelection.releaseBy(pX);
 			} else{
-				TuesdaySeasonLevelSelectionGallery levelGallery = ((Transform)currentScreen).GetComponent<TuesdaySeasonLevelSelectionGallery>();
+				TuesdaySeasonLevelSelectionGallery levelGallery = currentScreen.GetComponent<TuesdaySeasonLevelSelectionGallery>();
 				if(levelGallery != null){
 					levelGallery.releaseBy(pX);
 				}

@@ -111,7 +111,7 @@ public class TuesdayLevelSelection : MonoBehaviour {
 			paintFrameWidth = sprite.width + 16f;
 			paintFrameHeight = sprite.height + 44f;
 
-			bt.transform.localPosition=new Vector3((i%nbColumn)*paintFrameWidth+paddingX + sprite.width/2,(-(int)(i/nbRow))*paintFrameHeight + paddingY,-i);
+			bt.transform.localPosition=new Vector3((i%nbColumn)*paintFrameWidth+paddingX + sprite.width/2,(-(i/nbRow))*paintFrameHeight + paddingY,-i);
 			bool levelFinishHere=false;
 			if (PlayerInfo.Instance.isDuringTuesdaySeason()){
 				if(levelFinished[i]){
