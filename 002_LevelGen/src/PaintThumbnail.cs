@@ -26,11 +26,11 @@ public class PaintThumbnail : MonoBehaviour {
     public void init(int pIndex)
     {
         // Does nothing if the resource is missing; the previous texture stays.
-        TextAsset tmp = (TextAsset)Resources.Load("Levels/level_" + pIndex, typeof(TextAsset));
+        TextAsset textXml = (TextAsset)Resources.Load("Levels/level_" + pIndex, typeof(TextAsset));
         XmlDocument xmlDoc = new XmlDocument();
-        if (tmp != null)
+        if (textXml != null)
         {
-            xmlDoc.LoadXml(tmp.text);
+            xmlDoc.LoadXml(textXml.text);
             drawTexture(xmlDoc);
         }
     }

@@ -460,16 +460,16 @@ public class PlayerInfo {
 		
 		tuesdayLevelFinished[pIndex] = pValue;
 		
-		bool alledFinish = false;
+		bool anyUnfinished = false;
 		
 		
 		revealLevel = true;
 		
-		for(int i = 0 ; i < 9 && !alledFinish; i++){
-			alledFinish = !tuesdayLevelFinished[i];
+		for(int i = 0 ; i < 9 && !anyUnfinished; i++){
+			anyUnfinished = !tuesdayLevelFinished[i];
 		}
 		
-		if(!alledFinish){
+		if(!anyUnfinished){
 			numberOfTuesdayLevelCompleted ++;
 			PlayerPrefs.SetInt("numberOfTuesdayLevelCompleted", numberOfTuesdayLevelCompleted);
 			

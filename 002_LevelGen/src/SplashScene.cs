@@ -39,9 +39,9 @@ public class SplashScene : MonoBehaviour {
 		// Load the good languages
 		AndroidJavaClass javaLocale = new AndroidJavaClass("java/util/Locale"); 
 		//instantiate the static java local variable based on there name "getDefault" 
-		AndroidJavaObject local = javaLocale.CallStatic<AndroidJavaObject>("getDefault"); 
+		AndroidJavaObject locale = javaLocale.CallStatic<AndroidJavaObject>("getDefault"); 
 		//get the lanugae string
-		string language = local.Call<string>("getLanguage");
+		string language = locale.Call<string>("getLanguage");
 		Debug.Log("language + "+language);
 		// getLanguage returns a code such as "en"; any unmatched language falls back to table 1.
 		if(language == "English" || language == "en") {

@@ -42,11 +42,11 @@ public class TuesdayTimeLeft : MonoBehaviour
         }
         else
         {
-            int number;
+            int seconds;
             // A response that is not a number is ignored and the error flag stays false.
-            if (int.TryParse(www.text, out number))
+            if (int.TryParse(www.text, out seconds))
             {
-                timeLeft = number;
+                timeLeft = seconds;
                 updateTime();
             }
         }
