@@ -44,10 +44,9 @@ public class LanguageManager{
 			return;
 		}
 			
-		string text =  textAsset.text;
 		// One line per key; column 0 holds the key and each later column holds a language, with
 		// the header row fixing the number of languages.
-		string[] allLines  = text.Split('\n');
+		string[] allLines  = textAsset.text.Split('\n');
 		int countLines = allLines.Length;
 		
 		string[] valuesPerline;

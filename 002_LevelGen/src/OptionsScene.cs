@@ -39,10 +39,8 @@ public class OptionsScene : MonoBehaviour {
 				
 				Button lButton = lHit.transform.GetComponent<Button>();
 				
-				bool lClick = lButton.clickAction();
-				if (lClick) {
-					string lButtonName = lHit.transform.name;
-					StartCoroutine(buttonAction(lButtonName));
+				if (lButton.clickAction()) {
+					StartCoroutine(buttonAction(lHit.transform.name));
 				}
 			}
 		}

@@ -474,8 +474,7 @@ public class ScreensManager : MonoBehaviour {
 		Destroy(tex);
 		
 		WWWForm wwwForm = new WWWForm();
-		string message = pText;
-		wwwForm.AddField("message", message);
+		wwwForm.AddField("message", pText);
 		wwwForm.AddField("link", "http://apps.facebook.com/"+FB.AppId);
 		wwwForm.AddBinaryData("image", screenshot, "HungryCatPicross.png");
 
@@ -507,7 +506,6 @@ public class ScreensManager : MonoBehaviour {
 	}
 	
 	public void shareToFacebook () {
-		FacebookDelegate callBack = appRequestShareCallback;
 		FB.AppRequest (
 			LanguageManager.Instance.getString("share_with_friends"),
 			null,
@@ -516,7 +514,7 @@ public class ScreensManager : MonoBehaviour {
 			null,
 			string.Empty,
 			string.Empty,
-			callBack
+			appRequestShareCallback
 			);
 	}
 	
