@@ -107,7 +107,7 @@ public class LevelSelection : MonoBehaviour {
 		yield return new WaitForSeconds(3.0f);
 		TuesdayCamera camera = Camera.main.GetComponent<TuesdayCamera>();
 		if (camera != null) {
-			if (PlayerInfo.Instance.currentGallery % 4 == 0) {
+			if (PlayerInfo.Instance.currentGallery % Constants.NUMBER_OF_GALLERY_PER_DIFFICULTY == 0) {
 				camera.screenManager.changeScene("DifficultySelection");
 			} else {
 				camera.screenManager.changeScene("GallerySelection");

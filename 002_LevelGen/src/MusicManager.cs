@@ -33,7 +33,7 @@ public class MusicManager : MonoBehaviour {
 	void Update () {
 		if ( mustFadeMusic ) {
 			// The volume rises 0.01 per frame until it reaches 0.5, about 50 frames of fade.
-			if ( soundSource.volume < 0.5f ) {
+			if ( soundSource.volume < musicVolume ) {
 				soundSource.volume += 0.01f;
 			}
 		}

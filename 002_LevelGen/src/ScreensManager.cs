@@ -445,7 +445,7 @@ public class ScreensManager : MonoBehaviour {
 		// Levels are numbered per difficulty from pDifficulty*100+1. Range's upper bound is
 		// exclusive, so with difficulty 2 and G galleries of L levels the id falls in
 		// 201..200+G*L.
-		int firstLvlOfDifficulty = pDifficulty*100;
+		int firstLvlOfDifficulty = pDifficulty*Constants.NUMBER_OF_LEVEL_PER_DIFFICULTY;
 		int levelToPlay = UnityEngine.Random.Range (firstLvlOfDifficulty, firstLvlOfDifficulty+Constants.NUMBER_OF_GALLERY_PER_DIFFICULTY*Constants.NUMBER_OF_LEVEL_PER_GALLERY) + 1;
 		PlayerInfo.Instance.currentLevel = (short)levelToPlay;
 		PlayerInfo.Instance.currentGallery = (short)PlayerInfo.Instance.getGalleryFromLevelId(levelToPlay);

@@ -145,8 +145,8 @@ public class TuesdayLevelSelection : MonoBehaviour {
 		}
 		//puzzle border
 		paintedBorder.transform.position = new Vector3(paddingX -8f -18, paddingY + 28f +28,1.0f);
-		paintedBorder.width = paintFrameWidth * 3 + 22 * 2;
-		paintedBorder.height = paintFrameHeight * 3 + 35 * 2;
+		paintedBorder.width = paintFrameWidth * nbColumn + 22 * 2;
+		paintedBorder.height = paintFrameHeight * nbRow + 35 * 2;
 
 		if (cntLevelFinished == nbRow * nbColumn) {
 
