@@ -55,7 +55,7 @@ public class PaintThumbnail : MonoBehaviour {
         }
         catch (XmlException)
         {
-            TuesdayLevelSelection levelSelection = FindObjectOfType(typeof(TuesdayLevelSelection)) as TuesdayLevelSelection;
+            TuesdayLevelSelection levelSelection = FindObjectOfType<TuesdayLevelSelection>();
 
             if (levelSelection != null)
             {

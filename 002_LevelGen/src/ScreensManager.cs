@@ -47,8 +47,8 @@ public class ScreensManager : MonoBehaviour {
 		soundSource = gameObject.AddComponent<AudioSource> ();
 		soundSource.playOnAwake = false;
 
-		popupManager = FindObjectOfType(typeof(PopupManager)) as PopupManager;
-		messageView = FindObjectOfType(typeof(MessageView)) as MessageView;
+		popupManager = FindObjectOfType<PopupManager>();
+		messageView = FindObjectOfType<MessageView>();
 
 		// Tutorial state 3 is the first menu visit after the two tutorial levels: force Easy,
 		// gallery 1, show the hint, then advance the state so this runs once.

@@ -91,7 +91,7 @@ public class TitleScreen : MonoBehaviour {
 		
 		transform.position=new Vector3(1000,transform.position.y,0);
 		
-		screenManager = (ScreensManager)FindObjectOfType(typeof(ScreensManager));
+		screenManager = FindObjectOfType<ScreensManager>();
 		screenManager.setCurrentScreen(transform);
 		screenManager.hud.setBackground (false);
 		if (PlayerInfo.Instance.loadSelectionLevelFromGameScene) {

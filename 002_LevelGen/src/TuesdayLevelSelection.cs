@@ -197,7 +197,7 @@ public class TuesdayLevelSelection : MonoBehaviour {
 
 	void Update () {
 		if(tuesdayTimeLeft.mustRecallTimer()){
-			ScreensManager screensManager = (ScreensManager)FindObjectOfType(typeof(ScreensManager));
+			ScreensManager screensManager = FindObjectOfType<ScreensManager>();
 			screensManager.changeScene("TuesdayLevelSelection");
 		}
 
