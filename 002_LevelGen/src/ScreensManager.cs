@@ -47,8 +47,8 @@ public class ScreensManager : MonoBehaviour {
 		soundSource = gameObject.AddComponent<AudioSource> ();
 		soundSource.playOnAwake = false;
 
-		popupManager = FindObjectOfType(typeof(PopupManager)) as PopupManager;
-		messageView = FindObjectOfType(typeof(MessageView)) as MessageView;
+		popupManager = FindObjectOfType<PopupManager>();
+		messageView = FindObjectOfType<MessageView>();
 
 		// Tutorial state 3 is the first menu visit after the two tutorial levels: force Easy,
 		// gallery 1, show the hint, then advance the state so this runs once.
@@ -262,7 +262,7 @@ public class ScreensManager : MonoBehaviour {
 				// Tutorial states 1 and 2 are also the ids of the two tutorial levels, so Play
 				// launches them directly.
 				if(PlayerInfo.Instance.getTutorialState() == 1 || PlayerInfo.Instance.getTutorialState() == 2){
-					PlayerInfo.Instance.currentLevel = (short)(PlayerInfo.Instance.getTutorialState());
+					PlayerInfo.Instance.currentLevel = PlayerInfo.Instance.getTutorialState();
 					changeScene("GameScene");
 				} else if(PlayerInfo.Instance.getContinueLevelId() >= 0){
 					PlayerInfo.Instance.isCurrentLevelIsTuesday = false;
@@ -404,7 +404,7 @@ public class ScreensManager : MonoBehaviour {
 		} else if(pButton.name.Contains("btRemoveProgressOk")){
 			// currentScreen may not be the title screen; the sprite and label updates are skipped
 			// when it has no TitleScreen.
-			TitleScreen titleScreen = ((Transform)currentScreen).GetComponent<TitleScreen>();
+			TitleScreen titleScreen = currentScreen.GetComponent<TitleScreen>();
 			// The season flag is checked before the weekly one; if neither is set, the normal
 			// continue slot is erased.
 			if(popupManager.popupRemoveProgressLevelIsTuesdaySeason){
@@ -445,7 +445,7 @@ public class ScreensManager : MonoBehaviour {
 		// Levels are numbered per difficulty from pDifficulty*100+1. Range's upper bound is
 		// exclusive, so with difficulty 2 and G galleries of L levels the id falls in
 		// 201..200+G*L.
-		int firstLvlOfDifficulty = pDifficulty*100;
+		int firstLvlOfDifficulty = pDifficulty*Constants.NUMBER_OF_LEVEL_PER_DIFFICULTY;
 		int levelToPlay = UnityEngine.Random.Range (firstLvlOfDifficulty, firstLvlOfDifficulty+Constants.NUMBER_OF_GALLERY_PER_DIFFICULTY*Constants.NUMBER_OF_LEVEL_PER_GALLERY) + 1;
 		PlayerInfo.Instance.currentLevel = (short)levelToPlay;
 		PlayerInfo.Instance.currentGallery = (short)PlayerInfo.Instance.getGalleryFromLevelId(levelToPlay);
@@ -474,8 +474,7 @@ public class ScreensManager : MonoBehaviour {
 		Destroy(tex);
 		
 		WWWForm wwwForm = new WWWForm();
-		string message = pText;
-		wwwForm.AddField("message", message);
+		wwwForm.AddField("message", pText);
 		wwwForm.AddField("link", "http://apps.facebook.com/"+FB.AppId);
 		wwwForm.AddBinaryData("image", screenshot, "HungryCatPicross.png");
 
@@ -507,7 +506,6 @@ public class ScreensManager : MonoBehaviour {
 	}
 	
 	public void shareToFacebook () {
-		FacebookDelegate callBack = appRequestShareCallback;
 		FB.AppRequest (
 			LanguageManager.Instance.getString("share_with_friends"),
 			null,
@@ -516,7 +514,7 @@ public class ScreensManager : MonoBehaviour {
 			null,
 			string.Empty,
 			string.Empty,
-			callBack
+			appRequestShareCallback
 			);
 	}
 	
@@ -567,11 +565,11 @@ public class ScreensManager : MonoBehaviour {
 	/// </summary>
 	void moveGallery(float pX){
 		if(currentScreen != null){
-			LevelSelection levelSelection = ((Transform)currentScreen).GetComponent<LevelSelection>();
+			LevelSelection levelSelection = currentScreen.GetComponent<LevelSelection>();
 			if(levelSelection != null){
 				galleryHaveMoved = levelSelection.moveBy(pX);
 			} else{
-				TuesdaySeasonLevelSelectionGallery levelGallery = ((Transform)currentScreen).GetComponent<TuesdaySeasonLevelSelectionGallery>();
+				TuesdaySeasonLevelSelectionGallery levelGallery = currentScreen.GetComponent<TuesdaySeasonLevelSelectionGallery>();
 				if(levelGallery != null){
 					galleryHaveMoved = levelGallery.moveBy(pX);
 				}
@@ -581,11 +579,11 @@ public class ScreensManager : MonoBehaviour {
 
 	void releaseGallery(float pX){
 		if(currentScreen != null){
-			LevelSelection levelSelection = ((Transform)currentScreen).GetComponent<LevelSelection>();
+			LevelSelection levelSelection = currentScreen.GetComponent<LevelSelection>();
 			if(levelSelection != null){
 				levelSelection.releaseBy(pX);
 			} else{
-				TuesdaySeasonLevelSelectionGallery levelGallery = ((Transform)currentScreen).GetComponent<TuesdaySeasonLevelSelectionGallery>();
+				TuesdaySeasonLevelSelectionGallery levelGallery = currentScreen.GetComponent<TuesdaySeasonLevelSelectionGallery>();
 				if(levelGallery != null){
 					levelGallery.releaseBy(pX);
 				}

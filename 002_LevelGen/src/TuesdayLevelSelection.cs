@@ -111,7 +111,7 @@ public class TuesdayLevelSelection : MonoBehaviour {
 			paintFrameWidth = sprite.width + 16f;
 			paintFrameHeight = sprite.height + 44f;
 
-			bt.transform.localPosition=new Vector3((i%nbColumn)*paintFrameWidth+paddingX + sprite.width/2,(-(int)(i/nbRow))*paintFrameHeight + paddingY,-i);
+			bt.transform.localPosition=new Vector3((i%nbColumn)*paintFrameWidth+paddingX + sprite.width/2,(-(i/nbRow))*paintFrameHeight + paddingY,-i);
 			bool levelFinishHere=false;
 			if (PlayerInfo.Instance.isDuringTuesdaySeason()){
 				if(levelFinished[i]){
@@ -145,8 +145,8 @@ public class TuesdayLevelSelection : MonoBehaviour {
 		}
 		//puzzle border
 		paintedBorder.transform.position = new Vector3(paddingX -8f -18, paddingY + 28f +28,1.0f);
-		paintedBorder.width = paintFrameWidth * 3 + 22 * 2;
-		paintedBorder.height = paintFrameHeight * 3 + 35 * 2;
+		paintedBorder.width = paintFrameWidth * nbColumn + 22 * 2;
+		paintedBorder.height = paintFrameHeight * nbRow + 35 * 2;
 
 		if (cntLevelFinished == nbRow * nbColumn) {
 
@@ -197,7 +197,7 @@ public class TuesdayLevelSelection : MonoBehaviour {
 
 	void Update () {
 		if(tuesdayTimeLeft.mustRecallTimer()){
-			ScreensManager screensManager = (ScreensManager)FindObjectOfType(typeof(ScreensManager));
+			ScreensManager screensManager = FindObjectOfType<ScreensManager>();
 			screensManager.changeScene("TuesdayLevelSelection");
 		}
 
