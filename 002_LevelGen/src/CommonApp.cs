@@ -11,7 +11,7 @@ public static class CommonApp {
 	/// An active copy of prefab placed under parent, keeping the prefab's local position, rotation and scale.
 	/// </summary>
 	public static GameObject CreateObject(GameObject parent, GameObject prefab) {
-		GameObject o = Object.Instantiate(prefab);
+		GameObject o = (GameObject)Object.Instantiate(prefab);
 		Transform t = o.transform;
 		t.parent = parent.transform;
 		t.localPosition = prefab.transform.localPosition;
