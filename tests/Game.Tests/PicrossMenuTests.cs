@@ -59,7 +59,7 @@ public class PicrossMenuTests : IDisposable {
 		return Engine.lines.Any(l => l.StartsWith(start));
 	}
 
-	// Job 1: the splash picks the machine's language and loads the menu; the title labels follow
+	// The splash picks the machine's language and loads the menu; the title labels follow
 	// the saves and the tutorial; pending sardines are credited.
 	[Fact]
 	public void SplashPicksLanguageAndTitleFollowsSavesAndTutorial() {
@@ -86,7 +86,7 @@ public class PicrossMenuTests : IDisposable {
 		}
 	}
 
-	// Job 2: Play, difficulty, gallery, level, the puzzle; quitting returns to the level selection
+	// Play, difficulty, gallery, level, the puzzle; quitting returns to the level selection
 	// and Back goes up the same chain to the title.
 	[Fact]
 	public void NavigationDownToALevelAndBackToTheTitle() {
@@ -109,7 +109,7 @@ public class PicrossMenuTests : IDisposable {
 		}
 	}
 
-	// Job 3: cleared levels show their thumbnails, the next gallery opens at 20 clears, and
+	// Cleared levels show their thumbnails, the next gallery opens at 20 clears, and
 	// revealing the gallery's last level gives its reward.
 	[Fact]
 	public void GalleriesUnlockAndTheLastLevelGivesTheReward() {
@@ -174,7 +174,7 @@ public class PicrossMenuTests : IDisposable {
 		Assert.Equal(20, P.getNumberOfLevelForThisDifficulty(1));
 	}
 
-	// Job 4 and the time-left format: the week and its nine levels come from the content host, the
+	// The weekly levels and the time-left format: the week and its nine levels come from the content host, the
 	// countdown shows days, hours, minutes and seconds.
 	[Fact]
 	public void WeeklyLevelsAndTimeLeftComeFromTheContentHost() {
@@ -230,7 +230,7 @@ public class PicrossMenuTests : IDisposable {
 		Assert.Equal("No connection: the picture of the week can't be loaded", Text("tuesdayTitle"));
 	}
 
-	// Job 5: seasons, the week tiles, a week's nine levels from the resources; finishing the week
+	// Seasons, the week tiles, a week's nine levels from the resources; finishing the week
 	// gives 3000 and offers a replay; Back goes to the tiles, then the seasons, then the title.
 	[Fact]
 	public void SeasonWeekFromResourcesAndItsEnd() {
@@ -286,7 +286,7 @@ public class PicrossMenuTests : IDisposable {
 		}
 	}
 
-	// Job 6: the toggles are stored and applied (sound off turns the music off); the credits open.
+	// The toggles are stored and applied (sound off turns the music off); the credits open.
 	[Fact]
 	public void OptionsAreStoredAndApplied() {
 		Menu();
@@ -308,7 +308,7 @@ public class PicrossMenuTests : IDisposable {
 		AudioListener.volume = 1;
 	}
 
-	// Job 7: continue a saved level from the title, and remove a saved level's progress.
+	// Continue a saved level from the title, and remove a saved level's progress.
 	[Fact]
 	public void ContinueAndRemoveProgressFromTheTitle() {
 		P.setContinueLevel(15, "", 10);
@@ -326,7 +326,7 @@ public class PicrossMenuTests : IDisposable {
 		Assert.Equal("Play", Text("btPlayLabel"));
 	}
 
-	// Job 8: purchases go to the store (unpaid: nothing granted), restore restores nothing; the
+	// Purchases go to the store (unpaid: nothing granted), restore restores nothing; the
 	// banner and, after 300 s of play, the interstitial show only without no_ads.
 	[Fact]
 	public void StoreIsUnpaidAndAdsFollowTheNoAdsBalance() {
@@ -360,7 +360,7 @@ public class PicrossMenuTests : IDisposable {
 		}
 	}
 
-	// Job 9: the more-games list from the content host becomes buttons opening their store links.
+	// The more-games list from the content host becomes buttons opening their store links.
 	[Fact]
 	public void MoreGamesButtonsOpenTheirStoreLinks() {
 		Menu();
@@ -370,7 +370,7 @@ public class PicrossMenuTests : IDisposable {
 		Assert.Equal(new[] { "market://details?id=example.wordgarden" }, Application.openedURLs);
 	}
 
-	// Job 10: achievements and leaderboard ask for a sign-in that fails; sharing says it was cancelled.
+	// Achievements and leaderboard ask for a sign-in that fails; sharing says it was cancelled.
 	[Fact]
 	public void AchievementsLeaderboardAndSharingSayWhatCameBack() {
 		Menu();

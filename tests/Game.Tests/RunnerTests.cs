@@ -9,7 +9,7 @@ using T = LevelGen.LevelSegment.Type;
 using Side = LevelGen.LevelSegment.Side;
 using Mod = LevelGen.Level.LevelModifier;
 
-// The runner: its level generator and rules, and the jobs through the start's scenes.
+// The runner: its level generator and rules, and the game through the start's scenes.
 public class RunnerTests {
 
 	static void Load(string scene, string dataPath = null) {
@@ -65,7 +65,7 @@ public class RunnerTests {
 		return l.GetTileAt(i, Side.Left) == T.Spike && l.GetTileAt(i, Side.Right) == T.Spike;
 	}
 
-	// Job 1: clean floor first, then holes, spikes on one side, coins and a duplicator as the level grows.
+	// Clean floor first, then holes, spikes on one side, coins and a duplicator as the level grows.
 	[Fact]
 	public void LevelStartsCleanThenMixesHolesSpikesCoinsAndDuplicators() {
 		LevelGen.Level level = NewLevel();
@@ -209,7 +209,7 @@ public class RunnerTests {
 		Assert.Equal(T.Spike, s.GetTypeAt(0, Side.Left));
 	}
 
-	// Job 2: rows of floor, spikes and coins come from the level through the pools; spikes behind are hidden.
+	// Rows of floor, spikes and coins come from the level through the pools; spikes behind are hidden.
 	[Fact]
 	public void SceneBuildsRowsFromTheLevel() {
 		Load("MiniGame");
@@ -232,7 +232,7 @@ public class RunnerTests {
 		Assert.True(Scene.panelFloor.transform.childCount > 1);
 	}
 
-	// Job 3: a tap jumps the player away from the floor; over a hole the player falls to the other side.
+	// A tap jumps the player away from the floor; over a hole the player falls to the other side.
 	[Fact]
 	public void TapJumpsAndAHoleTakesThePlayerAcross() {
 		Load("MiniGame");
@@ -251,7 +251,7 @@ public class RunnerTests {
 		Assert.True(p.rb2d.position.x > 0f);
 	}
 
-	// Job 4: a duplicator makes a mirrored twin and doubles the score; a spike on a twin, or the twins
+	// A duplicator makes a mirrored twin and doubles the score; a spike on a twin, or the twins
 	// touching, ends twin mode.
 	[Fact]
 	public void DuplicatorMakesTwinsUntilOneIsLost() {
@@ -279,7 +279,7 @@ public class RunnerTests {
 		Assert.False(Game.currentLevel.GetModifier(Mod.TwinMode));
 	}
 
-	// Job 5: points grow with the distance and a coin adds 10; the meters label shows them.
+	// Points grow with the distance and a coin adds 10; the meters label shows them.
 	[Fact]
 	public void PointsGrowWithDistanceAndCoins() {
 		Load("MiniGame");
@@ -292,7 +292,7 @@ public class RunnerTests {
 		Assert.Single(Engine.lines, l => l.StartsWith("log: sound: CollectOrb"));
 	}
 
-	// Job 6: the last player on a spike ends the run; the best score is kept across runs; the end menu
+	// The last player on a spike ends the run; the best score is kept across runs; the end menu
 	// comes after the finish animation, pulses on a new best, goes home or plays again.
 	[Fact]
 	public void FinishSavesTheBestScoreAndShowsTheEndMenu() {
@@ -328,7 +328,7 @@ public class RunnerTests {
 		Assert.Equal(score, DataManager.m_bestScore);
 	}
 
-	// Job 7: the achievements the run reports reach the service.
+	// The achievements the run reports reach the service.
 	[Fact]
 	public void RunReportsAchievements() {
 		Load("MiniGame");
@@ -362,7 +362,7 @@ public class RunnerTests {
 		Assert.True(Achievement.Instance.GetAchievementUnlocked(AchId(AchManager.Achs.KeepItSimple)));
 	}
 
-	// Job 8: the menu's background scrolls stars and clouds; Play turns it and loads the game; the play
+	// The menu's background scrolls stars and clouds; Play turns it and loads the game; the play
 	// label switches its animation.
 	[Fact]
 	public void MainMenuScrollsAndPlayTurnsTheBackground() {
@@ -385,7 +385,7 @@ public class RunnerTests {
 		Assert.Same(bg, Object.FindObjectOfType<Background>());
 	}
 
-	// Job 9: in a debug build the dev GUI's toggles change the flags they name; otherwise it is gone.
+	// In a debug build the dev GUI's toggles change the flags they name; otherwise it is gone.
 	[Fact]
 	public void DevGuiTogglesItsFlags() {
 		Load("MiniGame");
