@@ -295,20 +295,20 @@ public class Board : MonoBehaviour {
 	private void ChangeColorOnNumber(GameObject pGameObject) {
 		float towardsScale = 1.3f;
 		float timeInterval = 2.5f;
-		stopColorChange(pGameObject.gameObject);
-		iTween.ScaleTo(pGameObject.gameObject, iTween.Hash("x", towardsScale, "y", towardsScale, "time", timeInterval));
+		stopColorChange(pGameObject);
+		iTween.ScaleTo(pGameObject, iTween.Hash("x", towardsScale, "y", towardsScale, "time", timeInterval));
 		StartCoroutine(finishColorChange(pGameObject, timeInterval));
 	}
 	
 	private void stopColorChange(GameObject pGameObject) {
-		iTween.Stop(pGameObject.gameObject);
+		iTween.Stop(pGameObject);
 		pGameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 	}
 	
 	private IEnumerator finishColorChange(GameObject pGameObject, float pTime) {
 		yield return new WaitForSeconds(pTime);
-		iTween.Stop(pGameObject.gameObject);
-		iTween.ScaleTo(pGameObject.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.5f));
+		iTween.Stop(pGameObject);
+		iTween.ScaleTo(pGameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.5f));
 	}
 	
 	
