@@ -313,29 +313,29 @@ public class Board : MonoBehaviour {
 	
 	
 	// Compare a list of the row/column number, with they result in the board
-	private int compareList(List<Number> pListSlots, int[] pListNumbers) {
+	private int compareList(List<Number> pListNumbers, int[] pListResults) {
 			
 		int index = 0;
 		short countTrue = 0;
-		int num = 0;
+		int result = 0;
 		
-		int sizeSlots = pListSlots.Count;
-		int sizeNumbers = pListNumbers.Length;
+		int sizeNumbers = pListNumbers.Count;
+		int sizeResults = pListResults.Length;
 		
 		int display = -1;
 		
-		foreach(Number number in pListSlots) {
-			if (index < sizeNumbers) {
-				num = pListNumbers[index];
-				if (num==number.getNumber()) {
+		foreach(Number number in pListNumbers) {
+			if (index < sizeResults) {
+				result = pListResults[index];
+				if (result==number.getNumber()) {
 					number.setCheck(true);
 					countTrue ++;
 				}
 				else {
-					// Values over 100 carry the contiguous-run marker, so num%100 is the plain
+					// Values over 100 carry the contiguous-run marker, so result%100 is the plain
 					// count. A group clue is also exceeded when the marked value is greater or
 					// equal.
-					if (num%100 >= number.getNumber() || (number.isAGroup() && num >= number.getNumber())) {
+					if (result%100 >= number.getNumber() || (number.isAGroup() && result >= number.getNumber())) {
 						display = 1;
 					}
 					number.setCheck(false);
@@ -350,7 +350,7 @@ public class Board : MonoBehaviour {
 		
 		// Zero means every clue in the list matched. It is compared with the clue count, so an
 		// empty clue list also gives 0.
-		if (countTrue == sizeSlots) return 0;
+		if (countTrue == sizeNumbers) return 0;
 		return display;
 	}
 	
