@@ -639,8 +639,7 @@ public class Board : MonoBehaviour {
 	public void updateAllColors(int numberOfColor, Color[] pColors) {
 		numberOfColorMax = numberOfColor;
 		Color newColor;
-		bool hasChange ;
-		hasChange = false;
+		bool hasChange = false;
 		for (int i=0; i<numberOfColor; i++) {
 			newColor = pColors[i];
 			if (matColors[i]!=newColor) {
