@@ -771,7 +771,7 @@ public class Board : MonoBehaviour {
 		}
 		
 		int line = 0;
-		int t = 0;
+		int colorIndex = 0;
 		if (doc!=null) {
 			
 			float r = 1f;
@@ -883,9 +883,9 @@ public class Board : MonoBehaviour {
 			
 			foreach(XmlNode row in rowObj) {
 				lineArrayListNumbers[line] = new List<Number>();
-				t=0;
-				// Each comma-separated entry becomes one Number, and t gives it the colour at the
-				// same position. This is why entry k of a list belongs to colour k.
+				colorIndex=0;
+				// Each comma-separated entry becomes one Number, and colorIndex gives it the colour at
+				// the same position. This is why entry k of a list belongs to colour k.
 				while(row.InnerText!=string.Empty) {
 						
 					int virgule = row.InnerText.IndexOf(",");
@@ -901,11 +901,11 @@ public class Board : MonoBehaviour {
 						row.InnerText = string.Empty;
 					}
 					
-					number.setColor(matColors[t]);
+					number.setColor(matColors[colorIndex]);
 					
 					lineArrayListNumbers[line].Add(number);
 					
-					t++;
+					colorIndex++;
 					
 					number.transform.parent = this.transform;
 				}
@@ -922,7 +922,7 @@ public class Board : MonoBehaviour {
 			line = 0;
 			foreach(XmlNode col in colObj) {
 				columnArrayListNumbers[line] = new List<Number>();
-				t=0;
+				colorIndex=0;
 				while(col.InnerText!=string.Empty) {
 						
 					int virgule = col.InnerText.IndexOf(",");
@@ -938,12 +938,12 @@ public class Board : MonoBehaviour {
 						col.InnerText = string.Empty;
 					}
 					
-					number.setColor(matColors[t]);
+					number.setColor(matColors[colorIndex]);
 					
 					number.transform.parent = this.transform;
 					columnArrayListNumbers[line].Add(number);
 					
-					t++;
+					colorIndex++;
 				}
 				
 				line ++;
