@@ -1134,7 +1134,7 @@ public class Board : MonoBehaviour {
 	/// boundary adds 2. A 1x2 board of two colours scores 2, and a one-colour board scores 0.
 	/// </summary>
 	public int getNote() {
-		int clue = 0;
+		int note = 0;
 		
 		Slot slot;
 		
@@ -1145,24 +1145,24 @@ public class Board : MonoBehaviour {
 				
 				if (j>0) {
 					if (slotBoard[i][j-1].getColorIndex()!=slot.getColorIndex()) 
-						clue ++;
+						note ++;
 				}
 				if (j+1<numberOfColumns) {
 					if (slotBoard[i][j+1].getColorIndex()!=slot.getColorIndex())
-						clue ++;
+						note ++;
 				}
 				if (i>0) {
 					if (slotBoard[i-1][j].getColorIndex()!=slot.getColorIndex())
-						clue ++;
+						note ++;
 				}
 				if (i+1<numberOfLines) {
 					if (slotBoard[i+1][j].getColorIndex()!=slot.getColorIndex())
-						clue ++;	
+						note ++;	
 				}
 			}
 		}
 		
-		return clue;
+		return note;
 	}
 	
 	/// <summary>
