@@ -173,10 +173,9 @@ public class Game : MonoBehaviour {
 			float scale = Random.Range(0.5f, 1.5f);
 			iTween.ScaleTo(paw.gameObject, iTween.Hash("x", scale, "y", scale, "time", 0.1f));
 		}
-		int finalId1 = PlayerInfo.Instance.currentLevel;
 		if(!PlayerInfo.Instance.isCurrentLevelIsTuesday)
 		{
-			int finalId = finalId1 % 20 - 1;
+			int finalId = PlayerInfo.Instance.currentLevel % Constants.NUMBER_OF_LEVEL_PER_GALLERY - 1;
 			if(finalId == -1){
 				finalId = 19;
 			}
