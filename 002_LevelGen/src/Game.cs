@@ -445,7 +445,7 @@ public class Game : MonoBehaviour {
         {
             Dictionary<string, string> score = new Dictionary<string, string>();
             score["score"] = PlayerInfo.Instance.getSardines().ToString();
-            FB.API("/me/scores", HttpMethod.POST, (Facebook.FacebookDelegate)delegate (FBResult r) {
+            FB.API("/me/scores", HttpMethod.POST, delegate (FBResult r) {
                 Debug.Log("Result: " + r.Text);
             }, score);
         }
