@@ -477,8 +477,7 @@ public class Game : MonoBehaviour {
         
         // create the form
         var wwwForm = new WWWForm();
-        string message = pText;
-        wwwForm.AddField("message", message);
+        wwwForm.AddField("message", pText);
         wwwForm.AddField("link", "http://apps.facebook.com/" + FB.AppId);
         wwwForm.AddBinaryData("image", screenshot, "HungryCatPicross.png");
         FB.API("me/photos", Facebook.HttpMethod.POST, takeScreenshotToFacebookCallback, wwwForm);
