@@ -13,7 +13,7 @@ public class AchievementManager{
 	/// <summary>
 	/// Callback for ReportProgress; the result is ignored.
 	/// </summary>
-	private static System.Action<bool> hp = (bool success) =>
+	private static System.Action<bool> reportProgressCallback = (bool success) =>
 	{
 	};
 
@@ -127,7 +127,7 @@ public class AchievementManager{
 		// Only completion is sent; partial progress is never reported to the service.
 		if(percent >= 100f)
 		{
-			Social.Active.ReportProgress(achievements_googleplaygames_id[pIndex], percent, hp);	
+			Social.Active.ReportProgress(achievements_googleplaygames_id[pIndex], percent, reportProgressCallback);	
 		}
 	}
 }
