@@ -40,7 +40,7 @@ public class AchievementManager{
 	{
 		// Slots are indexed like the ACHIEVEMENTS enum, so index 0 is PERFECT and index 9 is
 		// SARDINOVORE; the enum order and these calls must stay aligned.
-		achievementsArray = new Achievements[10];
+		achievementsArray = new Achievements[Constants.ACHIEVEMENTS_NUMBER];
 		initAchievement (0, Constants.NUMBER_OF_STARS_PER_LEVEL);
 		initAchievement (1, Constants.NUMBER_OF_LEVEL_PER_GALLERY);
 		initAchievement (2, Constants.NUMBER_OF_LEVEL_PER_GALLERY * Constants.NUMBER_OF_GALLERY_PER_DIFFICULTY);
