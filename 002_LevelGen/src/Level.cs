@@ -19,11 +19,11 @@ public class Level : MonoBehaviour {
 
 	public void initThumbnailImage(int pValue){
 		thumbnailImage.init(pValue);
-		short N = (short)PlayerInfo.Instance.getNumberOfStarsForThisLevel (pValue);
+		short starCount = (short)PlayerInfo.Instance.getNumberOfStarsForThisLevel (pValue);
 		// The star sprite is only swapped for counts of 1 or more; with 0 the sprite it already
 		// had is shown.
-		if(N >= 1){
-			stars.SetSprite(stars.atlas, stars.atlas.GetIndexByName("stars"+N), false);
+		if(starCount >= 1){
+			stars.SetSprite(stars.atlas, stars.atlas.GetIndexByName("stars"+starCount), false);
 		}
 		stars.renderer.enabled = true;
 	}
