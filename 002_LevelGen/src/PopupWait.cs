@@ -3,7 +3,7 @@ using UnityEngine;
 public class PopupWait : MonoBehaviour {
 
     /// <summary>
-    /// Text set through setText; the field name is used as it stands.
+    /// Text set through setText.
     /// </summary>
     public exSpriteFont decription;
 
