@@ -295,47 +295,47 @@ public class Board : MonoBehaviour {
 	private void ChangeColorOnNumber(GameObject pGameObject) {
 		float towardsScale = 1.3f;
 		float timeInterval = 2.5f;
-		stopColorChange(pGameObject.gameObject);
-		iTween.ScaleTo(pGameObject.gameObject, iTween.Hash("x", towardsScale, "y", towardsScale, "time", timeInterval));
+		stopColorChange(pGameObject);
+		iTween.ScaleTo(pGameObject, iTween.Hash("x", towardsScale, "y", towardsScale, "time", timeInterval));
 		StartCoroutine(finishColorChange(pGameObject, timeInterval));
 	}
 	
 	private void stopColorChange(GameObject pGameObject) {
-		iTween.Stop(pGameObject.gameObject);
+		iTween.Stop(pGameObject);
 		pGameObject.transform.localScale = new Vector3(1f, 1f, 1f);
 	}
 	
 	private IEnumerator finishColorChange(GameObject pGameObject, float pTime) {
 		yield return new WaitForSeconds(pTime);
-		iTween.Stop(pGameObject.gameObject);
-		iTween.ScaleTo(pGameObject.gameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.5f));
+		iTween.Stop(pGameObject);
+		iTween.ScaleTo(pGameObject, iTween.Hash("x", 1f, "y", 1f, "time", 0.5f));
 	}
 	
 	
 	// Compare a list of the row/column number, with they result in the board
-	private int compareList(List<Number> pListSlots, int[] pListNumbers) {
+	private int compareList(List<Number> pListNumbers, int[] pListResults) {
 			
 		int index = 0;
 		short countTrue = 0;
-		int num = 0;
+		int result = 0;
 		
-		int sizeSlots = pListSlots.Count;
-		int sizeNumbers = pListNumbers.Length;
+		int sizeNumbers = pListNumbers.Count;
+		int sizeResults = pListResults.Length;
 		
 		int display = -1;
 		
-		foreach(Number number in pListSlots) {
-			if (index < sizeNumbers) {
-				num = pListNumbers[index];
-				if (num==number.getNumber()) {
+		foreach(Number number in pListNumbers) {
+			if (index < sizeResults) {
+				result = pListResults[index];
+				if (result==number.getNumber()) {
 					number.setCheck(true);
 					countTrue ++;
 				}
 				else {
-					// Values over 100 carry the contiguous-run marker, so num%100 is the plain
+					// Values over 100 carry the contiguous-run marker, so result%100 is the plain
 					// count. A group clue is also exceeded when the marked value is greater or
 					// equal.
-					if (num%100 >= number.getNumber() || (number.isAGroup() && num >= number.getNumber())) {
+					if (result%100 >= number.getNumber() || (number.isAGroup() && result >= number.getNumber())) {
 						display = 1;
 					}
 					number.setCheck(false);
@@ -350,7 +350,7 @@ public class Board : MonoBehaviour {
 		
 		// Zero means every clue in the list matched. It is compared with the clue count, so an
 		// empty clue list also gives 0.
-		if (countTrue == sizeSlots) return 0;
+		if (countTrue == sizeNumbers) return 0;
 		return display;
 	}
 	
@@ -639,8 +639,7 @@ public class Board : MonoBehaviour {
 	public void updateAllColors(int numberOfColor, Color[] pColors) {
 		numberOfColorMax = numberOfColor;
 		Color newColor;
-		bool hasChange ;
-		hasChange = false;
+		bool hasChange = false;
 		for (int i=0; i<numberOfColor; i++) {
 			newColor = pColors[i];
 			if (matColors[i]!=newColor) {
@@ -772,7 +771,7 @@ public class Board : MonoBehaviour {
 		}
 		
 		int line = 0;
-		int t = 0;
+		int colorIndex = 0;
 		if (doc!=null) {
 			
 			float r = 1f;
@@ -884,9 +883,9 @@ public class Board : MonoBehaviour {
 			
 			foreach(XmlNode row in rowObj) {
 				lineArrayListNumbers[line] = new List<Number>();
-				t=0;
-				// Each comma-separated entry becomes one Number, and t gives it the colour at the
-				// same position. This is why entry k of a list belongs to colour k.
+				colorIndex=0;
+				// Each comma-separated entry becomes one Number, and colorIndex gives it the colour at
+				// the same position. This is why entry k of a list belongs to colour k.
 				while(row.InnerText!=string.Empty) {
 						
 					int virgule = row.InnerText.IndexOf(",");
@@ -902,11 +901,11 @@ public class Board : MonoBehaviour {
 						row.InnerText = string.Empty;
 					}
 					
-					number.setColor(matColors[t]);
+					number.setColor(matColors[colorIndex]);
 					
 					lineArrayListNumbers[line].Add(number);
 					
-					t++;
+					colorIndex++;
 					
 					number.transform.parent = this.transform;
 				}
@@ -923,7 +922,7 @@ public class Board : MonoBehaviour {
 			line = 0;
 			foreach(XmlNode col in colObj) {
 				columnArrayListNumbers[line] = new List<Number>();
-				t=0;
+				colorIndex=0;
 				while(col.InnerText!=string.Empty) {
 						
 					int virgule = col.InnerText.IndexOf(",");
@@ -939,12 +938,12 @@ public class Board : MonoBehaviour {
 						col.InnerText = string.Empty;
 					}
 					
-					number.setColor(matColors[t]);
+					number.setColor(matColors[colorIndex]);
 					
 					number.transform.parent = this.transform;
 					columnArrayListNumbers[line].Add(number);
 					
-					t++;
+					colorIndex++;
 				}
 				
 				line ++;
@@ -1135,7 +1134,7 @@ public class Board : MonoBehaviour {
 	/// boundary adds 2. A 1x2 board of two colours scores 2, and a one-colour board scores 0.
 	/// </summary>
 	public int getNote() {
-		int clue = 0;
+		int note = 0;
 		
 		Slot slot;
 		
@@ -1146,24 +1145,24 @@ public class Board : MonoBehaviour {
 				
 				if (j>0) {
 					if (slotBoard[i][j-1].getColorIndex()!=slot.getColorIndex()) 
-						clue ++;
+						note ++;
 				}
 				if (j+1<numberOfColumns) {
 					if (slotBoard[i][j+1].getColorIndex()!=slot.getColorIndex())
-						clue ++;
+						note ++;
 				}
 				if (i>0) {
 					if (slotBoard[i-1][j].getColorIndex()!=slot.getColorIndex())
-						clue ++;
+						note ++;
 				}
 				if (i+1<numberOfLines) {
 					if (slotBoard[i+1][j].getColorIndex()!=slot.getColorIndex())
-						clue ++;	
+						note ++;	
 				}
 			}
 		}
 		
-		return clue;
+		return note;
 	}
 	
 	/// <summary>

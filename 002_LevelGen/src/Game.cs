@@ -173,10 +173,9 @@ public class Game : MonoBehaviour {
 			float scale = Random.Range(0.5f, 1.5f);
 			iTween.ScaleTo(paw.gameObject, iTween.Hash("x", scale, "y", scale, "time", 0.1f));
 		}
-		int finalId1 = PlayerInfo.Instance.currentLevel;
 		if(!PlayerInfo.Instance.isCurrentLevelIsTuesday)
 		{
-			int finalId = finalId1 % 20 - 1;
+			int finalId = PlayerInfo.Instance.currentLevel % Constants.NUMBER_OF_LEVEL_PER_GALLERY - 1;
 			if(finalId == -1){
 				finalId = 19;
 			}
@@ -446,7 +445,7 @@ public class Game : MonoBehaviour {
         {
             Dictionary<string, string> score = new Dictionary<string, string>();
             score["score"] = PlayerInfo.Instance.getSardines().ToString();
-            FB.API("/me/scores", HttpMethod.POST, (Facebook.FacebookDelegate)delegate (FBResult r) {
+            FB.API("/me/scores", HttpMethod.POST, delegate (FBResult r) {
                 Debug.Log("Result: " + r.Text);
             }, score);
         }
@@ -478,8 +477,7 @@ public class Game : MonoBehaviour {
         
         // create the form
         var wwwForm = new WWWForm();
-        string message = pText;
-        wwwForm.AddField("message", message);
+        wwwForm.AddField("message", pText);
         wwwForm.AddField("link", "http://apps.facebook.com/" + FB.AppId);
         wwwForm.AddBinaryData("image", screenshot, "HungryCatPicross.png");
         FB.API("me/photos", Facebook.HttpMethod.POST, takeScreenshotToFacebookCallback, wwwForm);
