@@ -17,7 +17,7 @@ namespace UnityEngine {
 	}
 
 	public partial class WWWForm {
-		// Kept as given; a form is sent url-encoded, without them (nothing sends one by WWW here).
+		// Kept as given (nothing sends a form by WWW here).
 		internal List<KeyValuePair<string, byte[]>> binaries = new List<KeyValuePair<string, byte[]>>();
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) {

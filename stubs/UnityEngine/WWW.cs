@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW does real HTTP through HttpClient (which honours the
+// Stand-in for the Unity engine: WWW does real HTTP GETs through HttpClient (which honours the
 // http_proxy setting); a coroutine yielding a WWW resumes when it is done. WWWForm holds its fields.
 using System;
 using System.Collections.Generic;
@@ -18,17 +18,10 @@ namespace UnityEngine {
 		string failure;
 		public string url { get; private set; }
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
+		public WWW(string url) {
 			this.url = url;
 			var client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
-			var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-			if (postData != null) {
-				message.Content = new ByteArrayContent(postData);
-				message.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-			}
-			if (headers != null) foreach (var h in headers) if (h.Key != "Content-Type") message.Headers.TryAddWithoutValidation(h.Key, h.Value);
-			try { request = client.SendAsync(message); } catch (Exception e) { failure = e.Message; }
+			try { request = client.GetAsync(url); } catch (Exception e) { failure = e.Message; }
 		}
 
 		// Waits for the answer (the frame loop calls this when a coroutine yields the WWW).
