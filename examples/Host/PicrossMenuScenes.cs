@@ -8,7 +8,7 @@ using UnityEngine;
 public static partial class Scenes {
 	// The splash: picks the language, sets up the store, then loads MenuScene after its delay.
 	public static void Splash() {
-		PicrossMenu.textsLoaded = true;
+		Picross.textsLoaded = true;
 		new GameObject("Splash").AddComponent<SplashScene>();
 		new GameObject("StoreManager").AddComponent<StoreManager>();
 		new GameObject("Chartboost").AddComponent<ChartboostManager>();
@@ -26,9 +26,6 @@ public static partial class Scenes {
 }
 
 public static class PicrossMenu {
-	// The splash loaded the text table (a run started at MenuScene loads the English one).
-	public static bool textsLoaded;
-
 	static exAtlas Atlas() {
 		var atlas = Picross.Atlas();
 		atlas.names.AddRange(new[] { "buttonBack", "buttonOption", "framePaint", "frameGreatPaint", "frameMasterpiece", "tuesdayFrame" });

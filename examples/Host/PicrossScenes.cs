@@ -53,10 +53,13 @@ public static class Picross {
 		return Tappable(Sprite(atlas, name, parent, x, y, -1, w, h).gameObject, w, h, "button").AddComponent<T>();
 	}
 
+	// The splash loaded the text table (a run started at MenuScene or GameScene loads the English one).
+	public static bool textsLoaded;
+
 	// What the splash does first: the text table (column 1, English), unless a scene loaded it before.
 	public static void LoadTexts() {
-		if (!PicrossMenu.textsLoaded) LanguageManager.Instance.loadLangugagesViaCSV(1);
-		PicrossMenu.textsLoaded = true;
+		if (!textsLoaded) LanguageManager.Instance.loadLangugagesViaCSV(1);
+		textsLoaded = true;
 	}
 
 	// With no menu before it: PICROSS_TUTO gives the tutorial state already reached, then the title's

@@ -174,8 +174,8 @@ public class PicrossMenuTests : IDisposable {
 		Assert.Equal(20, P.getNumberOfLevelForThisDifficulty(1));
 	}
 
-	// The weekly levels and the time-left format: the week and its nine levels come from the content host, the
-	// countdown shows days, hours, minutes and seconds.
+	// The weekly levels and the time-left format: the week and its nine levels come from the content
+	// host, the countdown shows days, hours, minutes and seconds.
 	[Fact]
 	public void WeeklyLevelsAndTimeLeftComeFromTheContentHost() {
 		Menu();
